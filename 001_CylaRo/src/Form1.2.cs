@@ -1,0 +1,341 @@
+using System;
+using System.Data;
+using System.Windows.Forms;
+using System.Globalization;
+using System.Resources;
+using Fenladex.Common.ExcelServices;
+using System.Xml.Serialization;
+using Syncfusion.Windows.Forms.Grid;
+using Syncfusion.Windows.Forms.Tools;
+using DataView = System.Data.DataView;
+using System.Xml.XPath;
+using WinForms = System.Windows.Forms;
+using System.Runtime;
+using System.IO.Compression;
+using Fenladex.Common.AuditItems;
+
+namespace CylaRo
+{
+    public partial class Form1 : System.Windows.Forms.Form
+    {
+        private static AuditRecord BuildSystemGeneratedErrorFormulaAudit(ChangeRecord change)
+        {
+            AuditRecord audit = null;
+
+            ChangeSystemGeneratedErrorCellFormulaChanged formulaChange = change as ChangeSystemGeneratedErrorCellFormulaChanged;
+
+            if ((formulaChange != null) && string.CompareOrdinal(formulaChange.GetType().Name, typeof(ChangeSystemGeneratedErrorCellFormulaChanged).Name) == 0)
+                audit = new AuditRecord(AuditItemType.SystemGeneratedFormulaChangeWithErrors, formulaChange.SheetName,
+               formulaChange.CellRow, formulaChange.CellColumn, formulaChange.CellAddress,
+               formulaChange.OldFormula, formulaChange.NewFormula, Properties.Resources.SystemGeneratedFormulaChangeWithErrors);
+
+            return audit;
+        }
+
+        private static AuditRecord BuildCellFormulaAudit(ChangeRecord change)
+        {
+            AuditRecord audit = null;
+
+            ChangeCellFormulaChanged formulaChange = change as ChangeCellFormulaChanged;
+
+            if ((formulaChange != null) && string.CompareOrdinal(formulaChange.GetType().Name, typeof(ChangeCellFormulaChanged).Name) == 0)
+            {
+                string description = Properties.Resources.FormulaChanged;
+
+                if (string.IsNullOrEmpty(formulaChange.OldFormula) && (!string.IsNullOrEmpty(formulaChange.NewFormula)))
+                {
+                    description = Properties.Resources.FormulaAdded;
+                }
+
+                if ((!string.IsNullOrEmpty(formulaChange.OldFormula)) && string.IsNullOrEmpty(formulaChange.NewFormula))
+                {
+                    description = Properties.Resources.FormulaDeleted;
+                }
+
+                audit = new AuditRecord(AuditItemType.FormulaChanged, formulaChange.SheetName, formulaChange.CellRow,
+                    formulaChange.CellColumn, formulaChange.CellAddress, formulaChange.OldFormula, formulaChange.NewFormula, description);
+            }
+
+            return audit;
+        }
+
+        private static AuditRecord BuildPivotCellAudit(ChangeRecord change)
+        {
+            AuditRecord audit = null;
+
+            ChangePivotCellValueChanged pivotChange = change as ChangePivotCellValueChanged;
+
+            if ((pivotChange != null) && string.CompareOrdinal(pivotChange.GetType().Name, typeof(ChangePivotCellValueChanged).Name) == 0)
+            {
+                string oldVal = string.Empty;
+
+                if (!string.IsNullOrEmpty(pivotChange.OldDisplayValue.Trim()))
+                {
+                    oldVal = string.Format(CultureInfo.CurrentCulture, "{0} ({1})", pivotChange.OldDisplayValue, pivotChange.OldValue);
+                }
+                else
+                {
+                    oldVal = string.Empty;
+                }
+
+                string newVal = string.Empty;
+
+                if (!string.IsNullOrEmpty(pivotChange.NewDisplayValue.Trim()))
+                {
+                    newVal = string.Format(CultureInfo.CurrentCulture, "{0} ({1})", pivotChange.NewDisplayValue, pivotChange.NewValue);
+                }
+                else
+                {
+                    newVal = string.Empty;
+                }
+
+                audit = new AuditRecord(AuditItemType.PivotTableCellChange, pivotChange.SheetName,
+                   pivotChange.CellRow, pivotChange.CellColumn, pivotChange.CellAddress, oldVal, newVal, Properties.Resources.PivotTableCellChanged);
+            }
+
+            return audit;
+        }
+
+        private static AuditRecord BuildNamedItemDeletedAudit(ChangeRecord change)
+        {
+            AuditRecord audit = null;
+
+            ChangeNamedItemDeleted namedItemChange = change as ChangeNamedItemDeleted;
+
+            if ((namedItemChange != null) && string.CompareOrdinal(namedItemChange.GetType().Name, typeof(ChangeNamedItemDeleted).Name) == 0)
+                audit = new AuditRecord(AuditItemType.NamedItemChange, namedItemChange.SheetName, 1, 1,
+                    namedItemChange.ItemName, namedItemChange.RefersTo, "", Properties.Resources.NamedItemDeleted);
+
+
+            return audit;
+        }
+
+        private static AuditRecord BuildNamedItemAddedAudit(ChangeRecord change)
+        {
+            AuditRecord audit = null;
+
+            ChangeNamedItemAdded namedItemChange = change as ChangeNamedItemAdded;
+
+            if ((namedItemChange != null) && string.CompareOrdinal(namedItemChange.GetType().Name, typeof(ChangeNamedItemAdded).Name) == 0)
+                audit = new AuditRecord(AuditItemType.NamedItemChange, namedItemChange.SheetName, 1, 1,
+                    namedItemChange.ItemName, "", namedItemChange.RefersTo, Properties.Resources.NamedItemAdded);
+
+            return audit;
+        }
+
+        private static AuditRecord BuildSystemGeneratedNamedItemAudit(ChangeRecord change)
+        {
+            AuditRecord audit = null;
+
+            ChangeSystemGeneratedNamedItemChanged namedItemChange = change as ChangeSystemGeneratedNamedItemChanged;
+
+            if ((namedItemChange != null) && string.CompareOrdinal(namedItemChange.GetType().Name, typeof(ChangeSystemGeneratedNamedItemChanged).Name) == 0)
+            {
+                audit = new AuditRecord(AuditItemType.SystemGeneratedNamedItemChanged,
+                    namedItemChange.SheetName, 1, 1,
+                    namedItemChange.ItemName, namedItemChange.OldRefersTo, namedItemChange.NewRefersTo,
+                    string.Format(CultureInfo.CurrentCulture, Properties.Resources.SystemGeneratedNamedItemChange, namedItemChange.ItemName));
+            }
+
+            return audit;
+        }
+
+        private static AuditRecord BuildSystemGeneratedErrorNamedItemAudit(ChangeRecord change)
+        {
+            AuditRecord audit = null;
+
+            ChangeSystemGeneratedErrorNamedItemChanged namedItemChange = change as ChangeSystemGeneratedErrorNamedItemChanged;
+
+            if ((namedItemChange != null) && string.CompareOrdinal(namedItemChange.GetType().Name, typeof(ChangeSystemGeneratedErrorNamedItemChanged).Name) == 0)
+            {
+                audit = new AuditRecord(AuditItemType.SystemGeneratedErrorNamedItemChanged,
+                    namedItemChange.SheetName, 1, 1,
+                    namedItemChange.ItemName, namedItemChange.OldRefersTo, namedItemChange.NewRefersTo,
+                    string.Format(CultureInfo.CurrentCulture, Properties.Resources.SystemGeneratedNamedItemChangeWithErrors, namedItemChange.ItemName));
+            }
+
+            return audit;
+        }
+
+        private static AuditRecord BuildNamedItemChangedAudit(ChangeRecord change)
+        {
+            AuditRecord audit = null;
+
+            ChangeNamedItemChanged namedItemChange = change as ChangeNamedItemChanged;
+
+            if ((namedItemChange != null) && string.CompareOrdinal(namedItemChange.GetType().Name, typeof(ChangeNamedItemChanged).Name) == 0)
+            {
+                audit = new AuditRecord(AuditItemType.NamedItemChange,
+                    namedItemChange.SheetName, 1, 1,
+                    namedItemChange.ItemName, namedItemChange.OldRefersTo, namedItemChange.NewRefersTo, string.Format(CultureInfo.CurrentCulture, Properties.Resources.NamedItemChanged, namedItemChange.ItemName));
+            }
+
+            return audit;
+        }
+
+        private static AuditRecord BuildModuleDeclarationDeletedAudit(ChangeRecord change)
+        {
+            AuditRecord audit = null;
+
+            ChangeCodeModuleDeclarationDeleted moduleChange = change as ChangeCodeModuleDeclarationDeleted;
+
+            if ((moduleChange != null) && string.CompareOrdinal(moduleChange.GetType().Name, typeof(ChangeCodeModuleDeclarationDeleted).Name) == 0)
+            {
+                audit = new AuditRecord(AuditItemType.CodeModuleDeclarationChange, FirstNonEmptyName(moduleChange.SheetName, moduleChange.ModuleName), 1, 1,
+                    "", moduleChange.Declarations, "", Properties.Resources.ModuleDeclDeleted);
+            }
+
+            return audit;
+        }
+
+        private static AuditRecord BuildModuleDeclarationAddedAudit(ChangeRecord change)
+        {
+            AuditRecord audit = null;
+
+            ChangeCodeModuleDeclarationAdded moduleChange = change as ChangeCodeModuleDeclarationAdded;
+
+            if ((moduleChange != null) && string.CompareOrdinal(moduleChange.GetType().Name, typeof(ChangeCodeModuleDeclarationAdded).Name) == 0)
+            {
+                audit = new AuditRecord(AuditItemType.CodeModuleDeclarationChange,
+                    FirstNonEmptyName(moduleChange.SheetName, moduleChange.ModuleName), 1, 1,
+                    "", "", moduleChange.Declarations, Properties.Resources.ModuleDeclAdded);
+            }
+
+            return audit;
+        }
+
+        private static AuditRecord BuildModuleDeclarationChangedAudit(ChangeRecord change)
+        {
+            AuditRecord audit = null;
+
+            ChangeCodeModuleDeclarationChanged moduleChange = change as ChangeCodeModuleDeclarationChanged;
+
+            if ((moduleChange != null) && string.CompareOrdinal(moduleChange.GetType().Name, typeof(ChangeCodeModuleDeclarationChanged).Name) == 0)
+            {
+                audit = new AuditRecord(AuditItemType.CodeModuleDeclarationChange,
+                    FirstNonEmptyName(moduleChange.SheetName, moduleChange.ModuleName), 1, 1,
+                    "", moduleChange.OldDeclarations, moduleChange.NewDeclarations,
+                    Properties.Resources.ModuleDeclChanged);
+            }
+
+            return audit;
+        }
+
+        private static AuditRecord BuildModuleProcedureDeletedAudit(ChangeRecord change)
+        {
+            AuditRecord audit = null;
+
+            ChangeCodeModuleProcedureDeleted procedureChange = change as ChangeCodeModuleProcedureDeleted;
+
+            if ((procedureChange != null) && string.CompareOrdinal(procedureChange.GetType().Name, typeof(ChangeCodeModuleProcedureDeleted).Name) == 0)
+            {
+                audit = new AuditRecord(AuditItemType.CodeModuleDeclarationChange,
+                    FirstNonEmptyName(procedureChange.SheetName, procedureChange.ModuleName), 1, 1,
+                    "", procedureChange.ProcedureText, "", string.Format(CultureInfo.CurrentCulture, Properties.Resources.ModuleProcedureDeleted,
+                    procedureChange.ProcedureName));
+            }
+
+            return audit;
+        }
+
+        private static AuditRecord BuildModuleProcedureAddedAudit(ChangeRecord change)
+        {
+            AuditRecord audit = null;
+
+            ChangeCodeModuleProcedureAdded procedureChange = change as ChangeCodeModuleProcedureAdded;
+
+            if ((procedureChange != null) && string.CompareOrdinal(procedureChange.GetType().Name, typeof(ChangeCodeModuleProcedureAdded).Name) == 0)
+            {
+                audit = new AuditRecord(AuditItemType.CodeModuleDeclarationChange,
+                    FirstNonEmptyName(procedureChange.SheetName, procedureChange.ModuleName), 1, 1,
+                    "", "", procedureChange.ProcedureText, string.Format(CultureInfo.CurrentCulture, Properties.Resources.ModuleProcedureAdded,
+                    procedureChange.ProcedureName));
+            }
+            return audit;
+        }
+
+        private static AuditRecord BuildModuleProcedureChangedAudit(ChangeRecord change)
+        {
+            AuditRecord audit = null;
+
+            ChangeCodeModuleProcedureChanged procedureChange = change as ChangeCodeModuleProcedureChanged;
+
+            if ((procedureChange != null) &&
+                string.CompareOrdinal(procedureChange.GetType().Name, typeof(ChangeCodeModuleProcedureChanged).Name) == 0)
+            {
+                audit = new AuditRecord(AuditItemType.CodeModuleDeclarationChange,
+                    FirstNonEmptyName(procedureChange.SheetName, procedureChange.ModuleName), 1, 1,
+                    "", procedureChange.OldProcedureText, procedureChange.NewProcedureText, string.Format(CultureInfo.CurrentCulture, Properties.Resources.ModuleProcedureChanged,
+                    procedureChange.ProcedureName));
+            }
+
+            return audit;
+        }
+
+        private static AuditRecord BuildDataConnectionDeletedAudit(ChangeRecord change)
+        {
+            AuditRecord audit = null;
+
+            ChangeDataConnectionDeleted connectionChange = change as ChangeDataConnectionDeleted;
+
+            if ((connectionChange != null) && string.CompareOrdinal(connectionChange.GetType().Name, typeof(ChangeDataConnectionDeleted).Name) == 0)
+            {
+                string desc = "";
+                desc = desc + Properties.Resources.DataConnectionName + connectionChange.DataConnection.ConnectionName + Properties.Resources.NewLine;
+                desc = desc + Properties.Resources.DataConnectionDescription + connectionChange.DataConnection.ConnectionDescription + Properties.Resources.NewLine;
+                desc = desc + Properties.Resources.DataConnectionType + connectionChange.DataConnection.ConnectionType + Properties.Resources.NewLine;
+                desc = desc + Properties.Resources.DataConnectionSourceFile + connectionChange.DataConnection.SourceFile + Properties.Resources.NewLine;
+                desc = desc + Properties.Resources.DataConnectionWebPostData + connectionChange.DataConnection.WebPostData + "\r\n";
+                desc = desc + Properties.Resources.TextFileDelimited + connectionChange.DataConnection.TextFileDelimited.ToString(CultureInfo.CurrentCulture) + "\r\n";
+                desc = desc + Properties.Resources.DataConnectionDatabaseConnection + connectionChange.DataConnection.DatabaseConnection + "\r\n";
+                desc = desc + Properties.Resources.DataConnectionDatabaseCommand + connectionChange.DataConnection.DatabaseCommand + Properties.Resources.NewLine;
+                desc = desc + Properties.Resources.DataConnectionServerCommand + connectionChange.DataConnection.DatabaseServerCommand + "\r\n";
+
+                foreach (Fenladex.Common.ExcelServices.DataConnectionParameter dcp in connectionChange.DataConnection.DatabaseParameters)
+                {
+                    desc = desc + Properties.Resources.IntegratedParameterType + dcp.ParameterType + Properties.Resources.NewLine;
+                    desc = desc + Properties.Resources.OleDbValueRange + dcp.CellAddress + Properties.Resources.NewLine;
+                    desc = desc + Properties.Resources.Value + dcp.Value + Properties.Resources.NewLine;
+                }
+                audit = new AuditRecord(AuditItemType.DataConnectionChange,
+                    string.Empty, 1, 1,
+                    string.Empty, desc, "", Properties.Resources.DataConnectionDeleted);
+            }
+
+            return audit;
+        }
+
+        private static AuditRecord BuildDataConnectionAddedAudit(ChangeRecord change)
+        {
+            AuditRecord audit = null;
+
+            ChangeDataConnectionAdded connectionChange = change as ChangeDataConnectionAdded;
+
+            if ((connectionChange != null) && string.CompareOrdinal(connectionChange.GetType().Name, typeof(ChangeDataConnectionAdded).Name) == 0)
+            {
+                string desc = "";
+                desc = desc + Properties.Resources.DataConnectionName + connectionChange.DataConnection.ConnectionName + Properties.Resources.NewLine;
+                desc = desc + Properties.Resources.DataConnectionDescription + connectionChange.DataConnection.ConnectionDescription + Properties.Resources.NewLine;
+                desc = desc + Properties.Resources.DataConnectionType + connectionChange.DataConnection.ConnectionType + Properties.Resources.NewLine;
+                desc = desc + Properties.Resources.DataConnectionSourceFile + connectionChange.DataConnection.SourceFile + Properties.Resources.NewLine;
+                desc = desc + Properties.Resources.DataConnectionWebPostData + connectionChange.DataConnection.WebPostData + "\r\n";
+                desc = desc + Properties.Resources.TextFileDelimited + connectionChange.DataConnection.TextFileDelimited.ToString(CultureInfo.CurrentCulture) + "\r\n";
+                desc = desc + Properties.Resources.DataConnectionDatabaseConnection + connectionChange.DataConnection.DatabaseConnection + "\r\n";
+                desc = desc + Properties.Resources.DataConnectionDatabaseCommand + connectionChange.DataConnection.DatabaseCommand + Properties.Resources.NewLine;
+                desc = desc + Properties.Resources.DataConnectionServerCommand + connectionChange.DataConnection.DatabaseServerCommand + "\r\n";
+
+                foreach (Fenladex.Common.ExcelServices.DataConnectionParameter dcp in connectionChange.DataConnection.DatabaseParameters)
+                {
+                    desc = desc + Properties.Resources.IntegratedParameterType + dcp.ParameterType + Properties.Resources.NewLine;
+                    desc = desc + Properties.Resources.OleDbValueRange + dcp.CellAddress + Properties.Resources.NewLine;
+                    desc = desc + Properties.Resources.Value + dcp.Value + Properties.Resources.NewLine;
+                }
+                audit = new AuditRecord(AuditItemType.DataConnectionChange,
+                    string.Empty, 1, 1,
+                    string.Empty, "", desc, Properties.Resources.DataConnectionAdded);
+            }
+
+            return audit;
+        }
+    }
+}

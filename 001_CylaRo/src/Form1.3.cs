@@ -1,0 +1,234 @@
+using System;
+using System.Diagnostics.CodeAnalysis;
+using System.Globalization;
+using System.Runtime.CompilerServices;
+using System.Windows.Forms;
+using Fenladex.Common.AuditItems;
+using Fenladex.Common.ExcelServices;
+
+namespace CylaRo
+{
+    public partial class Form1 : Form
+    {
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static AuditRecord CreateDataConnectionAudit(ChangeRecord e)
+        {
+            AuditRecord auditRecord = null;
+            ChangeDataConnectionChanged recDC = e as ChangeDataConnectionChanged;
+            if (recDC != null)
+            {
+                if (string.CompareOrdinal(recDC.GetType().Name, typeof(ChangeDataConnectionChanged).Name) == 0)
+                {
+                    string auditDCOld = string.Empty;
+                    auditDCOld += "ConnectionName: " + recDC.OldDataConnection.ConnectionName + ", ";
+                    auditDCOld += "ConnectionDescription: " + recDC.OldDataConnection.ConnectionDescription + ", ";
+                    auditDCOld += "ConnectionType: " + recDC.OldDataConnection.ConnectionType + ", ";
+                    auditDCOld += "SourceFile: " + recDC.OldDataConnection.SourceFile + ", ";
+                    auditDCOld += "WebPostData: " + recDC.OldDataConnection.WebPostData + ", ";
+                    auditDCOld += "TextFileDelimited: " + recDC.OldDataConnection.TextFileDelimited.ToString(CultureInfo.CurrentCulture) + ", ";
+                    auditDCOld += "DatabaseConnection: " + recDC.OldDataConnection.DatabaseConnection + ", ";
+                    auditDCOld += "DatabaseCommand: " + recDC.OldDataConnection.DatabaseCommand + ", ";
+                    auditDCOld += "DatabaseServerCommand: " + recDC.OldDataConnection.DatabaseServerCommand + ", ";
+
+                    foreach (DataConnectionParameter dcParam in recDC.OldDataConnection.DatabaseParameters)
+                    {
+                        auditDCOld += "ParameterType: " + dcParam.ParameterType + ", ";
+                        auditDCOld += "CellAddress: " + dcParam.CellAddress + ", ";
+                        auditDCOld += "Value: " + dcParam.Value + ", ";
+                    }
+
+                    string auditDCNew = string.Empty;
+                    auditDCNew += "ConnectionName: " + recDC.NewDataConnection.ConnectionName + ", ";
+                    auditDCNew += "ConnectionDescription: " + recDC.NewDataConnection.ConnectionDescription + ", ";
+                    auditDCNew += "ConnectionType: " + recDC.NewDataConnection.ConnectionType + ", ";
+                    auditDCNew += "SourceFile: " + recDC.NewDataConnection.SourceFile + ", ";
+                    auditDCNew += "WebPostData: " + recDC.NewDataConnection.WebPostData + ", ";
+                    auditDCNew += "TextFileDelimited: " + recDC.NewDataConnection.TextFileDelimited.ToString(CultureInfo.CurrentCulture) + ", ";
+                    auditDCNew += "DatabaseConnection: " + recDC.NewDataConnection.DatabaseConnection + ", ";
+                    auditDCNew += "DatabaseCommand: " + recDC.NewDataConnection.DatabaseCommand + ", ";
+                    auditDCNew += "DatabaseServerCommand: " + recDC.NewDataConnection.DatabaseServerCommand + ", ";
+
+                    foreach (DataConnectionParameter dcParam in recDC.NewDataConnection.DatabaseParameters)
+                    {
+                        auditDCNew += "ParameterType: " + dcParam.ParameterType + ", ";
+                        auditDCNew += "CellAddress: " + dcParam.CellAddress + ", ";
+                        auditDCNew += "Value: " + dcParam.Value + ", ";
+                    }
+
+                    auditRecord = new AuditRecord(AuditItemType.DataConnectionChanged, string.Empty, 1, 1, string.Empty, auditDCOld, auditDCNew, Properties.Resources.DataConnectionChanged);
+                }
+            }
+
+            return auditRecord;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static AuditRecord CreateRuleViolationAudit(ChangeRecord e)
+        {
+            AuditRecord auditRecord = null;
+            ChangeRuleViolation recBlkCh = e as ChangeRuleViolation;
+            if (recBlkCh != null)
+            {
+                if (string.CompareOrdinal(recBlkCh.GetType().Name, typeof(ChangeRuleViolation).Name) == 0)
+                {
+                    auditRecord = new AuditRecord(AuditItemType.RuleViolation, recBlkCh.RuleText, 1, 1, string.Empty, string.Empty, string.Empty, Properties.Resources.RuleVioaltion);
+                }
+            }
+
+            return auditRecord;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static AuditRecord CreateExternalLinkAudit(ChangeRecord e)
+        {
+            AuditRecord auditRecord = null;
+            ChangeExternalLinkChanged recExternalLinkChanged = e as ChangeExternalLinkChanged;
+            if (recExternalLinkChanged != null)
+            {
+                if (string.CompareOrdinal(recExternalLinkChanged.GetType().Name, typeof(ChangeExternalLinkChanged).Name) == 0)
+                {
+                    auditRecord = new AuditRecord(AuditItemType.ExternalRef, string.Empty, 1, 1, string.Empty, recExternalLinkChanged.OldExternalLink, recExternalLinkChanged.NewExternalLink, Properties.Resources.ExternalLinkChange);
+                }
+            }
+
+            return auditRecord;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static string FirstNonEmptyName(string file1, string file2)
+        {
+            if (!string.IsNullOrEmpty(file1))
+            {
+                return file1;
+            }
+
+            if (!string.IsNullOrEmpty(file2))
+            {
+                return file2;
+            }
+
+            return Properties.Resources.Workbook;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        [SuppressMessage("Microsoft.Globalization", "CA1300:SpecifyMessageBoxOptions")]
+        private void ResetCounts()
+        {
+            Type4Count = Type5Count = Type1Count =
+     Type2Count = Type3Count = bopy6fuAy2 =
+     Type6Count = Type7Count = Type8Count = Type9Count = DataConnectionCount = 0;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void CountItemType(AuditRecord rec)
+        {
+            switch (rec.ItemType)
+            {
+                case AuditItemType.EnteredValue: Type6Count++; break;
+                case AuditItemType.FormulaValue: Type2Count++; break;
+                case AuditItemType.Macro: Type3Count++; break;
+                case AuditItemType.Name: Type7Count++; break;
+                case AuditItemType.Property: Type1Count++; break;
+                case AuditItemType.Structural: Type8Count++; break;
+                case AuditItemType.GeneralChange: Type4Count++; break;
+                case AuditItemType.DataConnection: Type5Count++; break;
+                case AuditItemType.MacroVersusNames: Type9Count++; break;
+                case AuditItemType.DataConnectionChanged: DataConnectionCount++; break;
+                case AuditItemType.ExternalRef: bopy6fuAy2++; break;
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void FillStats()
+        {
+            // Populate Stats
+            StatsDataSet.Stats.Clear();
+            var rowBuilder = StatsDataSet.Stats.Rows;
+            rowBuilder.Add(Convert.ToBoolean(OptionsGrid.Rows[4].Cells[0].Value, CultureInfo.InvariantCulture) ? Type4Count : 0,
+                Convert.ToBoolean(OptionsGrid.Rows[5].Cells[0].Value, CultureInfo.InvariantCulture) ? Type5Count : 0,
+                Convert.ToBoolean(OptionsGrid.Rows[6].Cells[0].Value, CultureInfo.InvariantCulture) ? Type1Count : 0,
+                Convert.ToBoolean(OptionsGrid.Rows[7].Cells[0].Value, CultureInfo.InvariantCulture) ? Type2Count : 0,
+                Convert.ToBoolean(OptionsGrid.Rows[8].Cells[0].Value, CultureInfo.InvariantCulture) ? Type3Count : 0,
+                Convert.ToBoolean(OptionsGrid.Rows[9].Cells[0].Value, CultureInfo.InvariantCulture) ? bopy6fuAy2 : 0,
+                Convert.ToBoolean(OptionsGrid.Rows[10].Cells[0].Value, CultureInfo.InvariantCulture) ? Type6Count : 0,
+                Convert.ToBoolean(OptionsGrid.Rows[11].Cells[0].Value, CultureInfo.InvariantCulture) ? Type7Count : 0,
+                Convert.ToBoolean(OptionsGrid.Rows[12].Cells[0].Value, CultureInfo.InvariantCulture) ? Type8Count : 0,
+                Convert.ToBoolean(OptionsGrid.Rows[13].Cells[0].Value, CultureInfo.InvariantCulture) ? Type9Count : 0,
+                Convert.ToBoolean(OptionsGrid.Rows[14].Cells[0].Value, CultureInfo.InvariantCulture) ? DataConnectionCount : 0);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void RefreshResultList()
+        {
+            recordCount = FilterRecords();
+            DifferenceList.VirtualListSize = recordCount;
+            DifferenceList.Refresh();
+            UpdateStatusBar();
+        }
+
+        [SuppressMessage("Microsoft.Performance", "CA1804:RemoveUnusedLocals", MessageId = "bCalculatedValue")]
+        [SuppressMessage("Microsoft.Performance", "CA1804:RemoveUnusedLocals", MessageId = "bCodeModules")]
+        [SuppressMessage("Microsoft.Performance", "CA1804:RemoveUnusedLocals", MessageId = "bDataConnection")]
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        [SuppressMessage("Microsoft.Performance", "CA1804:RemoveUnusedLocals", MessageId = "type")]
+        [SuppressMessage("Microsoft.Performance", "CA1804:RemoveUnusedLocals", MessageId = "bSysGenFormula")]
+        [SuppressMessage("Microsoft.Performance", "CA1804:RemoveUnusedLocals", MessageId = "bSysGenFormulaWithErrors")]
+        [SuppressMessage("Microsoft.Performance", "CA1804:RemoveUnusedLocals", MessageId = "bStructural")]
+        [SuppressMessage("Microsoft.Performance", "CA1804:RemoveUnusedLocals", MessageId = "bSysGenNamedItem")]
+        [SuppressMessage("Microsoft.Performance", "CA1804:RemoveUnusedLocals", MessageId = "bSysGenNamedItemWithErrors")]
+        [SuppressMessage("Microsoft.Performance", "CA1804:RemoveUnusedLocals", MessageId = "bEnteredValue")]
+        [SuppressMessage("Microsoft.Performance", "CA1804:RemoveUnusedLocals", MessageId = "bFormula")]
+        [SuppressMessage("Microsoft.Performance", "CA1804:RemoveUnusedLocals", MessageId = "bNamedItem")]
+        private void CopyReportToClipboard()
+        {
+            bool bGeneralChange = Convert.ToBoolean(OptionsGrid.Rows[4].Cells[0].Value, CultureInfo.InvariantCulture);
+            bool bDataConnection = Convert.ToBoolean(OptionsGrid.Rows[5].Cells[0].Value, CultureInfo.InvariantCulture);
+            bool bProperty = Convert.ToBoolean(OptionsGrid.Rows[6].Cells[0].Value, CultureInfo.InvariantCulture);
+            bool bRuleViolation = Convert.ToBoolean(OptionsGrid.Rows[7].Cells[0].Value, CultureInfo.InvariantCulture);
+            bool bCodeModules = Convert.ToBoolean(OptionsGrid.Rows[8].Cells[0].Value, CultureInfo.InvariantCulture);
+            bool bCalculatedValue = Convert.ToBoolean(OptionsGrid.Rows[9].Cells[0].Value, CultureInfo.InvariantCulture);
+            bool bEnteredValue = Convert.ToBoolean(OptionsGrid.Rows[10].Cells[0].Value, CultureInfo.InvariantCulture);
+            bool bNamedItem = Convert.ToBoolean(OptionsGrid.Rows[11].Cells[0].Value, CultureInfo.InvariantCulture);
+            bool bStructural = Convert.ToBoolean(OptionsGrid.Rows[12].Cells[0].Value, CultureInfo.InvariantCulture);
+            bool bTrack = Convert.ToBoolean(OptionsGrid.Rows[13].Cells[0].Value, CultureInfo.InvariantCulture);
+            bool bChart = Convert.ToBoolean(OptionsGrid.Rows[14].Cells[0].Value, CultureInfo.InvariantCulture);
+
+            string s;
+            string newString;
+            string na;
+            string vOld;
+            string temp = " ";
+            string dd = string.Empty;
+
+            dd = dd + ("<p><table" + temp + "\"border=\"1\"cellpadding=\"5\"cellspacing=\"0\"><tr" + temp +
+                      "align=\"left\"" + temp +
+                      "valign=\"middle\"" + temp +
+                      "bgcolor=\"#E3E9F2\">" +
+                      "<th align=\"left\">Item</th>" +
+                      "<th align=\"left\">Description</th>" +
+                      "<th align=\"left\">Left Excel Value</th>" +
+                      "<th align=\"left\">Right Excel Value</th>" +
+                      "</tr>");
+
+            for (int i = 0; i < auditRecords.Count; i++)
+            {
+                AuditItemType itemType = auditRecords[i].ItemType;
+                int len = auditRecords[i].OldValue.Length;
+                if (len > 1023) { len = 1023; }
+
+                vOld = auditRecords[i].OldValue.Replace("<", "&#60;").Replace(">", "&#62;").Substring(0, len);
+                len = auditRecords[i].NewValue.Length;
+                if (len > 1023) { len = 1023; }
+
+                na = auditRecords[i].NewValue.Replace("<", "&#60;").Replace(">", "&#62;").Substring(0, len);
+                newString = auditRecords[i].Name;
+                if (string.IsNullOrEmpty(newString)) { newString = "Workbook"; }
+
+                s = newString + temp + auditRecords[i].Item + temp + "Left Excel Value: " + vOld + " Right" + temp + "Excel Value: " + na + " Description:" + temp + auditRecords[i].Description;
+                dd += s + "\n\r";
+            }
+
+            Clipboard.SetText(dd);
+        }
+    }
+}

@@ -1,0 +1,309 @@
+#pragma warning disable 1591
+#define CODE_ANALYSIS
+
+using System;
+using System.Runtime.InteropServices;
+using System.Text;
+using System.Diagnostics.CodeAnalysis;
+using System.Runtime.CompilerServices;
+
+namespace ShellInterop
+{
+    internal static partial class ShellNativeMethods
+    {
+        internal static System.Guid ShellFolderIid;
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static ShellNativeMethods()
+        {
+            ShellFolderIid = new System.Guid(GuidCatalog.StringTable.GetString(4614));
+        }
+
+        [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
+        internal struct OpenFileName : IDisposable {
+            public int StructSize;
+            public IntPtr OwnerWindow;
+            public int Instance;
+            [MarshalAs(UnmanagedType.LPWStr)]
+            public string Filter;
+            [MarshalAs(UnmanagedType.LPWStr)]
+            public string CustomFilter;
+            public int MaxCustomFilter;
+            public int FilterIndex;
+            [SuppressMessage("Microsoft.Reliability", "CA2006:UseSafeHandleToEncapsulateNativeResources")]
+            public IntPtr FileBuffer;
+            public int MaxFile;
+            [SuppressMessage("Microsoft.Reliability", "CA2006:UseSafeHandleToEncapsulateNativeResources")]
+            public IntPtr FileTitleBuffer;
+            public int MaxFileTitle;
+            [MarshalAs(UnmanagedType.LPWStr)]
+            public string InitialDirectory;
+            [MarshalAs(UnmanagedType.LPWStr)]
+            public string Title;
+            public int Flags;
+            public short FileOffset;
+            public short ExtensionOffset;
+            [MarshalAs(UnmanagedType.LPWStr)]
+            public string DefaultExtension;
+            public int CustomData;
+            public FileDialogHook Hook;
+            [MarshalAs(UnmanagedType.LPWStr)]
+            public string TemplateName;
+            public int ReservedCode;
+            public int ReservedData;
+            public int ExtendedFlags;
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            public OpenFileName(int structSize)
+            {
+                StructSize = structSize;
+                OwnerWindow = IntPtr.Zero;
+                Instance = 0;
+                Filter = "";
+                CustomFilter = "";
+                MaxCustomFilter = 0;
+                FilterIndex = 0;
+                FileBuffer = IntPtr.Zero;
+                MaxFile = 0;
+                FileTitleBuffer = IntPtr.Zero;
+                MaxFileTitle = 0;
+                InitialDirectory = "";
+                Title = "";
+                Flags = 0;
+                FileOffset = 0;
+                ExtensionOffset = 0;
+                DefaultExtension = "";
+                CustomData = 0;
+                Hook = null;
+                TemplateName = "";
+                ReservedCode = 0;
+                ReservedData = 0;
+                ExtendedFlags = 0;
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            public void Dispose() {
+                if ( FileBuffer != IntPtr.Zero ) {
+                    Marshal.FreeHGlobal( FileBuffer );
+                    FileBuffer = IntPtr.Zero;
+                }
+                if ( FileTitleBuffer != IntPtr.Zero ) {
+                    Marshal.FreeHGlobal( FileTitleBuffer );
+                    FileTitleBuffer = IntPtr.Zero;
+                }
+            }
+        }
+
+        [DllImport("comdlg32.dll", CharSet = CharSet.Unicode)]
+        internal static extern int GetOpenFileName(ref OpenFileName p0);
+
+
+        [DllImport("user32.dll", CharSet = CharSet.Ansi)]
+        internal static extern IntPtr SendMessage(IntPtr p0, int p1, IntPtr p2, IntPtr p3);
+
+        [DllImport("comdlg32.dll", CharSet = CharSet.Ansi)]
+        internal static extern int CommDlgExtendedError();
+
+        [DllImport("user32.dll", CharSet = CharSet.Unicode)]
+        internal static extern int SetDlgItemText(IntPtr p0, int p1, string p2);
+
+        [DllImport("user32.dll", CharSet = CharSet.Unicode)]
+        internal static extern int GetWindowText(IntPtr p0, StringBuilder p1, int p2);
+
+        [DllImport("user32.dll", CharSet = CharSet.Ansi)]
+        internal static extern IntPtr GetParent(IntPtr p0);
+
+        [DllImport("user32.dll", CharSet = CharSet.Ansi)]
+        internal static extern IntPtr GetDlgItem(IntPtr p0, int p1);
+
+        [DllImport("user32.dll", CharSet = CharSet.Ansi)]
+        internal static extern int SetWindowLong(IntPtr p0, int p1, int p2);
+
+
+        [DllImport("shell32.dll", CharSet = CharSet.Auto)]
+        internal static extern uint SHGetSpecialFolderLocation(IntPtr p0, int p1, out IntPtr p2);
+
+        [DllImport("shell32.dll")]
+        internal static extern int SHGetMalloc(out IntPtr p0);
+
+        [DllImport("shell32.dll")]
+        internal static extern int SHBindToParent(IntPtr p0, [MarshalAs(UnmanagedType.LPStruct)] Guid p1, out IntPtr p2, ref IntPtr p3);
+
+        [DllImport("shlwapi.dll")]
+        internal static extern int StrRetToBSTR(ref StrRet p0, IntPtr p1, [MarshalAs(UnmanagedType.BStr)] out string p2);
+
+        [DllImport("shell32.dll", CharSet = CharSet.Unicode)]
+        internal static extern int SHGetPathFromIDList(IntPtr p0, StringBuilder p1);
+
+        [DllImport("shell32.dll")]
+        internal static extern IntPtr SHBrowseForFolder(ref BrowseInfo p0);
+
+        [StructLayout(LayoutKind.Sequential)]
+        internal struct ShellHandleInfo
+        {
+            public IntPtr Handle;
+            public int Code;
+            public int State;
+        }
+
+        internal struct StrRet
+        {
+            public uint Type;
+            public IntPtr OleString;
+            public IntPtr Reserved;
+            public uint Offset;
+            public IntPtr Data;
+        }
+
+        internal struct BrowseInfo
+        {
+            public IntPtr OwnerWindow;
+            public IntPtr RootItem;
+            [MarshalAs(UnmanagedType.LPStr)]
+            public string DisplayName;
+            [MarshalAs(UnmanagedType.LPStr)]
+            public string Title;
+            public System.UInt32 Flags;
+            [MarshalAs(UnmanagedType.FunctionPtr)]
+            public BrowseCallbackProc Callback;
+            public int CallbackData;
+            public int Image;
+        }
+
+        [ComImport, Guid("000214E6-0000-0000-C000-000000000046"),
+         InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+        internal interface IShellFolder
+        {
+            [MethodImpl(MethodImplOptions.PreserveSig)]
+            int ParseDisplayName(IntPtr p0, IntPtr p1, [MarshalAs(UnmanagedType.LPWStr)] string p2, ref uint p3, out IntPtr p4, ref uint p5);
+
+            [MethodImpl(MethodImplOptions.PreserveSig)]
+            int EnumObjects(IntPtr p0, int p1, out IntPtr p2);
+
+            [MethodImpl(MethodImplOptions.PreserveSig)]
+            int BindToObject(IntPtr p0, IntPtr p1, System.Guid p2, out IntPtr p3);
+
+            [MethodImpl(MethodImplOptions.PreserveSig)]
+            int BindToStorage(IntPtr p0, IntPtr p1, System.Guid p2, out IntPtr p3);
+
+            [MethodImpl(MethodImplOptions.PreserveSig)]
+            int CompareIDs(int p0, IntPtr p1, IntPtr p2);
+
+            [MethodImpl(MethodImplOptions.PreserveSig)]
+            int CreateViewObject(IntPtr p0, System.Guid p1, out IntPtr p2);
+
+            [MethodImpl(MethodImplOptions.PreserveSig)]
+            int GetAttributesOf(uint p0, [MarshalAs(UnmanagedType.LPArray, SizeParamIndex=0)] IntPtr[] p1, ref uint p2);
+
+            [MethodImpl(MethodImplOptions.PreserveSig)]
+            int GetUIObjectOf(IntPtr p0, uint p1, [MarshalAs(UnmanagedType.LPArray)] IntPtr[] p2, ref System.Guid p3, IntPtr p4, out IntPtr p5);
+
+            [MethodImpl(MethodImplOptions.PreserveSig)]
+            int GetDisplayNameOf(IntPtr p0, uint p1, out StrRet p2);
+
+            [MethodImpl(MethodImplOptions.PreserveSig)]
+            int SetNameOf(IntPtr p0, IntPtr p1, [MarshalAs(UnmanagedType.LPWStr)] string p2, uint p3, out IntPtr p4);
+        }
+
+        [ComImport, InterfaceType(ComInterfaceType.InterfaceIsIUnknown),
+         Guid("00000002-0000-0000-C000-000000000046")]
+        internal interface IMalloc
+        {
+            [MethodImpl(MethodImplOptions.PreserveSig)]
+            IntPtr Alloc(uint p0);
+
+            [MethodImpl(MethodImplOptions.PreserveSig)]
+            void Free(IntPtr p0);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static short LowWord(int value)
+        {
+            value &= 0xffff;
+            return (short) value;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static System.Type GetShellFolderType()
+        {
+            System.Type type = typeof (IShellFolder);
+            return type;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static IShellFolder GetShellFolder(IntPtr unknown)
+        {
+            var folderType = GetShellFolderType();
+            object instance = Marshal.GetTypedObjectForIUnknown(unknown, folderType);
+            var folder = (IShellFolder) instance;
+            return folder;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static System.Type GetMallocType()
+        {
+            System.Type type = typeof (IMalloc);
+            return type;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        [SuppressMessage("Microsoft.Usage", "CA1806:DoNotIgnoreMethodResults", MessageId = "Fenladex.Common.FileUtils.SafeNativeMethods.SHGetMalloc(System.IntPtr@)")]
+        internal static IMalloc GetMalloc()
+        {
+            IntPtr mallocPointer;
+            SHGetMalloc( out mallocPointer );
+            object instance = Marshal.GetTypedObjectForIUnknown( mallocPointer, GetMallocType() );
+            var malloc = (IMalloc) instance;
+            return malloc;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        [SuppressMessage("Microsoft.Usage", "CA1806:DoNotIgnoreMethodResults", MessageId="Fenladex.Common.FileUtils.SafeNativeMethods.StrRetToBSTR(Fenladex.Common.FileUtils.SafeNativeMethods+STRRET@,System.IntPtr,System.String@)")]
+        internal static bool TryGetDisplayName(IntPtr itemIdList, out string displayName)
+        {
+            bool found = false;
+            displayName = null;
+            IntPtr pathIdList = IntPtr.Zero;
+            var pathBuffer = new StringBuilder( 32768 );
+            pathBuffer.Length = 32768;
+            if(SHGetPathFromIDList(pathIdList, pathBuffer) > 0)
+            {
+                displayName = pathBuffer.ToString();
+                found = true;
+            }
+            else
+            {
+                IntPtr childIdList = IntPtr.Zero;
+                IntPtr parentFolderPointer = IntPtr.Zero;
+                int result = SHBindToParent(itemIdList, ShellFolderIid, out parentFolderPointer, ref childIdList);
+                if(LowWord(result) == 0)
+                {
+                    var parentFolder = GetShellFolder(parentFolderPointer);
+                    if(parentFolder != null)
+                    {
+                        StrRet strRet;
+                        strRet = new StrRet();
+                        result = parentFolder.GetDisplayNameOf(childIdList, 32768, out strRet);
+                        if(LowWord(result) == 0)
+                        {
+                            StrRetToBSTR(ref strRet, childIdList, out displayName);
+                            found = true;
+                        }
+                        Marshal.ReleaseComObject(parentFolder);
+                    }
+                }
+                if(childIdList != IntPtr.Zero)
+                {
+                    IMalloc malloc;
+                    malloc = GetMalloc();
+                    Marshal.ReleaseComObject(malloc);
+                }
+                if(parentFolderPointer != IntPtr.Zero)
+                {
+                    Marshal.Release(parentFolderPointer);
+                }
+            }
+            return found;
+        }
+    }
+}
