@@ -129,6 +129,10 @@ namespace RemoteFileTransfer
                 HttpWebRequest req = (HttpWebRequest)WebRequest.Create(url);
 
                 req.UseDefaultCredentials = true;
+                req.ContentType = Constants.TextEncoding;
+                req.Accept = Constants.AcceptEncoding;
+                req.UserAgent = Constants.PCTraceUserAgent;
+                req.Headers.Add(Constants.ClientVersionHeader, Constants.ClientVersion);
 
                 if (verb == TransferDirection.WriteTextFile)
                 {
@@ -147,11 +151,6 @@ namespace RemoteFileTransfer
                     req.Method = Constants.GET;
                 }
 
-                req.ContentType = Constants.TextEncoding;
-                req.Accept = Constants.AcceptEncoding;
-                req.UserAgent = Constants.PCTraceUserAgent;
-                req.Headers.Add(Constants.ClientVersionHeader, Constants.ClientVersion);
-                
                 response = (HttpWebResponse)req.GetResponse();
 
                 if (response.StatusCode != HttpStatusCode.OK &&

@@ -19,6 +19,12 @@ namespace Fenladex.Common.FileUtils
     /// </summary>
     public sealed class FileUtility
     {
+        internal const string BackSlash = @"\";
+        internal const string ForwardSlash = "/";
+        internal const string QuestionMark = "?";
+        // The one-character marker ending a "?..." suffix on WebDAV file names (its original value is not known).
+        internal const string WifiVersion = "~";
+
         private FileUtility()
         {
             // No operation
@@ -116,7 +122,7 @@ namespace Fenladex.Common.FileUtils
             {
                 FileTransferClient webDav = new FileTransferClient();
 
-                webDav.InvokeWebDavVerb(FileTransferClient.TransferDirection.Upload, path, ref text);
+                webDav.InvokeWebDavVerb(FileTransferClient.TransferDirection.WriteTextFile, path, ref text);
             }
             else
             {
@@ -141,7 +147,7 @@ namespace Fenladex.Common.FileUtils
             {
                 FileTransferClient webDav = new FileTransferClient();
 
-                webDav.InvokeWebDavVerb(FileTransferClient.TransferDirection.Download, path, ref result);
+                webDav.InvokeWebDavVerb(FileTransferClient.TransferDirection.ReadTextFile, path, ref result);
             }
             else
             {
@@ -180,7 +186,7 @@ namespace Fenladex.Common.FileUtils
 
             if (sourceIsHttp)
             {
-                sourcePath = sourcePath.Replace(@"/", "\\");
+                sourcePath = sourcePath.Replace(@"\", "/");
             }
             else
             {
@@ -195,7 +201,7 @@ namespace Fenladex.Common.FileUtils
             }
             else
             {
-                destinationPath = destinationPath.Replace(@"/", "\\");
+                destinationPath = destinationPath.Replace(@"/", GetPathSeparator(destinationPath));
             }
 
 
@@ -218,11 +224,11 @@ namespace Fenladex.Common.FileUtils
                 if (destinationIsHttp)
                 {
                     deleteTempFile = true;
-                    sourceFileName = Path.GetTempPath() + Guid.NewGuid().ToString() + @"\";
+                    sourceFileName = Path.GetTempPath() + Guid.NewGuid().ToString() + GetPathSeparator(Path.GetTempPath());
                     tempFileName = sourceFileName;
                     Directory.CreateDirectory(tempFileName);
 
-                    int pos = sourcePath.LastIndexOf(@"\", StringComparison.OrdinalIgnoreCase);
+                    int pos = sourcePath.LastIndexOf(@"/", StringComparison.OrdinalIgnoreCase);
                     sourceFileName += sourcePath.Substring(pos + 1);
                 }
 
@@ -250,10 +256,10 @@ namespace Fenladex.Common.FileUtils
                     {
                         string tempSanFileName = destinationDirName + @"\" + sanFileName;
 
-                        int pos = sourcePath.LastIndexOf(@"\", StringComparison.OrdinalIgnoreCase);
+                        int pos = sourcePath.LastIndexOf(@"/", StringComparison.OrdinalIgnoreCase);
                         string sourceSanFileName = tempDestinationDirName + @"\" + sourcePath.Substring(pos + 1);
 
-                        if (!webDav.TransferFileAsync(FileTransferClient.TransferDirection.Download, sourceSanFileName, sourcePath, showProgress))
+                        if (!webDav.TransferFileAsync(FileTransferClient.TransferDirection.ReadTextFile, sourceSanFileName, sourcePath, showProgress))
                         {
                             canceled = true;
                         }
@@ -265,7 +271,7 @@ namespace Fenladex.Common.FileUtils
                     }
                     else
                     {
-                        if (!webDav.TransferFileAsync(FileTransferClient.TransferDirection.Download, destinationDirName, sourcePath, showProgress))
+                        if (!webDav.TransferFileAsync(FileTransferClient.TransferDirection.ReadTextFile, destinationDirName, sourcePath, showProgress))
                         {
                             canceled = true;
                         }
@@ -288,7 +294,7 @@ namespace Fenladex.Common.FileUtils
                 {
                     FileTransferClient webDav = new FileTransferClient();
 
-                    if (!webDav.TransferFileAsync(FileTransferClient.TransferDirection.Upload, sourceFileName, destinationPath, showProgress))
+                    if (!webDav.TransferFileAsync(FileTransferClient.TransferDirection.WriteTextFile, sourceFileName, destinationPath, showProgress))
                     {
                         canceled = true;
                     }
@@ -833,7 +839,7 @@ namespace Fenladex.Common.FileUtils
                     XmlNodeList nodeList = xmlDocument.GetElementsByTagName("D:response");
 
                     if ((nodeList.Count > 0)
-                     && (nodeList.Item(0).InnerText.Contains("resourcetype")))
+                     && (nodeList.Item(0).InnerXml.Contains("resourcetype")))
                     {
                         result = true;
                     }
@@ -1119,9 +1125,7 @@ namespace Fenladex.Common.FileUtils
 
                             string currentFilePath = GetValueFromXmlDocument(tempXmlDocument, "href");
 
-                            bool isCollection = GetValueFromXmlDocument(tempXmlDocument, "resourcetype")
-                                                    .Equals(@"<collection xmlns=""DAV:""  />",
-                                                            StringComparison.OrdinalIgnoreCase);
+                            bool isCollection = GetNodesFromXmlDocument(tempXmlDocument, "collection").Count > 0;
 
                             if (!foldersOnly && isCollection)
                             {
@@ -1199,7 +1203,7 @@ namespace Fenladex.Common.FileUtils
 
             try
             {
-                XmlNodeList nodeList = xmlDocument.GetElementsByTagName(path);
+                XmlNodeList nodeList = xmlDocument.GetElementsByTagName(path.Substring(path.IndexOf(':') + 1), "*");
 
                 if (nodeList.Count > 0)
                 {
@@ -1232,7 +1236,7 @@ namespace Fenladex.Common.FileUtils
 
             try
             {
-                nodeList = xmlDocument.GetElementsByTagName(path);
+                nodeList = xmlDocument.GetElementsByTagName(path.Substring(path.IndexOf(':') + 1), "*");
             }
             catch (XmlException)
             {

@@ -1,0 +1,29 @@
+namespace RemoteFileTransfer
+{
+    /// <summary>
+    /// Verbs and headers used by FileTransferClient.
+    /// </summary>
+    internal static class Constants
+    {
+        internal const string PUT = "PUT";
+        internal const string GET = "GET";
+        internal const string MethodWriteTextFile = PUT;
+        internal const string TextEncoding = "text/plain; charset=utf-8";
+        internal const string AcceptEncoding = "text/plain, */*";
+        internal const string PCTraceUserAgent = "PCTrace WebDAV Client";
+        internal const string ClientVersionHeader = "X-Client-Version";
+        internal const string ClientVersion = "1.0";
+    }
+
+    internal partial class FileTransferClient
+    {
+        /// <summary>
+        /// The direction of a transfer: WriteTextFile sends (PUT/upload), ReadTextFile fetches (GET/download).
+        /// </summary>
+        public enum TransferDirection
+        {
+            WriteTextFile,
+            ReadTextFile
+        }
+    }
+}

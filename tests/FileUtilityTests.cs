@@ -1,0 +1,113 @@
+using System;
+using System.IO;
+using Fenladex.Common.FileUtils;
+using Xunit;
+
+public class FileUtilityTests : IDisposable
+{
+    private readonly string folder = Path.Combine(Path.GetTempPath(), "fileutility-" + Guid.NewGuid().ToString("N"));
+
+    public FileUtilityTests()
+    {
+        Directory.CreateDirectory(folder);
+    }
+
+    public void Dispose()
+    {
+        Directory.Delete(folder, true);
+    }
+
+    [Fact]
+    public void LocalPathsCreateWriteCopyFindAndDelete()
+    {
+        string sub = folder + "/in/deep";
+        Assert.True(FileUtility.CreateFolder(sub));
+        Assert.True(FileUtility.FolderExists(sub));
+        FileUtility.WriteTextFile(sub + "/a.txt", "alpha");
+        Assert.True(FileUtility.FileExists(sub + "/a.txt"));
+
+        bool canceled = true;
+        FileUtility.CopyFile(sub + "/a.txt", folder + "/b.txt", true, false, ref canceled);
+        Assert.False(canceled);
+        Assert.Equal("alpha", FileUtility.ReadTextFile(folder + "/b.txt"));
+
+        FileInformation info = FileUtility.GetFileProperties(folder + "/b.txt");
+        Assert.Equal("b.txt", info.Name);
+        Assert.Equal(File.GetLastWriteTime(folder + "/b.txt"), info.LastWriteTime);
+        Assert.Null(FileUtility.GetFileProperties(folder + "/none.txt"));
+
+        Assert.Equal(new[] { Path.Combine(folder, "b.txt") }, FileUtility.FindFiles(folder, "*.txt", false));
+        Assert.Equal(2, FileUtility.FindFiles(folder, "*.txt", true).Length);
+
+        Assert.True(FileUtility.DeleteFile(sub + "/a.txt"));
+        Assert.True(FileUtility.DeleteFolder(sub));
+        Assert.False(FileUtility.FolderExists(sub));
+    }
+
+    [Fact]
+    public void WebDavUrlsCreateWriteCopyFindMoveAndDelete()
+    {
+        using (WebDavServer.Server server = new WebDavServer.Server(folder, 0))
+        {
+            string url = server.Url;
+            Assert.True(FileUtility.CreateFolder(url + "in/deep"));
+            Assert.True(Directory.Exists(folder + "/in/deep"));
+            Assert.True(FileUtility.FolderExists(url + "in"));
+            Assert.False(FileUtility.FolderExists(url + "out"));
+
+            FileUtility.WriteTextFile(url + "in/a.txt", "alpha");
+            Assert.Equal("alpha", File.ReadAllText(folder + "/in/a.txt"));
+            Assert.Equal("alpha", FileUtility.ReadTextFile(url + "in/a.txt"));
+
+            File.WriteAllText(folder + "/book.xlsx", "workbook");
+            Assert.True(FileUtility.FileExists(url + "book.xlsx"));
+            Assert.False(FileUtility.FileExists(url + "none.xlsx"));
+            FileInformation info = FileUtility.GetFileProperties(url + "book.xlsx");
+            Assert.Equal("book.xlsx", info.Name);
+            Assert.Equal(File.GetLastWriteTime(folder + "/book.xlsx"), info.LastWriteTime, TimeSpan.FromSeconds(1));
+
+            bool canceled = true;
+            FileUtility.CopyFile(url + "book.xlsx", folder + "/copy.xlsx", true, false, ref canceled);
+            Assert.False(canceled);
+            Assert.Equal("workbook", File.ReadAllText(folder + "/copy.xlsx"));
+            FileUtility.CopyFile(folder + "/copy.xlsx", url + "in/deep/up.xlsx", true, false, ref canceled);
+            Assert.Equal("workbook", File.ReadAllText(folder + "/in/deep/up.xlsx"));
+
+            Assert.Equal(new[] { url + "in/a.txt" }, FileUtility.FindFiles(url + "in", "*.txt", false));
+            Assert.Equal(new[] { url + "in/deep" }, FileUtility.FindFolders(url + "in", "*", false));
+
+            Assert.True(FileUtility.Move(url + "in/a.txt", url + "b.txt"));
+            Assert.True(File.Exists(folder + "/b.txt"));
+            Assert.True(FileUtility.DeleteFile(url + "b.txt"));
+            Assert.False(File.Exists(folder + "/b.txt"));
+            Assert.True(FileUtility.DeleteFile(url + "in/deep/up.xlsx"));
+            Assert.True(FileUtility.DeleteFolder(url + "in/deep"));
+            Assert.False(Directory.Exists(folder + "/in/deep"));
+        }
+    }
+
+    [Fact]
+    public void InvokeFTMethodWritesTheFileAHostAsksFor()
+    {
+        using (WebDavServer.Server server = new WebDavServer.Server(folder, 0))
+        {
+            string result = new FileUtilControl().InvokeFTMethod(
+                "<RequestParameters><RequestType>WriteFile</RequestType><FilePath>" + server.Url + "host.txt</FilePath>"
+                + "<FileText>from the host</FileText></RequestParameters>");
+            Assert.Equal("", result);
+            Assert.Equal("from the host", File.ReadAllText(folder + "/host.txt"));
+        }
+    }
+
+    [Fact]
+    public void InvokeFTMethodRefusesARequestWithoutFunctionOrFile()
+    {
+        IFileUtilControl control = new FileUtilControl();
+        Exception noFunction = Assert.Throws<NotSupportedException>(() => control.InvokeFTMethod("<RequestParameters><FilePath>x</FilePath></RequestParameters>"));
+        Assert.Contains("RequestType", noFunction.Message);
+        Exception unknown = Assert.Throws<NotSupportedException>(() => control.InvokeFTMethod("<RequestParameters><RequestType>Print</RequestType></RequestParameters>"));
+        Assert.Contains("Print", unknown.Message);
+        Assert.Throws<NotSupportedException>(() => control.InvokeFTMethod("<RequestParameters><RequestType>WriteFile</RequestType><FileText>t</FileText></RequestParameters>"));
+        Assert.False(File.Exists(Path.Combine(folder, "x")));
+    }
+}
