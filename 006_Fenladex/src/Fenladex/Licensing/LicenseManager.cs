@@ -118,7 +118,7 @@ namespace Fenladex.Licensing
             {
                 GlobalDefinitions.WriteUserSettings( //set trial settings
                     "0000",
-                    "0000",
+                    "TRIAL",
                     System.DateTime.Now.AddDays(trialDays),
                     "TRIAL",
                     _productName,
@@ -266,6 +266,9 @@ namespace Fenladex.Licensing
         {
             if (_initialized == false)
                 throw new InvalidOperationException("You need to initialize License Manager before2 you can call methods on it");
+            if (Environment.OSVersion.Platform == PlatformID.Unix) //Mono's shell execute does not open urls
+                Process.Start("xdg-open", "\"" + _buyLicenseUrl + "\"");
+            else
             Process.Start(_buyLicenseUrl);
         }
         /// <summary>
@@ -390,7 +393,7 @@ namespace Fenladex.Licensing
                 // if required.
                 if (_serviceLicenseManager != null)
                 {
-                    if (_serviceLicenseManager.State != CommunicationState.Closed)
+                    if (_serviceLicenseManager.State == CommunicationState.Opened)
                     {
                         _serviceLicenseManager.Close();
                     }
