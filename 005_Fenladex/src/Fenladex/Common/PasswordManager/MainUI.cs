@@ -61,6 +61,7 @@ namespace Fenladex.Common.PasswordManager
             this.focusedListView = this.lstLocalPasswords;
 
             this.txtGlobalPath.Text = Properties.Settings.Default.GlobalPasswordPath;
+            this.isPathChanged = false;
 
             MainUI.RefreshListViews(this.lstLocalPasswords, true);
             MainUI.RefreshListViews(this.lstGlobalPasswords, false);
@@ -290,6 +291,7 @@ namespace Fenladex.Common.PasswordManager
                 Properties.Settings.Default.GlobalPasswordPath = this.txtGlobalPath.Text;
 
                 MainUI.RefreshListViews(this.lstGlobalPasswords, false);
+                this.isPathChanged = false;
             }
         }
 
@@ -367,7 +369,7 @@ namespace Fenladex.Common.PasswordManager
                     return false;
                 }
 
-                Uri endpointAddress = new Uri(baseAddress + "/PasswordService.svc/mex");
+                Uri endpointAddress = new Uri(baseAddress.ToString().TrimEnd('/') + "/PasswordService.svc/mex");
 
                 bool isSecure = baseAddress.ToString().ToLower(CultureInfo.CurrentCulture).StartsWith("https", StringComparison.CurrentCultureIgnoreCase);
                 BasicHttpBinding basicHttpBinding = new BasicHttpBinding(isSecure ? BasicHttpSecurityMode.Transport : BasicHttpSecurityMode.TransportCredentialOnly);

@@ -57,7 +57,7 @@ namespace Fenladex.Common.PasswordManager
                 ServerSetting newSettings = ServerConfiguration;
                 if (newSettings.Enabled && newSettings.Server != null)
                 {
-                    Uri address = new Uri(newSettings.Server + "/Mex");
+                    Uri address = new Uri(newSettings.Server.TrimEnd('/') + "/PasswordService.svc/mex");
                     bool isSsl = newSettings.Server.ToString().ToLower(CultureInfo.CurrentCulture)
                         .StartsWith("https", StringComparison.CurrentCultureIgnoreCase);
                     BasicHttpBinding binding = new BasicHttpBinding(isSsl ? BasicHttpSecurityMode.Transport : BasicHttpSecurityMode.TransportCredentialOnly);
@@ -291,7 +291,7 @@ namespace Fenladex.Common.PasswordManager
             bool isOnline = false;
             try
             {
-                Uri address = new Uri(server + "/Mex");
+                Uri address = new Uri(server.TrimEnd('/') + "/PasswordService.svc");
                 bool isSsl = server.ToString().ToLower(CultureInfo.CurrentCulture).
                     StartsWith("https", StringComparison.CurrentCultureIgnoreCase);
                 BasicHttpBinding binding = new BasicHttpBinding(isSsl ? BasicHttpSecurityMode.Transport : BasicHttpSecurityMode.TransportCredentialOnly);
