@@ -38,7 +38,15 @@ namespace Fenladex.Common.AuditItems {
         KeyItemAlways,
         KeyItemNoChange,
         KeyItemThreshold,
-        ExcelCellFormatCode
+        ExcelCellFormatCode,
+        GeneralConstants,
+        GeneralDataformat,
+        GeneralFormula,
+        GeneralMetadata,
+        GeneralName,
+        GeneralRelatedContent,
+        GeneralStyle,
+        GeneralValue
     };
 
     /// <summary>

@@ -16,4 +16,14 @@ static class ApplicationOptionsFactory
     {
         return new ReadOnlyCollection<string>(items);
     }
+
+    ///<summary>
+    /// Converts from the Collection&lt;string&gt; to an array.
+    ///</summary>
+    ///<param name="items">The original items.</param>
+    ///<returns>The new items.</returns>
+    public static string[] ConvertToArray(Collection<string> items)
+    {
+        return items.ToArray();
+    }
 }

@@ -169,10 +169,10 @@ namespace WorkbookWriters
 							}
 							break;
 						}
-					case ".XLTX":
+					case ".XLSX":
 						format = Microsoft.Office.Interop.Excel.XlFileFormat.xlOpenXMLWorkbook;
 						break;
-					case ".XLSX":
+					case ".XLTX":
 						format = Microsoft.Office.Interop.Excel.XlFileFormat.xlOpenXMLWorkbookMacroEnabled;
 						break;
 				}

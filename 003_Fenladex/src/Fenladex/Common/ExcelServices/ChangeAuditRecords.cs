@@ -708,7 +708,7 @@ namespace Fenladex.Common.ExcelServices
             get
             {
                 // Dates are stored as serial numbers and are converted back to a date and time here.
-                if ( _oldValue.Length > 0 && OldValueDataType.Equals( @"n", StringComparison.OrdinalIgnoreCase ) )
+                if ( _oldValue.Length > 0 && OldValueDataType.Equals( @"DateTime", StringComparison.OrdinalIgnoreCase ) )
                 {
                     var dt = ByteStreamHelpers.ToExcelDate( _oldValue, _date1904 );
 
@@ -739,7 +739,7 @@ namespace Fenladex.Common.ExcelServices
             get
             {
                 // Dates are stored as serial numbers and are converted back to a date and time here.
-                if ( _newValue.Length > 0 && NewValueDataType.Equals( @"n", StringComparison.OrdinalIgnoreCase ) )
+                if ( _newValue.Length > 0 && NewValueDataType.Equals( @"DateTime", StringComparison.OrdinalIgnoreCase ) )
                 {
                     var dt = ByteStreamHelpers.ToExcelDate( _newValue, _date1904 );
 

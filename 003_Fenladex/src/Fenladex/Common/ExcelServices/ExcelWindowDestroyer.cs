@@ -8,6 +8,7 @@ namespace Fenladex.Common.ExcelServices
     using System.Text;
     using System.Threading;
     using Microsoft.Office.Interop.Excel;
+    using Fenladex.Common.ExcelServices.Properties;
 
     /// <summary>
     /// Destroys unwanted windows that open in the taskbar

@@ -53,7 +53,7 @@ namespace Fenladex.Common.ExcelServices
                sn = "NOSN";
             }
 
-            filtered.Add(sn + " name:" + name + " relid:" + relId);
+            filtered.Add(sn + " " + name + " " + relId);
          }
 
          var used = new List<int>();
@@ -228,7 +228,7 @@ namespace Fenladex.Common.ExcelServices
 
                      this.ComputeSheetAlignment(e, original, modified);
 
-                     this.ProbeAvailableMemory();
+                     ProbeAvailableMemory();
                   }
                }
             }
@@ -432,7 +432,7 @@ namespace Fenladex.Common.ExcelServices
 
                probes++;
 
-               var score = this.ComputeSequenceSimilarity(origHeader, candidate);
+               var score = ComputeSequenceSimilarity(origHeader, candidate);
 
                if (score > bestScore)
                {
@@ -470,7 +470,7 @@ namespace Fenladex.Common.ExcelServices
 
                   probes++;
 
-                  var score = this.ComputeSequenceSimilarity(origHeader, modiHeader);
+                  var score = ComputeSequenceSimilarity(origHeader, modiHeader);
 
                   if (score > bestScore)
                   {
@@ -765,7 +765,7 @@ namespace Fenladex.Common.ExcelServices
 
          if (limit == 0)
          {
-            return this.CreatePartialIdentityMap(worksheetWidth, worksheetWidthModified);
+            return CreatePartialIdentityMap(worksheetWidth, worksheetWidthModified);
          }
 
          var startTime = DateTime.Now;
@@ -781,9 +781,9 @@ namespace Fenladex.Common.ExcelServices
                break;
             }
 
-            var originalRows = this.ComputeRowHashes(this.OriginalWorkbookObject, orig.SheetName, 0, worksheetWidth, prevIdx, offset);
+            var originalRows = ComputeRowHashes(this.OriginalWorkbookObject, orig.SheetName, 0, worksheetWidth, prevIdx, offset);
 
-            var modifiedRows = this.ComputeRowHashes(this.ModifiedWorkbookObject, modi.SheetName, 0, worksheetWidthModified, nextIdx, offset);
+            var modifiedRows = ComputeRowHashes(this.ModifiedWorkbookObject, modi.SheetName, 0, worksheetWidthModified, nextIdx, offset);
 
             var currMatches = originalRows.Intersect(modifiedRows).Count();
 
@@ -845,7 +845,7 @@ namespace Fenladex.Common.ExcelServices
             return allModified;
          }
 
-         return this.CreatePartialIdentityMap(worksheetWidth, worksheetWidthModified);
+         return CreatePartialIdentityMap(worksheetWidth, worksheetWidthModified);
       }
    }
 }

@@ -493,11 +493,11 @@ namespace Fenladex.Common.ExcelServices
             {
                 indices.Add(rowIndex);
             }
-            if (!pyrcrsHGy3.ContainsKey(sheetName))
+            if (!deletedColumnIndexes.ContainsKey(sheetName))
             {
-                pyrcrsHGy3.Add(sheetName, new List<int>());
+                deletedColumnIndexes.Add(sheetName, new List<int>());
             }
-            pyrcrsHGy3[sheetName].AddRange(indices);
+            deletedColumnIndexes[sheetName].AddRange(indices);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -523,7 +523,7 @@ namespace Fenladex.Common.ExcelServices
                             ProbeAvailableMemory();
                         }
                     }
-                    if (HasCommon(modifiedSheet.SheetName))
+                    if (ContainsKeyItems(modifiedSheet.SheetName))
                     {
                         EvaluateKeyItems(changes, originalSheet, modifiedSheet);
                         ProbeAvailableMemory();
@@ -545,10 +545,10 @@ namespace Fenladex.Common.ExcelServices
             var startRow = 0;
             var startCol = 0;
 
-            ModifiedWorkbookObject.GetSheetSize(modifiedSheet.SheetName, out modifiedSheedLastRow, out modifiedSheedLastCol, out startRow, out startCol);
-            OriginalWorkbookObject.GetSheetSize(originalSheet.SheetName, out deletedSheedLastRow, out deletedSheedLastCol, out startRow, out startCol);
+            ModifiedWorkbookObject.GetSheetSize(modifiedSheet.SheetName, ref modifiedSheedLastRow, ref modifiedSheedLastCol, ref startRow, ref startCol);
+            OriginalWorkbookObject.GetSheetSize(originalSheet.SheetName, ref deletedSheedLastRow, ref deletedSheedLastCol, ref startRow, ref startCol);
 
-            var sheetRanges = GetAuditRegionScans(AuditItemType.ExcelContentText, modifiedSheet, modifiedSheedLastRow, modifiedSheedLastCol);
+            var sheetRanges = GetAuditRegionScans(AuditItemType.GeneralFormula, modifiedSheet, modifiedSheedLastRow, modifiedSheedLastCol);
             var rangeNames = BuildPivotRegions(modifiedSheet);
             foreach (var temp in sheetRanges)
             {
@@ -559,7 +559,7 @@ namespace Fenladex.Common.ExcelServices
                     var dictionaryOfHandledPoints = new Dictionary<Point, int>();
                     for (var modifiedColumn = (int)temp.Left - 1; modifiedColumn < (int)temp.Right - 1; ++modifiedColumn)
                     {
-                        if (pyrcrsHGy3.ContainsKey(modifiedSheet.SheetName) && pyrcrsHGy3[modifiedSheet.SheetName].Contains(modifiedColumn))
+                        if (deletedColumnIndexes.ContainsKey(modifiedSheet.SheetName) && deletedColumnIndexes[modifiedSheet.SheetName].Contains(modifiedColumn))
                         {
                             // examine entire column
                             for (var originalRow = 0; originalRow < deletedSheedLastRow; ++originalRow)
@@ -659,10 +659,10 @@ namespace Fenladex.Common.ExcelServices
             var startRow = 0;
             var startCol = 0;
 
-            ModifiedWorkbookObject.GetSheetSize(modifiedSheet.SheetName, out modifiedSheedLastRow, out modifiedSheedLastCol, out startRow, out startCol);
-            OriginalWorkbookObject.GetSheetSize(originalSheet.SheetName, out deletedSheedLastRow, out deletedSheedLastCol, out startRow, out startCol);
+            ModifiedWorkbookObject.GetSheetSize(modifiedSheet.SheetName, ref modifiedSheedLastRow, ref modifiedSheedLastCol, ref startRow, ref startCol);
+            OriginalWorkbookObject.GetSheetSize(originalSheet.SheetName, ref deletedSheedLastRow, ref deletedSheedLastCol, ref startRow, ref startCol);
 
-            var sheetRanges = GetAuditRegionScans(AuditItemType.ExcelContentFormula, modifiedSheet, modifiedSheedLastRow, modifiedSheedLastCol);
+            var sheetRanges = GetAuditRegionScans(AuditItemType.GeneralConstants, modifiedSheet, modifiedSheedLastRow, modifiedSheedLastCol);
             var rangeNames = BuildPivotRegions(modifiedSheet);
             foreach (var temp in sheetRanges)
             {
@@ -674,7 +674,7 @@ namespace Fenladex.Common.ExcelServices
                     var dictionaryOfHandledPoints = new Dictionary<Point, int>();
                     for (var modifiedColumn = (int)temp.Left - 1; modifiedColumn < (int)temp.Right - 1; ++modifiedColumn)
                     {
-                        if (pyrcrsHGy3.ContainsKey(modifiedSheet.SheetName) && pyrcrsHGy3[modifiedSheet.SheetName].Contains(modifiedColumn))
+                        if (deletedColumnIndexes.ContainsKey(modifiedSheet.SheetName) && deletedColumnIndexes[modifiedSheet.SheetName].Contains(modifiedColumn))
                         {
                             // examine entire column
                             for (var originalRow = 0; originalRow < deletedSheedLastRow; ++originalRow)
@@ -685,7 +685,7 @@ namespace Fenladex.Common.ExcelServices
                                 var point = new Point(modifiedColumn, originalRow);
                                 if (modifiedFormula.Length == 0 && modifiedValue.Length > 0 && !dictionaryOfHandledPoints.ContainsKey(point))
                                 {
-                                    var modifiedFormattedValue = OriginalWorkbookObject.GetCellValue(originalSheet.SheetName, originalRow, modifiedColumn, out modifiedDataType);
+                                    var modifiedFormattedValue = OriginalWorkbookObject.GetCellValue(originalSheet.SheetName, originalRow, modifiedColumn, ref modifiedDataType);
                                     changes.GetRecordList().Add(new ChangeEnteredCellValueChanged(modifiedSheet.SheetName, OpenXmlDetails.PointToA1Ref(point) + " : " + "Value has been deleted", modifiedValue, "", modifiedDataType.ToString(), "", modifiedFormattedValue, "", ModifiedWorkbookObject.Date1904));
                                     dictionaryOfHandledPoints.Add(point, 1);
                                 }
@@ -707,7 +707,7 @@ namespace Fenladex.Common.ExcelServices
                                 var point = new Point(originalColumn, modifiedRow);
                                 if (modifiedFormula.Length == 0 && modifiedValue.Length > 0 && !dictionaryOfHandledPoints.ContainsKey(point))
                                 {
-                                    var modifiedFormattedValue = OriginalWorkbookObject.GetCellValue(originalSheet.SheetName, modifiedRow, originalColumn, out modifiedDataType);
+                                    var modifiedFormattedValue = OriginalWorkbookObject.GetCellValue(originalSheet.SheetName, modifiedRow, originalColumn, ref modifiedDataType);
                                     changes.GetRecordList().Add(new ChangeEnteredCellValueChanged(modifiedSheet.SheetName, OpenXmlDetails.PointToA1Ref(point) + " : " + "Value has been deleted", modifiedValue, "", modifiedDataType.ToString(), "", modifiedFormattedValue, "", ModifiedWorkbookObject.Date1904));
                                     dictionaryOfHandledPoints.Add(point, 1);
                                 }
@@ -757,13 +757,13 @@ namespace Fenladex.Common.ExcelServices
                                         }
                                         if (rangeNameToUse.Length == 0)
                                         {
-                                            var modifiedFormattedValue = ModifiedWorkbookObject.GetCellValue(modifiedSheet.SheetName, modifiedRow, modifiedColumn, out modifiedDataType);
+                                            var modifiedFormattedValue = ModifiedWorkbookObject.GetCellValue(modifiedSheet.SheetName, modifiedRow, modifiedColumn, ref modifiedDataType);
                                             var originalDataType = CellDataType.None;
                                             var originalFormattedValue = "";
                                             if (originalRowIndex >= 0 && originalColIndex >= 0
                                                 && originalRowIndex < deletedSheedLastRow && originalColIndex < deletedSheedLastCol)
                                             {
-                                                originalFormattedValue = OriginalWorkbookObject.GetCellValue(originalSheet.SheetName, originalRowIndex, originalColIndex, out originalDataType);
+                                                originalFormattedValue = OriginalWorkbookObject.GetCellValue(originalSheet.SheetName, originalRowIndex, originalColIndex, ref originalDataType);
                                             }
 
                                             var point = new Point(modifiedColumn, modifiedRow);

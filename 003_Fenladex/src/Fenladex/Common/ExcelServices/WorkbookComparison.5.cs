@@ -37,7 +37,7 @@ namespace Fenladex.Common.ExcelServices
 			this.OriginalWorkbookObject.GetSheetSize(inputWorksheet.SheetName, ref origRows, ref origCols, ref mr, ref mc);
 
 			// Converts the user entered cells in the current worksheet into a list of regions.
-			RectangleF[] flattenedLocks = GetAuditRegionScans(AuditItemType.UserEntry, outputWorksheet, moddedRows, moddedCols);
+			RectangleF[] flattenedLocks = GetAuditRegionScans(AuditItemType.GeneralValue, outputWorksheet, moddedRows, moddedCols);
 
 			// Gets the pivot table regions in the modified worksheet.
 			Dictionary<string, Rectangle> lockedRegions = BuildPivotRegions(outputWorksheet);
@@ -229,13 +229,13 @@ namespace Fenladex.Common.ExcelServices
 					// Updates the value resources with the closure conditions.
 					switch (item.Condition)
 					{
-					case KeyItemCondition.AlwaysValue:
+					case KeyItemCondition.Always:
 						this.CheckKeyItemAlwaysValue(e, inputWorksheet, outputWorksheet, currRange, item.AuxData);
 						break;
-					case KeyItemCondition.NoChangeValue:
+					case KeyItemCondition.NoChange:
 						this.CheckKeyItemNoChangeValue(e, inputWorksheet, outputWorksheet, currRange, item.AuxData);
 						break;
-					case KeyItemCondition.ThresholdValue:
+					case KeyItemCondition.Threshold:
 						this.CheckKeyItemThresholdValue(e, inputWorksheet, outputWorksheet, currRange, item.Threshold, item.AuxData);
 						break;
 					}

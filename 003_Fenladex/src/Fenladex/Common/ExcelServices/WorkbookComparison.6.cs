@@ -20,9 +20,9 @@ namespace Fenladex.Common.ExcelServices
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void CompareCellValues(ChangeRecordInfo info)
         {
-            if (this.ChangesByType.ContainsKey(AuditItemType.EnteredCellValueChanged))
+            if (this.ChangesByType.ContainsKey(AuditItemType.GeneralConstants))
             {
-                foreach (ChangeDetails.RegionChange item in this.ChangesByType[AuditItemType.EnteredCellValueChanged])
+                foreach (ChangeDetails.RegionChange item in this.ChangesByType[AuditItemType.GeneralConstants])
                 {
                     if (!this.excludedSheetIds.Contains(this.GetMatchingModifiedSheet(item.OriginalSheet).GetSheetId()))
                     {
@@ -101,9 +101,9 @@ namespace Fenladex.Common.ExcelServices
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void CompareFormulaCells(ChangeRecordInfo info)
         {
-            if (this.ChangesByType.ContainsKey(AuditItemType.CalculatedCellValueChanged))
+            if (this.ChangesByType.ContainsKey(AuditItemType.GeneralValue))
             {
-                foreach (ChangeDetails.RegionChange item in this.ChangesByType[AuditItemType.CalculatedCellValueChanged])
+                foreach (ChangeDetails.RegionChange item in this.ChangesByType[AuditItemType.GeneralValue])
                 {
                     if (!this.excludedSheetIds.Contains(this.GetMatchingModifiedSheet(item.OriginalSheet).GetSheetId()))
                     {
@@ -194,7 +194,7 @@ namespace Fenladex.Common.ExcelServices
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void CompareDefinedNames(ChangeRecordInfo info)
         {
-            if (!this.HasRegionContent(AuditItemType.NameReferencesChanged))
+            if (!this.HasRegionContent(AuditItemType.GeneralName))
             {
                 return;
             }
@@ -306,7 +306,7 @@ namespace Fenladex.Common.ExcelServices
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void CompareCodeModules(ChangeRecordInfo info)
         {
-            if (this.HasRegionContent(AuditItemType.CodeModules))
+            if (this.HasRegionContent(AuditItemType.GeneralMetadata))
             {
                 var originalCodeModules = OriginalWorkbookObject.CodeModules;
                 var modifiedCodeModules = ModifiedWorkbookObject.CodeModules;
@@ -517,7 +517,7 @@ namespace Fenladex.Common.ExcelServices
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void CompareDataConnections(ChangeRecordInfo info)
         {
-            if (!this.HasRegionContent(AuditItemType.DataConnections))
+            if (!this.HasRegionContent(AuditItemType.GeneralRelatedContent))
             {
                 return;
             }
@@ -583,7 +583,7 @@ namespace Fenladex.Common.ExcelServices
         {
             foreach (AuditExceptionItem item in AuditExceptions)
             {
-                if ((item.ExceptionTypes.Count != 1) || (!item.ExceptionTypes.Contains(AuditItemType.RuleViolation)) ||
+                if ((item.ExceptionTypes.Count != 1) || (!item.ExceptionTypes.Contains(AuditItemType.ExcelRule)) ||
                     (!item.AuditChanges))
                 {
                     continue;
@@ -723,9 +723,9 @@ namespace Fenladex.Common.ExcelServices
 
             var relevantTypes = new List<AuditItemType>
                                 {
-                                    AuditItemType.FormulaChanged,
-                                    AuditItemType.EnteredCellValueChanged,
-                                    AuditItemType.CalculatedCellValueChanged
+                                    AuditItemType.GeneralFormula,
+                                    AuditItemType.GeneralConstants,
+                                    AuditItemType.GeneralValue
                                 };
 
             this.IgnoredSheets = new Dictionary<string, bool>();
@@ -753,7 +753,7 @@ namespace Fenladex.Common.ExcelServices
                 }
             }
 
-            relevantTypes = new List<AuditItemType> { AuditItemType.Charts, };
+            relevantTypes = new List<AuditItemType> { AuditItemType.GeneralStyle, };
             this.ForcedSheets = new Dictionary<string, bool>();
             foreach (Worksheet sheet in this.ModifiedWorkbookObject.Worksheets)
             {

@@ -505,10 +505,17 @@ namespace Fenladex.Common.ExcelServices
                     memoryToCheck -= 20;
                     continue;
                 }
+                catch (NotImplementedException)
+                {
+                    // Mono has no memory gate: there is nothing to probe.
+                }
                 break;
             }
 
-            memoryCheck.Dispose();
+            if (memoryCheck != null)
+            {
+                memoryCheck.Dispose();
+            }
         }
         #endregion Misc.
         #endregion Private Methods
@@ -596,6 +603,31 @@ namespace Fenladex.Common.ExcelServices
         /// </summary>
         internal ChangeRecord()
         {
+        }
+
+        /// <summary>
+        /// Converts a value stored as an Excel serial date back to a date and time when its data type is a date.
+        /// </summary>
+        /// <param name="value">The stored value.</param>
+        /// <param name="dataType">The name of the value's CellDataType.</param>
+        /// <param name="date1904">True if the workbook counts days from 1904.</param>
+        /// <returns>The date text, or the value itself when it is not a date.</returns>
+        internal static string ConvertFromADDate(string value, string dataType, bool date1904)
+        {
+            if (!string.IsNullOrEmpty(value) && string.Equals(dataType, CellDataType.DateTime.ToString(), StringComparison.OrdinalIgnoreCase))
+            {
+                DateTime dt = ByteStreamUtilities.ByteStreamHelpers.ToExcelDate(value, date1904);
+
+                // Round to the nearest second.
+                if (dt.Millisecond >= 500)
+                {
+                    dt = dt.AddSeconds(1.0);
+                }
+
+                return dt.ToString(@"MM/dd/yyyy HH:mm:ss", System.Globalization.CultureInfo.CurrentCulture);
+            }
+
+            return value;
         }
     }
 

@@ -638,7 +638,11 @@ namespace Fenladex.Common.ExcelServices
             {
                 if (address.Y >= 0)
                 {
-                    if (address.Y < this.originalRowMap[origName].Length)
+                    if (!this.originalRowMap.ContainsKey(origName) || this.originalRowMap[origName].Length == 0)
+                    {
+                        newAddress.Y = address.Y;
+                    }
+                    else if (address.Y < this.originalRowMap[origName].Length)
                     {
                         newAddress.Y =
                             this.originalRowMap[origName][address.Y];
@@ -655,7 +659,11 @@ namespace Fenladex.Common.ExcelServices
 
                 if (address.X >= 0)
                 {
-                    if (address.X < this.originalColumnMap[origName].Length)
+                    if (!this.originalColumnMap.ContainsKey(origName) || this.originalColumnMap[origName].Length == 0)
+                    {
+                        newAddress.X = address.X;
+                    }
+                    else if (address.X < this.originalColumnMap[origName].Length)
                     {
                         newAddress.X = this.originalColumnMap[origName][address.X];
                     }
@@ -703,7 +711,11 @@ namespace Fenladex.Common.ExcelServices
             {
                 if (address.Y >= 0)
                 {
-                    if (address.Y < this.rowMappings[modifiedName].Length)
+                    if (!this.rowMappings.ContainsKey(modifiedName) || this.rowMappings[modifiedName].Length == 0)
+                    {
+                        newAddress.Y = address.Y;
+                    }
+                    else if (address.Y < this.rowMappings[modifiedName].Length)
                     {
                         newAddress.Y =
                             this.rowMappings[modifiedName][address.Y];
@@ -720,7 +732,11 @@ namespace Fenladex.Common.ExcelServices
 
                 if (address.X >= 0)
                 {
-                    if (address.X < this.columnMappings[modifiedName].Length)
+                    if (!this.columnMappings.ContainsKey(modifiedName) || this.columnMappings[modifiedName].Length == 0)
+                    {
+                        newAddress.X = address.X;
+                    }
+                    else if (address.X < this.columnMappings[modifiedName].Length)
                     {
                         newAddress.X =
                             this.columnMappings[modifiedName][address.X];
@@ -752,7 +768,7 @@ namespace Fenladex.Common.ExcelServices
             this.MatchWorksheets();
             this.FindUnchangedSheets();
 
-            if (!this.HasRegionContent(AuditItemType.Sheet))
+            if (!this.HasRegionContent(AuditItemType.GeneralMetadata))
             {
                 return;
             }
@@ -936,10 +952,10 @@ namespace Fenladex.Common.ExcelServices
 
             if (this.OriginalWorkbookObject.GetSheetSize(
                 sheetName,
-                out columnCount,
-                out rowCount,
-                out cStart,
-                out rStart))
+                ref columnCount,
+                ref rowCount,
+                ref cStart,
+                ref rStart))
             {
                 for (int cIndex = 0; cIndex < rowCount; cIndex++)
                 {
@@ -954,7 +970,7 @@ namespace Fenladex.Common.ExcelServices
                         if ((formula.Length > 0) || (value.Length > 0))
                         {
                             string newValue =
-                                this.OriginalWorkbookObject.GetCellValue(sheetName, rIndex, cIndex, out cType);
+                                this.OriginalWorkbookObject.GetCellValue(sheetName, rIndex, cIndex, ref cType);
 
                             if (formula.Length > 0)
                             {
@@ -1017,10 +1033,10 @@ namespace Fenladex.Common.ExcelServices
 
             if (this.ModifiedWorkbookObject.GetSheetSize(
                 sheetName,
-                out columnCount,
-                out rowCount,
-                out cStart,
-                out rStart))
+                ref columnCount,
+                ref rowCount,
+                ref cStart,
+                ref rStart))
             {
                 for (int cIndex = 0; cIndex < rowCount; cIndex++)
                 {
@@ -1035,7 +1051,7 @@ namespace Fenladex.Common.ExcelServices
                         if ((formula.Length > 0) || (value.Length > 0))
                         {
                             string newValue =
-                                this.ModifiedWorkbookObject.GetCellValue(sheetName, rIndex, cIndex, out cType);
+                                this.ModifiedWorkbookObject.GetCellValue(sheetName, rIndex, cIndex, ref cType);
 
                             if (formula.Length > 0)
                             {

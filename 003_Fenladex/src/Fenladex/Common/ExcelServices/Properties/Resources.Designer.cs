@@ -265,5 +265,79 @@ namespace Fenladex.Common.ExcelServices.Properties {
             return ResourceManager.GetString(ResourceStrings.StringTable.gp(49488), resourceCulture);
         }
     }
+    internal static string CALCULATEDVALUEADDED
+    {
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        get
+        {
+            return ResourceManager.GetString("CALCULATEDVALUEADDED", resourceCulture);
+        }
+    }
+
+    internal static string DATATYPEDELETED
+    {
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        get
+        {
+            return ResourceManager.GetString("DATATYPEDELETED", resourceCulture);
+        }
+    }
+
+    internal static string ENTEREDVALUEADDED
+    {
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        get
+        {
+            return ResourceManager.GetString("ENTEREDVALUEADDED", resourceCulture);
+        }
+    }
+
+    internal static string ENTEREDVALUEREMOVED
+    {
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        get
+        {
+            return ResourceManager.GetString("ENTEREDVALUEREMOVED", resourceCulture);
+        }
+    }
+
+    internal static string STRING_CALCULATEDVALUEREMOVED
+    {
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        get
+        {
+            return ResourceManager.GetString("STRING_CALCULATEDVALUEREMOVED", resourceCulture);
+        }
+    }
+
+    internal static string STRING_DELETED
+    {
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        get
+        {
+            return ResourceManager.GetString("STRING_DELETED", resourceCulture);
+        }
+    }
+
+    internal static string WorkbookObject
+    {
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        get
+        {
+            return ResourceManager.GetString("WorkbookObject", resourceCulture);
+        }
+    }
+
+    /// <summary>
+    /// Names used by ExcelWindowDestroyer for its list of Excel windows to close.
+    /// </summary>
+    internal static class Strings
+    {
+        internal const string IgnoreListDataFile = "ExcelWindowIgnoreList.txt";
+
+        internal const string EntryStart = "#";
+
+        internal const string ExitEntryStart = "#";
+    }
 }
 }

@@ -1,0 +1,26 @@
+namespace FormulaTokenKind
+{
+    /// <summary>
+    /// The kind of a formula token found by CellReferenceParser.Tokenize.
+    /// </summary>
+    internal enum PageLocator
+    {
+        Text,
+        SheetReference,
+        SheetReferenceWithSpace,
+        Error,
+        FunctionStart,
+        FunctionEnd,
+        GroupStart,
+        GroupEnd,
+        ArrayFormulaStart,
+        UnmatchedClose,
+        Reference,
+        Name,
+        Operator,
+        Boolean,
+        Number,
+        FormulaStart,
+        Separator
+    }
+}
