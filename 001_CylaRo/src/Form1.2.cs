@@ -25,7 +25,7 @@ namespace CylaRo
             ChangeSystemGeneratedErrorCellFormulaChanged formulaChange = change as ChangeSystemGeneratedErrorCellFormulaChanged;
 
             if ((formulaChange != null) && string.CompareOrdinal(formulaChange.GetType().Name, typeof(ChangeSystemGeneratedErrorCellFormulaChanged).Name) == 0)
-                audit = new AuditRecord(AuditItemType.SystemGeneratedFormulaChangeWithErrors, formulaChange.SheetName,
+                audit = new AuditRecord(AuditItemType.ExcelSystemGeneratedFormulaWithErrors, formulaChange.SheetName,
                formulaChange.CellRow, formulaChange.CellColumn, formulaChange.CellAddress,
                formulaChange.OldFormula, formulaChange.NewFormula, Properties.Resources.SystemGeneratedFormulaChangeWithErrors);
 
@@ -52,7 +52,7 @@ namespace CylaRo
                     description = Properties.Resources.FormulaDeleted;
                 }
 
-                audit = new AuditRecord(AuditItemType.FormulaChanged, formulaChange.SheetName, formulaChange.CellRow,
+                audit = new AuditRecord(AuditItemType.ExcelFormula, formulaChange.SheetName, formulaChange.CellRow,
                     formulaChange.CellColumn, formulaChange.CellAddress, formulaChange.OldFormula, formulaChange.NewFormula, description);
             }
 
@@ -89,7 +89,7 @@ namespace CylaRo
                     newVal = string.Empty;
                 }
 
-                audit = new AuditRecord(AuditItemType.PivotTableCellChange, pivotChange.SheetName,
+                audit = new AuditRecord(AuditItemType.ExcelCalculatedValue, pivotChange.SheetName,
                    pivotChange.CellRow, pivotChange.CellColumn, pivotChange.CellAddress, oldVal, newVal, Properties.Resources.PivotTableCellChanged);
             }
 
@@ -103,7 +103,7 @@ namespace CylaRo
             ChangeNamedItemDeleted namedItemChange = change as ChangeNamedItemDeleted;
 
             if ((namedItemChange != null) && string.CompareOrdinal(namedItemChange.GetType().Name, typeof(ChangeNamedItemDeleted).Name) == 0)
-                audit = new AuditRecord(AuditItemType.NamedItemChange, namedItemChange.SheetName, 1, 1,
+                audit = new AuditRecord(AuditItemType.ExcelNamedItem, namedItemChange.SheetName, 1, 1,
                     namedItemChange.ItemName, namedItemChange.RefersTo, "", Properties.Resources.NamedItemDeleted);
 
 
@@ -117,7 +117,7 @@ namespace CylaRo
             ChangeNamedItemAdded namedItemChange = change as ChangeNamedItemAdded;
 
             if ((namedItemChange != null) && string.CompareOrdinal(namedItemChange.GetType().Name, typeof(ChangeNamedItemAdded).Name) == 0)
-                audit = new AuditRecord(AuditItemType.NamedItemChange, namedItemChange.SheetName, 1, 1,
+                audit = new AuditRecord(AuditItemType.ExcelNamedItem, namedItemChange.SheetName, 1, 1,
                     namedItemChange.ItemName, "", namedItemChange.RefersTo, Properties.Resources.NamedItemAdded);
 
             return audit;
@@ -131,7 +131,7 @@ namespace CylaRo
 
             if ((namedItemChange != null) && string.CompareOrdinal(namedItemChange.GetType().Name, typeof(ChangeSystemGeneratedNamedItemChanged).Name) == 0)
             {
-                audit = new AuditRecord(AuditItemType.SystemGeneratedNamedItemChanged,
+                audit = new AuditRecord(AuditItemType.ExcelSystemGeneratedNamedItem,
                     namedItemChange.SheetName, 1, 1,
                     namedItemChange.ItemName, namedItemChange.OldRefersTo, namedItemChange.NewRefersTo,
                     string.Format(CultureInfo.CurrentCulture, Properties.Resources.SystemGeneratedNamedItemChange, namedItemChange.ItemName));
@@ -148,7 +148,7 @@ namespace CylaRo
 
             if ((namedItemChange != null) && string.CompareOrdinal(namedItemChange.GetType().Name, typeof(ChangeSystemGeneratedErrorNamedItemChanged).Name) == 0)
             {
-                audit = new AuditRecord(AuditItemType.SystemGeneratedErrorNamedItemChanged,
+                audit = new AuditRecord(AuditItemType.ExcelSystemGeneratedNamedItemWithErrors,
                     namedItemChange.SheetName, 1, 1,
                     namedItemChange.ItemName, namedItemChange.OldRefersTo, namedItemChange.NewRefersTo,
                     string.Format(CultureInfo.CurrentCulture, Properties.Resources.SystemGeneratedNamedItemChangeWithErrors, namedItemChange.ItemName));
@@ -165,7 +165,7 @@ namespace CylaRo
 
             if ((namedItemChange != null) && string.CompareOrdinal(namedItemChange.GetType().Name, typeof(ChangeNamedItemChanged).Name) == 0)
             {
-                audit = new AuditRecord(AuditItemType.NamedItemChange,
+                audit = new AuditRecord(AuditItemType.ExcelNamedItem,
                     namedItemChange.SheetName, 1, 1,
                     namedItemChange.ItemName, namedItemChange.OldRefersTo, namedItemChange.NewRefersTo, string.Format(CultureInfo.CurrentCulture, Properties.Resources.NamedItemChanged, namedItemChange.ItemName));
             }
@@ -181,7 +181,7 @@ namespace CylaRo
 
             if ((moduleChange != null) && string.CompareOrdinal(moduleChange.GetType().Name, typeof(ChangeCodeModuleDeclarationDeleted).Name) == 0)
             {
-                audit = new AuditRecord(AuditItemType.CodeModuleDeclarationChange, FirstNonEmptyName(moduleChange.SheetName, moduleChange.ModuleName), 1, 1,
+                audit = new AuditRecord(AuditItemType.ExcelCodeModule, FirstNonEmptyName(moduleChange.SheetName, moduleChange.ModuleName), 1, 1,
                     "", moduleChange.Declarations, "", Properties.Resources.ModuleDeclDeleted);
             }
 
@@ -196,7 +196,7 @@ namespace CylaRo
 
             if ((moduleChange != null) && string.CompareOrdinal(moduleChange.GetType().Name, typeof(ChangeCodeModuleDeclarationAdded).Name) == 0)
             {
-                audit = new AuditRecord(AuditItemType.CodeModuleDeclarationChange,
+                audit = new AuditRecord(AuditItemType.ExcelCodeModule,
                     FirstNonEmptyName(moduleChange.SheetName, moduleChange.ModuleName), 1, 1,
                     "", "", moduleChange.Declarations, Properties.Resources.ModuleDeclAdded);
             }
@@ -212,7 +212,7 @@ namespace CylaRo
 
             if ((moduleChange != null) && string.CompareOrdinal(moduleChange.GetType().Name, typeof(ChangeCodeModuleDeclarationChanged).Name) == 0)
             {
-                audit = new AuditRecord(AuditItemType.CodeModuleDeclarationChange,
+                audit = new AuditRecord(AuditItemType.ExcelCodeModule,
                     FirstNonEmptyName(moduleChange.SheetName, moduleChange.ModuleName), 1, 1,
                     "", moduleChange.OldDeclarations, moduleChange.NewDeclarations,
                     Properties.Resources.ModuleDeclChanged);
@@ -229,7 +229,7 @@ namespace CylaRo
 
             if ((procedureChange != null) && string.CompareOrdinal(procedureChange.GetType().Name, typeof(ChangeCodeModuleProcedureDeleted).Name) == 0)
             {
-                audit = new AuditRecord(AuditItemType.CodeModuleDeclarationChange,
+                audit = new AuditRecord(AuditItemType.ExcelCodeModule,
                     FirstNonEmptyName(procedureChange.SheetName, procedureChange.ModuleName), 1, 1,
                     "", procedureChange.ProcedureText, "", string.Format(CultureInfo.CurrentCulture, Properties.Resources.ModuleProcedureDeleted,
                     procedureChange.ProcedureName));
@@ -246,7 +246,7 @@ namespace CylaRo
 
             if ((procedureChange != null) && string.CompareOrdinal(procedureChange.GetType().Name, typeof(ChangeCodeModuleProcedureAdded).Name) == 0)
             {
-                audit = new AuditRecord(AuditItemType.CodeModuleDeclarationChange,
+                audit = new AuditRecord(AuditItemType.ExcelCodeModule,
                     FirstNonEmptyName(procedureChange.SheetName, procedureChange.ModuleName), 1, 1,
                     "", "", procedureChange.ProcedureText, string.Format(CultureInfo.CurrentCulture, Properties.Resources.ModuleProcedureAdded,
                     procedureChange.ProcedureName));
@@ -263,7 +263,7 @@ namespace CylaRo
             if ((procedureChange != null) &&
                 string.CompareOrdinal(procedureChange.GetType().Name, typeof(ChangeCodeModuleProcedureChanged).Name) == 0)
             {
-                audit = new AuditRecord(AuditItemType.CodeModuleDeclarationChange,
+                audit = new AuditRecord(AuditItemType.ExcelCodeModule,
                     FirstNonEmptyName(procedureChange.SheetName, procedureChange.ModuleName), 1, 1,
                     "", procedureChange.OldProcedureText, procedureChange.NewProcedureText, string.Format(CultureInfo.CurrentCulture, Properties.Resources.ModuleProcedureChanged,
                     procedureChange.ProcedureName));
@@ -297,7 +297,7 @@ namespace CylaRo
                     desc = desc + Properties.Resources.OleDbValueRange + dcp.CellAddress + Properties.Resources.NewLine;
                     desc = desc + Properties.Resources.Value + dcp.Value + Properties.Resources.NewLine;
                 }
-                audit = new AuditRecord(AuditItemType.DataConnectionChange,
+                audit = new AuditRecord(AuditItemType.ExcelDataConnection,
                     string.Empty, 1, 1,
                     string.Empty, desc, "", Properties.Resources.DataConnectionDeleted);
             }
@@ -330,7 +330,7 @@ namespace CylaRo
                     desc = desc + Properties.Resources.OleDbValueRange + dcp.CellAddress + Properties.Resources.NewLine;
                     desc = desc + Properties.Resources.Value + dcp.Value + Properties.Resources.NewLine;
                 }
-                audit = new AuditRecord(AuditItemType.DataConnectionChange,
+                audit = new AuditRecord(AuditItemType.ExcelDataConnection,
                     string.Empty, 1, 1,
                     string.Empty, "", desc, Properties.Resources.DataConnectionAdded);
             }

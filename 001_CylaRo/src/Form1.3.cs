@@ -55,7 +55,7 @@ namespace CylaRo
                         auditDCNew += "Value: " + dcParam.Value + ", ";
                     }
 
-                    auditRecord = new AuditRecord(AuditItemType.DataConnectionChanged, string.Empty, 1, 1, string.Empty, auditDCOld, auditDCNew, Properties.Resources.DataConnectionChanged);
+                    auditRecord = new AuditRecord(AuditItemType.ExcelDataConnection, string.Empty, 1, 1, string.Empty, auditDCOld, auditDCNew, Properties.Resources.DataConnectionChanged);
                 }
             }
 
@@ -71,7 +71,7 @@ namespace CylaRo
             {
                 if (string.CompareOrdinal(recBlkCh.GetType().Name, typeof(ChangeRuleViolation).Name) == 0)
                 {
-                    auditRecord = new AuditRecord(AuditItemType.RuleViolation, recBlkCh.RuleText, 1, 1, string.Empty, string.Empty, string.Empty, Properties.Resources.RuleVioaltion);
+                    auditRecord = new AuditRecord(AuditItemType.ExcelRule, recBlkCh.RuleText, 1, 1, string.Empty, string.Empty, string.Empty, Properties.Resources.RuleVioaltion);
                 }
             }
 
@@ -87,7 +87,7 @@ namespace CylaRo
             {
                 if (string.CompareOrdinal(recExternalLinkChanged.GetType().Name, typeof(ChangeExternalLinkChanged).Name) == 0)
                 {
-                    auditRecord = new AuditRecord(AuditItemType.ExternalRef, string.Empty, 1, 1, string.Empty, recExternalLinkChanged.OldExternalLink, recExternalLinkChanged.NewExternalLink, Properties.Resources.ExternalLinkChange);
+                    auditRecord = new AuditRecord(AuditItemType.ExcelCalculatedValue, string.Empty, 1, 1, string.Empty, recExternalLinkChanged.OldExternalLink, recExternalLinkChanged.NewExternalLink, Properties.Resources.ExternalLinkChange);
                 }
             }
 
@@ -124,17 +124,17 @@ namespace CylaRo
         {
             switch (rec.ItemType)
             {
-                case AuditItemType.EnteredValue: Type6Count++; break;
-                case AuditItemType.FormulaValue: Type2Count++; break;
-                case AuditItemType.Macro: Type3Count++; break;
-                case AuditItemType.Name: Type7Count++; break;
-                case AuditItemType.Property: Type1Count++; break;
-                case AuditItemType.Structural: Type8Count++; break;
-                case AuditItemType.GeneralChange: Type4Count++; break;
-                case AuditItemType.DataConnection: Type5Count++; break;
-                case AuditItemType.MacroVersusNames: Type9Count++; break;
-                case AuditItemType.DataConnectionChanged: DataConnectionCount++; break;
-                case AuditItemType.ExternalRef: bopy6fuAy2++; break;
+                case AuditItemType.ExcelNamedItem: Type6Count++; break;
+                case AuditItemType.ExcelSystemGeneratedFormulaWithErrors: Type2Count++; break;
+                case AuditItemType.ExcelEnteredValue: Type3Count++; break;
+                case AuditItemType.ExcelSystemGeneratedNamedItem: Type7Count++; break;
+                case AuditItemType.ExcelSystemGeneratedFormula: Type1Count++; break;
+                case AuditItemType.ExcelSystemGeneratedNamedItemWithErrors: Type8Count++; break;
+                case AuditItemType.ExcelStructural: Type4Count++; break;
+                case AuditItemType.ExcelFormula: Type5Count++; break;
+                case AuditItemType.ExcelCodeModule: Type9Count++; break;
+                case AuditItemType.ExcelDataConnection: DataConnectionCount++; break;
+                case AuditItemType.ExcelCalculatedValue: bopy6fuAy2++; break;
             }
         }
 

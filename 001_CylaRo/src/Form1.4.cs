@@ -12,7 +12,6 @@ using System.Xml;
 using DataTable = System.Data.DataTable;
 using Fenladex.Common.AuditItems;
 using Fenladex.Common.ExcelServices;
-using Fenladex.Compliance.ClientConfiguration;
 using CylaRo.Properties;
 
 namespace CylaRo
@@ -295,7 +294,7 @@ namespace CylaRo
 				bool cellHyperlinks = Convert.ToBoolean(OptionsGrid.Rows[13].Cells[0].Value, CultureInfo.InvariantCulture);
 				bool cellMerging = Convert.ToBoolean(OptionsGrid.Rows[14].Cells[0].Value, CultureInfo.InvariantCulture);
 				AuditItemType itemType = SourceRecords[i].ItemType;
-				if (itemType == AuditItemType.StatusMessage || (itemType == AuditItemType.GeneralRecord && reportMode) || (itemType == AuditItemType.Data && tableFormat) || (itemType == AuditItemType.Text && protectionChanges) || (itemType == AuditItemType.Hyperlink && displayableChanges) || (itemType == AuditItemType.Formula && otherChanges) || (itemType == AuditItemType.Formatting && printSettings) || (itemType == AuditItemType.Comment && cellComments) || (itemType == AuditItemType.Print && cellFormatting) || (itemType == AuditItemType.Merge && cellFormulas) || (itemType == AuditItemType.WorksheetProtection && cellHyperlinks) || (itemType == AuditItemType.None && cellMerging))
+				if (itemType == AuditItemType.None || (itemType == AuditItemType.ExcelStructural && reportMode) || (itemType == AuditItemType.ExcelFormula && tableFormat) || (itemType == AuditItemType.ExcelSystemGeneratedFormula && protectionChanges) || (itemType == AuditItemType.ExcelSystemGeneratedFormulaWithErrors && displayableChanges) || (itemType == AuditItemType.ExcelEnteredValue && otherChanges) || (itemType == AuditItemType.ExcelCalculatedValue && printSettings) || (itemType == AuditItemType.ExcelNamedItem && cellComments) || (itemType == AuditItemType.ExcelSystemGeneratedNamedItem && cellFormatting) || (itemType == AuditItemType.ExcelSystemGeneratedNamedItemWithErrors && cellFormulas) || (itemType == AuditItemType.ExcelCodeModule && cellHyperlinks) || (itemType == AuditItemType.ExcelDataConnection && cellMerging))
 				{
 					auditRecords.Add(SourceRecords[i]);
 				}

@@ -901,7 +901,7 @@ namespace CylaRo
             this.sourceChart.ColorModel.ModelStyle = Infragistics.UltraChart.Shared.Styles.ColorModels.CustomLinear;
             this.sourceChart.Data.DataMember = "Sales";
             this.sourceChart.Data.UseRowLabelsColumn = true;
-            this.sourceChart.DataMember = "Fields";
+            this.sourceChart.DataMember = "Stats";
             this.sourceChart.DataSource = this.StatsDataSet;
             this.sourceChart.Dock = System.Windows.Forms.DockStyle.Fill;
             this.sourceChart.Effects.Effects.Add(gradientEffect1);
@@ -964,6 +964,73 @@ namespace CylaRo
         }
 
         #endregion
+
+        private System.ComponentModel.IContainer components;
+        private System.Windows.Forms.MenuStrip menuStrip1;
+        private System.Windows.Forms.ToolStripMenuItem _fileToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem _openFileToolStripMenuItem;
+        private System.Windows.Forms.ToolStripSeparator toolStripMenuItem1;
+        private System.Windows.Forms.ToolStripMenuItem _sourceFileToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem _destinationFileToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem _saveFileToolStripMenuItem;
+        private System.Windows.Forms.ToolStripSeparator toolStripMenuItem3;
+        private System.Windows.Forms.ToolStripMenuItem _optionsToolStripMenuItem;
+        private System.Windows.Forms.ToolStripSeparator toolStripMenuItem4;
+        private System.Windows.Forms.ToolStripMenuItem _exportToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem _clearAllResultToolStripMenuItem;
+        private System.Windows.Forms.ToolStripSeparator toolStripMenuItem6;
+        private System.Windows.Forms.ToolStripMenuItem _quitToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem _helpToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem _helpTopicsToolStripMenuItem;
+        private System.Windows.Forms.ToolStripSeparator toolStripMenuItem7;
+        private System.Windows.Forms.ToolStripMenuItem buyMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem activateMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem deactivateMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem _aboutWhisperECMcompareStripMenuItem;
+        private System.Windows.Forms.StatusStrip statusStrip1;
+        private System.Windows.Forms.ToolStripStatusLabel statusLabel;
+        private System.Windows.Forms.ToolStrip toolStrip1;
+        private System.Windows.Forms.ToolStripButton openFileToolStripButton;
+        private System.Windows.Forms.ToolStripButton sourceFileButton;
+        private System.Windows.Forms.ToolStripButton destinationFileButton;
+        private System.Windows.Forms.ToolStripSeparator toolStripSeparator1;
+        private System.Windows.Forms.ToolStripButton saveFileToolStripButton;
+        private System.Windows.Forms.ToolStripButton printToolStripButton;
+        private System.Windows.Forms.ToolStripSeparator toolStripSeparator3;
+        private System.Windows.Forms.ToolStripButton clearToolStripButton;
+        private System.Windows.Forms.ToolStripButton helpToolStripButton;
+        private System.Windows.Forms.ToolStripSeparator toolStripSeparator2;
+        private Syncfusion.Windows.Forms.Tools.ToolStripCheckBox SyncTabsCheckBox;
+        private System.Windows.Forms.ContextMenuStrip resultsContextMenuStrip;
+        private System.Windows.Forms.ToolStripMenuItem _sourceDestinationContextMenuItem;
+        private System.Windows.Forms.ToolStripSeparator toolStripMenuItem10;
+        private System.Windows.Forms.ToolStripMenuItem _saveContextMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem _clearAllResultContextMenuItem;
+        private System.Windows.Forms.OpenFileDialog openFileDialog1;
+        private System.Windows.Forms.SaveFileDialog SaveDialog;
+        private System.Windows.Forms.SplitContainer MainSplitter;
+        private System.Windows.Forms.SplitContainer LeftSplitter;
+        private System.Windows.Forms.SplitContainer RightSplitter;
+        private System.Windows.Forms.SplitContainer BottomSplitter;
+        private Syncfusion.Windows.Forms.TabBarSplitterControl FirstTabBar;
+        private Syncfusion.Windows.Forms.TabBarPage sourceCellExtendedNumbersPage;
+        private Syncfusion.Windows.Forms.TabBarPage destinationCellsPage;
+        private Syncfusion.Windows.Forms.TabBarPage calculatedDifferencesPage;
+        private Syncfusion.Windows.Forms.TabBarSplitterControl SecondTabBar;
+        private Syncfusion.Windows.Forms.TabBarPage sourceTabBarPage;
+        private Syncfusion.Windows.Forms.TabBarPage destinationTabBarPage;
+        private Syncfusion.Windows.Forms.TabBarPage differenceTabBarPage;
+        private System.Windows.Forms.DataGridView OptionsGrid;
+        private System.Windows.Forms.DataGridViewCheckBoxColumn isAddedColumn;
+        private System.Windows.Forms.DataGridViewTextBoxColumn columnHeaderNameColumn;
+        private System.Windows.Forms.ListView DifferenceList;
+        private System.Windows.Forms.ColumnHeader _workbook;
+        private System.Windows.Forms.ColumnHeader _worksheet;
+        private System.Windows.Forms.ColumnHeader _cell;
+        private System.Windows.Forms.ColumnHeader _left;
+        private System.Windows.Forms.ColumnHeader _right;
+        private Infragistics.Win.UltraWinChart.UltraChart sourceChart;
+        private DataSet1 StatsDataSet;
     }
 }
 

@@ -220,51 +220,51 @@ namespace CylaRo {
 
             switch (itemType) {
 
-            case global::Fenladex.Common.AuditItems.AuditItemType.DefinedNames:
+            case global::Fenladex.Common.AuditItems.AuditItemType.None:
                 color = global::System.Drawing.Color.Black;
                 break;
 
-            case global::Fenladex.Common.AuditItems.AuditItemType.FunctionChanged:
+            case global::Fenladex.Common.AuditItems.AuditItemType.ExcelStructural:
                 color = this.itemColors[0]; // See list in InitializeOptionRows().
                 break;
 
-            case global::Fenladex.Common.AuditItems.AuditItemType.DataTableChanges:
+            case global::Fenladex.Common.AuditItems.AuditItemType.ExcelFormula:
                 color = this.itemColors[1];
                 break;
 
-            case global::Fenladex.Common.AuditItems.AuditItemType.ExcelFormatChanges:
+            case global::Fenladex.Common.AuditItems.AuditItemType.ExcelSystemGeneratedFormula:
                 color = this.itemColors[2];
                 break;
 
-            case global::Fenladex.Common.AuditItems.AuditItemType.PivotTableChanges:
+            case global::Fenladex.Common.AuditItems.AuditItemType.ExcelSystemGeneratedFormulaWithErrors:
                 color = this.itemColors[3];
                 break;
 
-            case global::Fenladex.Common.AuditItems.AuditItemType.FilterChanges:
+            case global::Fenladex.Common.AuditItems.AuditItemType.ExcelEnteredValue:
                 color = this.itemColors[4];
                 break;
 
-            case global::Fenladex.Common.AuditItems.AuditItemType.ValueChanged:
+            case global::Fenladex.Common.AuditItems.AuditItemType.ExcelCalculatedValue:
                 color = this.itemColors[5];
                 break;
 
-            case global::Fenladex.Common.AuditItems.AuditItemType.SortingChanged:
+            case global::Fenladex.Common.AuditItems.AuditItemType.ExcelNamedItem:
                 color = this.itemColors[6];
                 break;
 
-            case global::Fenladex.Common.AuditItems.AuditItemType.SheetStyleChanges:
+            case global::Fenladex.Common.AuditItems.AuditItemType.ExcelSystemGeneratedNamedItem:
                 color = this.itemColors[7];
                 break;
 
-            case global::Fenladex.Common.AuditItems.AuditItemType.CustomisationChanges:
+            case global::Fenladex.Common.AuditItems.AuditItemType.ExcelSystemGeneratedNamedItemWithErrors:
                 color = this.itemColors[8];
                 break;
 
-            case global::Fenladex.Common.AuditItems.AuditItemType.ConnectionsChanges:
+            case global::Fenladex.Common.AuditItems.AuditItemType.ExcelCodeModule:
                 color = this.itemColors[9];
                 break;
 
-            case global::Fenladex.Common.AuditItems.AuditItemType.BuiltInPropChanges:
+            case global::Fenladex.Common.AuditItems.AuditItemType.ExcelDataConnection:
                 color = this.itemColors[10];
                 break;
             }
@@ -289,16 +289,16 @@ namespace CylaRo {
                  */
                 if (this.auditRecords[i].Name == sheetName && this.auditRecords[i].Item == cellReference) {
 
-                    if (this.auditRecords[i].ItemType == global::Fenladex.Common.AuditItems.AuditItemType.FunctionChanged && global::System.Convert.ToBoolean(this.OptionsGrid.Rows[4].Cells[0].Value, global::System.Globalization.CultureInfo.InvariantCulture)
-                     || this.auditRecords[i].ItemType == global::Fenladex.Common.AuditItems.AuditItemType.DataTableChanges && global::System.Convert.ToBoolean(this.OptionsGrid.Rows[5].Cells[0].Value, global::System.Globalization.CultureInfo.InvariantCulture)
-                     || this.auditRecords[i].ItemType == global::Fenladex.Common.AuditItems.AuditItemType.ExcelFormatChanges && global::System.Convert.ToBoolean(this.OptionsGrid.Rows[6].Cells[0].Value, global::System.Globalization.CultureInfo.InvariantCulture)
-                     || this.auditRecords[i].ItemType == global::Fenladex.Common.AuditItems.AuditItemType.PivotTableChanges && global::System.Convert.ToBoolean(this.OptionsGrid.Rows[7].Cells[0].Value, global::System.Globalization.CultureInfo.InvariantCulture)
-                     || this.auditRecords[i].ItemType == global::Fenladex.Common.AuditItems.AuditItemType.FilterChanges && global::System.Convert.ToBoolean(this.OptionsGrid.Rows[8].Cells[0].Value, global::System.Globalization.CultureInfo.InvariantCulture)
-                     || this.auditRecords[i].ItemType == global::Fenladex.Common.AuditItems.AuditItemType.ValueChanged && global::System.Convert.ToBoolean(this.OptionsGrid.Rows[9].Cells[0].Value, global::System.Globalization.CultureInfo.InvariantCulture)
-                     || this.auditRecords[i].ItemType == global::Fenladex.Common.AuditItems.AuditItemType.SortingChanged && global::System.Convert.ToBoolean(this.OptionsGrid.Rows[10].Cells[0].Value, global::System.Globalization.CultureInfo.InvariantCulture)
-                     || this.auditRecords[i].ItemType == global::Fenladex.Common.AuditItems.AuditItemType.SheetStyleChanges && global::System.Convert.ToBoolean(this.OptionsGrid.Rows[11].Cells[0].Value, global::System.Globalization.CultureInfo.InvariantCulture)
-                     || this.auditRecords[i].ItemType == global::Fenladex.Common.AuditItems.AuditItemType.CustomisationChanges && global::System.Convert.ToBoolean(this.OptionsGrid.Rows[12].Cells[0].Value, global::System.Globalization.CultureInfo.InvariantCulture)
-                     || this.auditRecords[i].ItemType == global::Fenladex.Common.AuditItems.AuditItemType.ConnectionsChanges && global::System.Convert.ToBoolean(this.OptionsGrid.Rows[13].Cells[0].Value, global::System.Globalization.CultureInfo.InvariantCulture) || this.auditRecords[i].ItemType == global::Fenladex.Common.AuditItems.AuditItemType.BuiltInPropChanges && global::System.Convert.ToBoolean(this.OptionsGrid.Rows[14].Cells[0].Value, global::System.Globalization.CultureInfo.InvariantCulture)) {
+                    if (this.auditRecords[i].ItemType == global::Fenladex.Common.AuditItems.AuditItemType.ExcelStructural && global::System.Convert.ToBoolean(this.OptionsGrid.Rows[4].Cells[0].Value, global::System.Globalization.CultureInfo.InvariantCulture)
+                     || this.auditRecords[i].ItemType == global::Fenladex.Common.AuditItems.AuditItemType.ExcelFormula && global::System.Convert.ToBoolean(this.OptionsGrid.Rows[5].Cells[0].Value, global::System.Globalization.CultureInfo.InvariantCulture)
+                     || this.auditRecords[i].ItemType == global::Fenladex.Common.AuditItems.AuditItemType.ExcelSystemGeneratedFormula && global::System.Convert.ToBoolean(this.OptionsGrid.Rows[6].Cells[0].Value, global::System.Globalization.CultureInfo.InvariantCulture)
+                     || this.auditRecords[i].ItemType == global::Fenladex.Common.AuditItems.AuditItemType.ExcelSystemGeneratedFormulaWithErrors && global::System.Convert.ToBoolean(this.OptionsGrid.Rows[7].Cells[0].Value, global::System.Globalization.CultureInfo.InvariantCulture)
+                     || this.auditRecords[i].ItemType == global::Fenladex.Common.AuditItems.AuditItemType.ExcelEnteredValue && global::System.Convert.ToBoolean(this.OptionsGrid.Rows[8].Cells[0].Value, global::System.Globalization.CultureInfo.InvariantCulture)
+                     || this.auditRecords[i].ItemType == global::Fenladex.Common.AuditItems.AuditItemType.ExcelCalculatedValue && global::System.Convert.ToBoolean(this.OptionsGrid.Rows[9].Cells[0].Value, global::System.Globalization.CultureInfo.InvariantCulture)
+                     || this.auditRecords[i].ItemType == global::Fenladex.Common.AuditItems.AuditItemType.ExcelNamedItem && global::System.Convert.ToBoolean(this.OptionsGrid.Rows[10].Cells[0].Value, global::System.Globalization.CultureInfo.InvariantCulture)
+                     || this.auditRecords[i].ItemType == global::Fenladex.Common.AuditItems.AuditItemType.ExcelSystemGeneratedNamedItem && global::System.Convert.ToBoolean(this.OptionsGrid.Rows[11].Cells[0].Value, global::System.Globalization.CultureInfo.InvariantCulture)
+                     || this.auditRecords[i].ItemType == global::Fenladex.Common.AuditItems.AuditItemType.ExcelSystemGeneratedNamedItemWithErrors && global::System.Convert.ToBoolean(this.OptionsGrid.Rows[12].Cells[0].Value, global::System.Globalization.CultureInfo.InvariantCulture)
+                     || this.auditRecords[i].ItemType == global::Fenladex.Common.AuditItems.AuditItemType.ExcelCodeModule && global::System.Convert.ToBoolean(this.OptionsGrid.Rows[13].Cells[0].Value, global::System.Globalization.CultureInfo.InvariantCulture) || this.auditRecords[i].ItemType == global::Fenladex.Common.AuditItems.AuditItemType.ExcelDataConnection && global::System.Convert.ToBoolean(this.OptionsGrid.Rows[14].Cells[0].Value, global::System.Globalization.CultureInfo.InvariantCulture)) {
                         return this.GetItemTypeColor(this.auditRecords[i].ItemType);
                     }
                 }

@@ -622,11 +622,344 @@ namespace CylaRo.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Workbook.
+        ///   Looks up a localized string similar to (Workbook).
         /// </summary>
         internal static string Workbook {
             get {
                 return ResourceManager.GetString("Workbook", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Show formulas.
+        /// </summary>
+        internal static string Formula {
+            get {
+                return ResourceManager.GetString("Formula", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Show fonts and colours.
+        /// </summary>
+        internal static string FontStyle {
+            get {
+                return ResourceManager.GetString("FontStyle", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Show all changes.
+        /// </summary>
+        internal static string AllChanges {
+            get {
+                return ResourceManager.GetString("AllChanges", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Highlight changes.
+        /// </summary>
+        internal static string AllAppChanges {
+            get {
+                return ResourceManager.GetString("AllAppChanges", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Structural.
+        /// </summary>
+        internal static string FunctionChanged {
+            get {
+                return ResourceManager.GetString("FunctionChanged", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Formula.
+        /// </summary>
+        internal static string DataTableChanges {
+            get {
+                return ResourceManager.GetString("DataTableChanges", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to System Generated Formula.
+        /// </summary>
+        internal static string ExcelFormatChanges {
+            get {
+                return ResourceManager.GetString("ExcelFormatChanges", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to System Generated Formula With Errors.
+        /// </summary>
+        internal static string PivotTableChanges {
+            get {
+                return ResourceManager.GetString("PivotTableChanges", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Entered Value.
+        /// </summary>
+        internal static string FilterChanges {
+            get {
+                return ResourceManager.GetString("FilterChanges", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Calculated Value.
+        /// </summary>
+        internal static string SortingChanged {
+            get {
+                return ResourceManager.GetString("SortingChanged", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Named Item.
+        /// </summary>
+        internal static string SheetStyleChanges {
+            get {
+                return ResourceManager.GetString("SheetStyleChanges", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to System Generated Named Item.
+        /// </summary>
+        internal static string CustomisationChanges {
+            get {
+                return ResourceManager.GetString("CustomisationChanges", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to System Generated Named Item With Errors.
+        /// </summary>
+        internal static string ConnectionsChanges {
+            get {
+                return ResourceManager.GetString("ConnectionsChanges", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Code Module.
+        /// </summary>
+        internal static string DataValidationChanges {
+            get {
+                return ResourceManager.GetString("DataValidationChanges", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to External Data Connection.
+        /// </summary>
+        internal static string DefinedNamesChanged {
+            get {
+                return ResourceManager.GetString("DefinedNamesChanged", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Loading .
+        /// </summary>
+        internal static string Loading {
+            get {
+                return ResourceManager.GetString("Loading", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Error opening the workbook: .
+        /// </summary>
+        internal static string ErrorOpeningXmlString {
+            get {
+                return ResourceManager.GetString("ErrorOpeningXmlString", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Choose the original workbook.
+        /// </summary>
+        internal static string ChooseFileDialog {
+            get {
+                return ResourceManager.GetString("ChooseFileDialog", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Choose the modified workbook.
+        /// </summary>
+        internal static string ChooseNewFileDialog {
+            get {
+                return ResourceManager.GetString("ChooseNewFileDialog", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Original.
+        /// </summary>
+        internal static string OriginalText {
+            get {
+                return ResourceManager.GetString("OriginalText", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Modified.
+        /// </summary>
+        internal static string ModifiedText {
+            get {
+                return ResourceManager.GetString("ModifiedText", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Compare .
+        /// </summary>
+        internal static string AboutToCompareStart {
+            get {
+                return ResourceManager.GetString("AboutToCompareStart", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to  with .
+        /// </summary>
+        internal static string AboutToCompareMiddle {
+            get {
+                return ResourceManager.GetString("AboutToCompareMiddle", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to  - differences: .
+        /// </summary>
+        internal static string AboutToCompareEnd {
+            get {
+                return ResourceManager.GetString("AboutToCompareEnd", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Connection name: .
+        /// </summary>
+        internal static string DataConnectionName {
+            get {
+                return ResourceManager.GetString("DataConnectionName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Description: .
+        /// </summary>
+        internal static string DataConnectionDescription {
+            get {
+                return ResourceManager.GetString("DataConnectionDescription", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Connection type: .
+        /// </summary>
+        internal static string DataConnectionType {
+            get {
+                return ResourceManager.GetString("DataConnectionType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Source file: .
+        /// </summary>
+        internal static string DataConnectionSourceFile {
+            get {
+                return ResourceManager.GetString("DataConnectionSourceFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Web post data: .
+        /// </summary>
+        internal static string DataConnectionWebPostData {
+            get {
+                return ResourceManager.GetString("DataConnectionWebPostData", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Text file delimited: .
+        /// </summary>
+        internal static string TextFileDelimited {
+            get {
+                return ResourceManager.GetString("TextFileDelimited", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Database connection: .
+        /// </summary>
+        internal static string DataConnectionDatabaseConnection {
+            get {
+                return ResourceManager.GetString("DataConnectionDatabaseConnection", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Database command: .
+        /// </summary>
+        internal static string DataConnectionDatabaseCommand {
+            get {
+                return ResourceManager.GetString("DataConnectionDatabaseCommand", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Server command: .
+        /// </summary>
+        internal static string DataConnectionServerCommand {
+            get {
+                return ResourceManager.GetString("DataConnectionServerCommand", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Parameter type: .
+        /// </summary>
+        internal static string IntegratedParameterType {
+            get {
+                return ResourceManager.GetString("IntegratedParameterType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Value range: .
+        /// </summary>
+        internal static string OleDbValueRange {
+            get {
+                return ResourceManager.GetString("OleDbValueRange", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Value: .
+        /// </summary>
+        internal static string Value {
+            get {
+                return ResourceManager.GetString("Value", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to \r\n.
+        /// </summary>
+        internal static string NewLine {
+            get {
+                return ResourceManager.GetString("NewLine", resourceCulture);
             }
         }
     }

@@ -1,0 +1,281 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Drawing;
+using System.IO;
+using System.Reflection;
+using System.Security;
+using System.Text;
+using System.Windows.Forms;
+using Fenladex.Common.AuditItems;
+using Fenladex.Common.ExcelServices;
+using Fenladex.Licensing;
+using Syncfusion.Windows.Forms;
+using Syncfusion.Windows.Forms.Grid;
+using CylaRo.Properties;
+
+namespace CylaRo
+{
+	/// <summary>
+	/// Partial class holding the state of the main form, its construction and the licence check at start.
+	/// </summary>
+	public partial class Form1 : Form
+	{
+		#region Fields
+
+		private readonly List<Color> itemColors = new List<Color>();
+		private readonly Collection<string> passwordList = new Collection<string>();
+		private IApplication excelApplication;
+		private StatusForm statusForm;
+		private LicenseManager licenseManager;
+		private string fileFilter;
+
+		private OpenXmlDetails FirstWorkbook;
+		private OpenXmlDetails SecondWorkbook;
+		private int FirstSheetIndex;
+		private int SecondSheetIndex;
+		private GridControl FirstGrid;
+		private GridControl SecondGrid;
+		private string File1Path;
+		private string File2Path;
+		private string file1Name;
+		private string file2Name;
+		private string LeftSheetLabel;
+		private string LeftFilePath;
+
+		private WorkbookComparison workbookComparison;
+		private readonly List<AuditRecord> SourceRecords = new List<AuditRecord>();
+		private readonly List<AuditRecord> auditRecords = new List<AuditRecord>();
+		private int recordCount;
+		private int activeColumn;
+		private int activeRow;
+		private bool IncludeFormulas;
+
+		private int Type1Count;
+		private int Type2Count;
+		private int Type3Count;
+		private int Type4Count;
+		private int Type5Count;
+		private int Type6Count;
+		private int Type7Count;
+		private int Type8Count;
+		private int Type9Count;
+		private int bopy6fuAy2;
+		private int DataConnectionCount;
+
+		#endregion Fields
+
+		public Form1()
+		{
+			InitializeComponent();
+			InitializeOptionRows();
+
+			statusForm = new StatusForm();
+			excelApplication = new IApplication(passwordList);
+			fileFilter = "Excel Workbooks (*.xls;*.xlsx;*.xlsm)\0*.xls;*.xlsx;*.xlsm\0All Files (*.*)\0*.*\0\0";
+
+			/*
+			 * The two grids show the original and the modified worksheet, cell by cell, on the first page of their tab bar.
+			 */
+			FirstGrid = new GridControl();
+			FirstGrid.QueryCellInfo += new GridQueryCellInfoEventHandler(LeftGridQueryCellInfo);
+			FirstGrid.QueryRowCount += new GridRowColCountEventHandler(LeftGridRowCount);
+			FirstGrid.QueryColCount += new GridRowColCountEventHandler(LeftGridColCount);
+			SecondGrid = new GridControl();
+			SecondGrid.QueryCellInfo += new GridQueryCellInfoEventHandler(RightGridQueryCellInfo);
+			SecondGrid.QueryRowCount += new GridRowColCountEventHandler(RightGridRowCount);
+			SecondGrid.QueryColCount += new GridRowColCountEventHandler(RightGridColCount);
+			ConfigureGrid(FirstGrid, Resources.OriginalText);
+			FirstTabBar.TabBarPages[0].Controls.Add(FirstGrid);
+			ConfigureGrid(SecondGrid, Resources.ModifiedText);
+			SecondTabBar.TabBarPages[0].Controls.Add(SecondGrid);
+			UpdateTitle();
+
+			/*
+			 * The licence is checked when the window loads (see CheckLicense).
+			 */
+			SecureString key = new SecureString();
+			foreach (char c in "PLACEHOLDER")
+			{
+				key.AppendChar(c);
+			}
+			licenseManager = new LicenseManager();
+			licenseManager.InitLicenseManager(key, Settings.Default.LicenseServerUrl, Settings.Default.BuyLicenseUrl, "Fenladex", "CylaRo", 30);
+			Load += new EventHandler(CheckLicense);
+		}
+
+		/// <summary>
+		/// As the licence manager asks: go on only while the licence (or the trial) is valid, else say why and close.
+		/// The licence menu items offer what fits the state: buy and activate in the trial, deactivate once activated.
+		/// </summary>
+		private void CheckLicense(object sender, EventArgs e)
+		{
+			string message = string.Empty;
+			LicenseStatus state = LicenseStatus.LicenseNotFound;
+			if (!licenseManager.IsLicenseActivated(ref message, ref state))
+			{
+				MessageBox.Show(message, Settings.Default.Title, MessageBoxButtons.OK, MessageBoxIcon.Stop);
+				BeginInvoke(new MethodInvoker(Close));
+				return;
+			}
+
+			bool trial = state == LicenseStatus.LicenseTrial;
+			buyMenuItem.Visible = trial;
+			activateMenuItem.Visible = trial;
+			deactivateMenuItem.Visible = !trial;
+		}
+
+		private void ShowError(string message)
+		{
+			MessageBox.Show(message, Settings.Default.Title, MessageBoxButtons.OK, MessageBoxIcon.Error);
+		}
+
+		/// <summary>
+		/// Take the grid off whichever page of the tab bar holds it.
+		/// </summary>
+		private void RemoveGridFromTabs(TabBarSplitterControl tabBar, GridControl grid)
+		{
+			foreach (TabBarPage page in tabBar.TabBarPages)
+			{
+				page.Controls.Remove(grid);
+			}
+		}
+
+		private void ConfigureExcelApplication(IApplication application)
+		{
+			application.RepairWorkbookOnOpen = true;
+			application.TempPathRoot = Path.Combine(Path.GetTempPath(), "CylaRo");
+			application.DeleteTempPathRootOnClose = true;
+		}
+
+		/// <summary>
+		/// Forget the differences of the last comparison.
+		/// </summary>
+		private void ResetResults()
+		{
+			SourceRecords.Clear();
+			workbookComparison = null;
+			ResetCounts();
+			FillStats();
+			RefreshResultList();
+		}
+
+		/// <summary>
+		/// Show the grid with its title, asking again for the size and cells of its worksheet.
+		/// </summary>
+		private void ConfigureGrid(GridControl grid, string title)
+		{
+			grid.Text = title;
+			grid.Dock = DockStyle.Fill;
+			grid.Refresh();
+		}
+
+		private static string EscapeXmlText(string text)
+		{
+			return SecurityElement.Escape(text);
+		}
+
+		/// <summary>
+		/// The opening of a SpreadsheetML workbook with the report's styles: s26 for headings, s27 for values.
+		/// </summary>
+		private static string BuildReportHeader(string sheetName, int rowCount, int columnCount)
+		{
+			StringBuilder header = new StringBuilder();
+			header.Append("<?xml version=\"1.0\"?>\r\n");
+			header.Append("<Workbook xmlns=\"urn:schemas-microsoft-com:office:spreadsheet\" xmlns:o=\"urn:schemas-microsoft-com:office:office\" xmlns:x=\"urn:schemas-microsoft-com:office:excel\" xmlns:ss=\"urn:schemas-microsoft-com:office:spreadsheet\">\r\n");
+			header.Append("\t<Styles>\r\n");
+			header.Append("\t\t<Style ss:ID=\"s26\"><Font ss:Bold=\"1\"/><Interior ss:Color=\"#E3E9F2\" ss:Pattern=\"Solid\"/></Style>\r\n");
+			header.Append("\t\t<Style ss:ID=\"s27\"><Alignment ss:Vertical=\"Top\" ss:WrapText=\"1\"/></Style>\r\n");
+			header.Append("\t</Styles>\r\n");
+			return header.ToString();
+		}
+
+		private static void CollectMemory()
+		{
+			GC.Collect();
+			GC.WaitForPendingFinalizers();
+		}
+
+		private static void ProbeMemory()
+		{
+			CollectMemory();
+		}
+
+		#region Event Handlers
+
+		private void OnExitClick(object sender, EventArgs e)
+		{
+			Close();
+		}
+
+		private void OnAboutClick(object sender, EventArgs e)
+		{
+			MessageBox.Show(Resources.Title + " " + Assembly.GetExecutingAssembly().GetName().Version, Settings.Default.Title, MessageBoxButtons.OK, MessageBoxIcon.Information);
+		}
+
+		private void OnCellClickCommitEdit(object sender, DataGridViewCellEventArgs e)
+		{
+			OptionsGrid.CommitEdit(DataGridViewDataErrorContexts.Commit);
+		}
+
+		private void FormClosingEvent(object sender, FormClosingEventArgs e)
+		{
+			Settings.Default.File1 = File1Path ?? string.Empty;
+			Settings.Default.File2 = File2Path ?? string.Empty;
+			Settings.Default.Save();
+		}
+
+		/*
+		 * The comparison and the jobs built on it: not joined yet.
+		 */
+		private void RunComparison()
+		{
+		}
+
+		private void LaunchExternalDiff()
+		{
+		}
+
+		private void OnOpenFolderClick(object sender, EventArgs e)
+		{
+		}
+
+		private void AutoFitGrids(object sender, EventArgs e)
+		{
+		}
+
+		private void OnCompareClick(object sender, EventArgs e)
+		{
+		}
+
+		private void OnFirstSourceSelected(object sender, EventArgs e)
+		{
+		}
+
+		private void OnSecondSourceSelected(object sender, EventArgs e)
+		{
+		}
+
+		private void OnGridCellChanged(object sender, DataGridViewCellEventArgs e)
+		{
+		}
+
+		private void CalculationResultDataGridView_CellValueChanged(object sender, DataGridViewCellEventArgs e)
+		{
+		}
+
+		private void FocusSelectionGrid(object sender, MouseEventArgs e)
+		{
+		}
+
+		private void OnFirstTabControlAdded(object sender, ControlEventArgs e)
+		{
+		}
+
+		private void OnSecondTabControlAdded(object sender, ControlEventArgs e)
+		{
+		}
+
+		#endregion Event Handlers
+	}
+}
