@@ -161,7 +161,7 @@ public class ExcelServicesTests : IDisposable
     /// Writes a workbook: each sheet is "Name[@sheetId][!state]" followed by rows of ';'-separated cells. A cell is a
     /// number, a text, "#serial" (a date) or "=formula|cached value[|shared range]" ("=|value" continues the shared formula).
     /// </summary>
-    private string Book(string name, params string[][] sheets)
+    internal string Book(string name, params string[][] sheets)
     {
         string path = Path.Combine(this.folder, name);
         using (SpreadsheetDocument document = SpreadsheetDocument.Create(path, SpreadsheetDocumentType.Workbook))

@@ -337,5 +337,150 @@ namespace CylaRo
 
             return audit;
         }
+
+        private static AuditRecord BuildSheetAudit(ChangeRecord change)
+        {
+            AuditRecord audit = null;
+
+            ChangeSheetRenamed renamed = change as ChangeSheetRenamed;
+            ChangeSheetDeleted deleted = change as ChangeSheetDeleted;
+            ChangeSheetAdded added = change as ChangeSheetAdded;
+            ChangeSheetMoved moved = change as ChangeSheetMoved;
+
+            if (renamed != null)
+                audit = new AuditRecord(AuditItemType.ExcelStructural, renamed.NewSheetName, 1, 1, string.Empty,
+                    renamed.OldSheetName, renamed.NewSheetName, Properties.Resources.RenamedSheetAtPosition);
+
+            if (deleted != null)
+                audit = new AuditRecord(AuditItemType.ExcelStructural, deleted.SheetName, 1, 1, string.Empty,
+                    deleted.OriginalPosition.ToString(CultureInfo.CurrentCulture), string.Empty, Properties.Resources.DeletedSheetFromPos);
+
+            if (added != null)
+                audit = new AuditRecord(AuditItemType.ExcelStructural, added.SheetName, 1, 1, string.Empty,
+                    string.Empty, added.NewPosition.ToString(CultureInfo.CurrentCulture), Properties.Resources.AddedSheetAtPos);
+
+            if (moved != null)
+                audit = new AuditRecord(AuditItemType.ExcelStructural, moved.SheetName, 1, 1, string.Empty,
+                    moved.OriginalPosition.ToString(CultureInfo.CurrentCulture), moved.NewPosition.ToString(CultureInfo.CurrentCulture), Properties.Resources.MovedSheetFromPos);
+
+            return audit;
+        }
+
+        private static AuditRecord BuildRowColumnAudit(ChangeRecord change)
+        {
+            AuditRecord audit = null;
+
+            ChangeRowRangeDeleted rowsDeleted = change as ChangeRowRangeDeleted;
+            ChangeRowRangeAdded rowsAdded = change as ChangeRowRangeAdded;
+            ChangeColumnRangeDeleted columnsDeleted = change as ChangeColumnRangeDeleted;
+            ChangeColumnRangeAdded columnsAdded = change as ChangeColumnRangeAdded;
+
+            if (rowsDeleted != null)
+                audit = new AuditRecord(AuditItemType.ExcelStructural, rowsDeleted.SheetName, rowsDeleted.StartRow, 1,
+                    rowsDeleted.StartRow + ":" + rowsDeleted.EndRow, string.Empty, string.Empty,
+                    rowsDeleted.StartRow == rowsDeleted.EndRow ? Properties.Resources.DeletedRow : Properties.Resources.DeletedRows);
+
+            if (rowsAdded != null)
+                audit = new AuditRecord(AuditItemType.ExcelStructural, rowsAdded.SheetName, rowsAdded.StartRow, 1,
+                    rowsAdded.StartRow + ":" + rowsAdded.EndRow, string.Empty, string.Empty,
+                    rowsAdded.StartRow == rowsAdded.EndRow ? Properties.Resources.AddedRow : Properties.Resources.AddedRows);
+
+            if (columnsDeleted != null)
+                audit = new AuditRecord(AuditItemType.ExcelStructural, columnsDeleted.SheetName, 1, 1,
+                    columnsDeleted.StartColumn + ":" + columnsDeleted.EndColumn, string.Empty, string.Empty,
+                    columnsDeleted.StartColumn == columnsDeleted.EndColumn ? Properties.Resources.DeletedColumn : Properties.Resources.DeletedColumns);
+
+            if (columnsAdded != null)
+                audit = new AuditRecord(AuditItemType.ExcelStructural, columnsAdded.SheetName, 1, 1,
+                    columnsAdded.StartColumn + ":" + columnsAdded.EndColumn, string.Empty, string.Empty,
+                    columnsAdded.StartColumn == columnsAdded.EndColumn ? Properties.Resources.AddedColumn : Properties.Resources.AddedColumns);
+
+            return audit;
+        }
+
+        private static AuditRecord BuildCellValueAudit(ChangeRecord change)
+        {
+            AuditRecord audit = null;
+
+            ChangeEnteredCellValueChanged valueChange = change as ChangeEnteredCellValueChanged;
+
+            if ((valueChange != null) && string.CompareOrdinal(valueChange.GetType().Name, typeof(ChangeEnteredCellValueChanged).Name) == 0)
+            {
+                string description = Properties.Resources.EnteredValueChanged;
+
+                if (string.IsNullOrEmpty(valueChange.OldValue) && (!string.IsNullOrEmpty(valueChange.NewValue)))
+                {
+                    description = Properties.Resources.EnteredValueAdded;
+                }
+
+                if ((!string.IsNullOrEmpty(valueChange.OldValue)) && string.IsNullOrEmpty(valueChange.NewValue))
+                {
+                    description = Properties.Resources.EnteredValueDeleted;
+                }
+
+                audit = new AuditRecord(AuditItemType.ExcelEnteredValue, valueChange.SheetName, valueChange.CellRow,
+                    valueChange.CellColumn, valueChange.CellAddress, valueChange.OldValue, valueChange.NewValue, description);
+            }
+
+            if ((valueChange != null) && string.CompareOrdinal(valueChange.GetType().Name, typeof(ChangeCalculatedCellValueChanged).Name) == 0)
+            {
+                string description = Properties.Resources.CalculatedValueChanged;
+
+                if (string.IsNullOrEmpty(valueChange.OldValue) && (!string.IsNullOrEmpty(valueChange.NewValue)))
+                {
+                    description = Properties.Resources.CalculatedValueAdded;
+                }
+
+                if ((!string.IsNullOrEmpty(valueChange.OldValue)) && string.IsNullOrEmpty(valueChange.NewValue))
+                {
+                    description = Properties.Resources.CalculatedValueDeleted;
+                }
+
+                audit = new AuditRecord(AuditItemType.ExcelCalculatedValue, valueChange.SheetName, valueChange.CellRow,
+                    valueChange.CellColumn, valueChange.CellAddress, valueChange.OldValue, valueChange.NewValue, description);
+            }
+
+            return audit;
+        }
+
+        private static AuditRecord BuildSystemGeneratedFormulaAudit(ChangeRecord change)
+        {
+            AuditRecord audit = null;
+
+            ChangeSystemGeneratedCellFormulaChanged formulaChange = change as ChangeSystemGeneratedCellFormulaChanged;
+
+            if ((formulaChange != null) && string.CompareOrdinal(formulaChange.GetType().Name, typeof(ChangeSystemGeneratedCellFormulaChanged).Name) == 0)
+                audit = new AuditRecord(AuditItemType.ExcelSystemGeneratedFormula, formulaChange.SheetName,
+                    formulaChange.CellRow, formulaChange.CellColumn, formulaChange.CellAddress,
+                    formulaChange.OldFormula, formulaChange.NewFormula, Properties.Resources.SystemGeneratedFormulaChange);
+
+            return audit;
+        }
+
+        /// <summary>
+        /// A key item's alert: a status message, always listed whatever the option rows say.
+        /// </summary>
+        private static AuditRecord BuildKeyItemAudit(ChangeRecord change)
+        {
+            AuditRecord audit = null;
+
+            KeyItemAlwaysValue always = change as KeyItemAlwaysValue;
+            KeyItemNoChangeValue noChange = change as KeyItemNoChangeValue;
+            KeyItemThresholdValue threshold = change as KeyItemThresholdValue;
+
+            if (always != null)
+                audit = new AuditRecord(AuditItemType.None, always.SheetName, always.CellRow, always.CellColumn, always.CellAddress,
+                    always.OldValue, always.NewValue, Properties.Resources.Alert);
+
+            if (noChange != null)
+                audit = new AuditRecord(AuditItemType.None, noChange.SheetName, noChange.CellRow, noChange.CellColumn, noChange.CellAddress,
+                    noChange.Value, noChange.Value, Properties.Resources.Alert);
+
+            if (threshold != null)
+                audit = new AuditRecord(AuditItemType.None, threshold.SheetName, threshold.CellRow, threshold.CellColumn, threshold.CellAddress,
+                    threshold.OldValue, threshold.NewValue, Properties.Resources.Alert + " (" + threshold.Threshold + ")");
+
+            return audit;
+        }
     }
 }

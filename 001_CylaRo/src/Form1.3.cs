@@ -216,11 +216,11 @@ namespace CylaRo
                 int len = auditRecords[i].OldValue.Length;
                 if (len > 1023) { len = 1023; }
 
-                vOld = auditRecords[i].OldValue.Replace("<", "&#60;").Replace(">", "&#62;").Substring(0, len);
+                vOld = auditRecords[i].OldValue.Substring(0, len).Replace("<", "&#60;").Replace(">", "&#62;");
                 len = auditRecords[i].NewValue.Length;
                 if (len > 1023) { len = 1023; }
 
-                na = auditRecords[i].NewValue.Replace("<", "&#60;").Replace(">", "&#62;").Substring(0, len);
+                na = auditRecords[i].NewValue.Substring(0, len).Replace("<", "&#60;").Replace(">", "&#62;");
                 newString = auditRecords[i].Name;
                 if (string.IsNullOrEmpty(newString)) { newString = "Workbook"; }
 

@@ -75,8 +75,7 @@ namespace CylaRo
 							startNewSheet = false;
 							rowXml.Append("<Worksheet ss:Name=\"Audit Trail\">\r\n");
 							rowXml.Append("\t\t\t\t<Names>\r\n" + "\t\t\t\t\t<NamedRange ss:Name=\"_FilterDatabase\" ss:RefersTo=\"=\'Audit Trail\'!R1C1:R1C" + Convert.ToInt32(columnCount - 1, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture) + "\" ss:Hidden=\"1\"/>\r\n");
-							rowXml.Append("\t\t\t\t</Names>\r\n");
-							rowCount++;
+							rowXml.Append("\t\t\t\t</Names>\r\n\t\t\t\t<Table>\r\n");
 							rowXml.Append("\t\t\t\t<Row ss:AutoFitHeight=\"1\">\r\n");
 							rowXml.Append("\t\t\t\t\t<Cell ss:StyleID=\"s26\"><Data ss:Type=\"String\">Name</Data></Cell>\r\n");
 							rowXml.Append("\t\t\t\t\t<Cell ss:StyleID=\"s26\"><Data ss:Type=\"String\">Item</Data></Cell>\r\n");
@@ -91,13 +90,13 @@ namespace CylaRo
 						{
 							length = 1023;
 						}
-						string oldValue = auditRecords[i].OldValue.Replace("\a", "*").Replace("=", "'=").Substring(0, length);
+						string oldValue = auditRecords[i].OldValue.Substring(0, length).Replace("\a", "*").Replace("=", "'=");
 						length = auditRecords[i].NewValue.Length;
 						if (length > 1023)
 						{
 							length = 1023;
 						}
-						string newValue = auditRecords[i].NewValue.Replace("\a", "*").Replace("=", "'=").Substring(0, length);
+						string newValue = auditRecords[i].NewValue.Substring(0, length).Replace("\a", "*").Replace("=", "'=");
 						string name = auditRecords[i].Name;
 						if (string.IsNullOrEmpty(name))
 						{
@@ -137,7 +136,7 @@ namespace CylaRo
 						writableWorkbook.SetSheetXmlData(sheetIndex, blockStartRow, 0, rowCount - 1, columnCount - 1, sheetXml);
 						writableWorkbook.AutoFitRows(sheetIndex, blockStartRow, rowCount - 1);
 						blockStartRow = rowCount;
-						rowXml = new StringBuilder();
+						rowXml = new StringBuilder(startNewSheet ? "" : "<Worksheet ss:Name=\"Audit Trail\">\r\n\t\t\t\t<Table>\r\n");
 						CollectMemory();
 					}
 					rowCount = 0;
@@ -152,8 +151,7 @@ namespace CylaRo
 					startNewSheet = false;
 					rowXml.Append("<Worksheet ss:Name=\"Excel Documents\">\r\n");
 					rowXml.Append("\t\t\t\t<Names>\r\n" + "\t\t\t\t\t<NamedRange ss:Name=\"_FilterDatabase\" ss:RefersTo=\"=\'Excel Documents\'!R1C1:R1C" + Convert.ToInt32(columnCount - 1, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture) + "\" ss:Hidden=\"1\"/>\r\n");
-					rowXml.Append("\t\t\t\t</Names>\r\n");
-					rowCount++;
+					rowXml.Append("\t\t\t\t</Names>\r\n\t\t\t\t<Table>\r\n");
 					rowXml.Append("\t\t\t\t<Row ss:AutoFitHeight=\"1\">\r\n");
 					rowXml.Append("\t\t\t\t\t<Cell ss:StyleID=\"s26\"><Data ss:Type=\"String\">Item</Data></Cell>\r\n");
 					rowXml.Append("\t\t\t\t\t<Cell ss:StyleID=\"s26\"><Data ss:Type=\"String\">Value</Data></Cell>\r\n");

@@ -148,7 +148,7 @@ namespace CylaRo
 						FirstTabBar.ActivePageIndex = result;
 
 						// map the cell address back into the other workbook
-						p = workbookComparison.GetAdjustedAddressFromModified(modifiedSheetName, p);
+						p = workbookComparison.GetAdjustedAddressFromModified(modifiedSheetName, new Point(p.X - 1, p.Y - 1)) + new Size(1, 1);
 
 						activeColumn = p.X;
 						activeRow = p.Y;

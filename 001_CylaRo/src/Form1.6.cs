@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Reflection;
@@ -9,6 +10,7 @@ using System.Text;
 using System.Windows.Forms;
 using Fenladex.Common.AuditItems;
 using Fenladex.Common.ExcelServices;
+using Fenladex.Common.PasswordManager;
 using Fenladex.Licensing;
 using Syncfusion.Windows.Forms;
 using Syncfusion.Windows.Forms.Grid;
@@ -29,6 +31,9 @@ namespace CylaRo
 		private StatusForm statusForm;
 		private LicenseManager licenseManager;
 		private string fileFilter;
+
+		/// <summary>The pass code the password manager asks of the programs that read its stored passwords.</summary>
+		private const string PasswordManagerPassCode = "FenladexManage.cs";
 
 		private OpenXmlDetails FirstWorkbook;
 		private OpenXmlDetails SecondWorkbook;
@@ -146,6 +151,13 @@ namespace CylaRo
 			application.RepairWorkbookOnOpen = true;
 			application.TempPathRoot = Path.Combine(Path.GetTempPath(), "CylaRo");
 			application.DeleteTempPathRootOnClose = true;
+			foreach (string password in new ManagePasswords().GetAllPasswords(PasswordManagerPassCode))
+			{
+				if (!application.PasswordList.Contains(password))
+				{
+					application.PasswordList.Add(password);
+				}
+			}
 		}
 
 		/// <summary>
@@ -225,55 +237,206 @@ namespace CylaRo
 			Settings.Default.Save();
 		}
 
-		/*
-		 * The comparison and the jobs built on it: not joined yet.
-		 */
+		/// <summary>
+		/// Compare the two loaded workbooks: every change the engine finds becomes an audit record, then the counts,
+		/// the chart, the list, the highlighted cells and the status bar follow.
+		/// </summary>
 		private void RunComparison()
 		{
+			if (FirstWorkbook == null || SecondWorkbook == null)
+			{
+				return;
+			}
+
+			ShowStatus(Resources.AboutToCompareStart + Path.GetFileName(File1Path) + Resources.AboutToCompareMiddle + Path.GetFileName(File2Path));
+			SourceRecords.Clear();
+			ResetCounts();
+			try
+			{
+				workbookComparison = excelApplication.WorkbookComparison;
+				workbookComparison.OriginalWorkbookObject = FirstWorkbook;
+				workbookComparison.ModifiedWorkbookObject = SecondWorkbook;
+				using (ChangeRecordInfo changes = workbookComparison.Compare())
+				{
+					foreach (ChangeRecord change in changes.Changes)
+					{
+						AuditRecord record = BuildAuditRecord(change);
+						if (record != null)
+						{
+							SourceRecords.Add(record);
+							CountItemType(record);
+						}
+					}
+				}
+			}
+			catch (Exception ex)
+			{
+				ShowError(ex.Message);
+			}
+
+			if (SourceRecords.Count == 0)
+			{
+				SourceRecords.Add(new AuditRecord(AuditItemType.None, string.Empty, 1, 1, string.Empty, string.Empty, string.Empty, Resources.FilesIdentical));
+			}
+			FillStats();
+			RefreshResultList();
+			FirstGrid.Refresh();
+			SecondGrid.Refresh();
 		}
 
+		/// <summary>
+		/// The audit record of a change, from the first builder that knows its kind (null for a kind none knows).
+		/// </summary>
+		private static AuditRecord BuildAuditRecord(ChangeRecord change)
+		{
+			Func<ChangeRecord, AuditRecord>[] builders =
+			{
+				BuildSheetAudit, BuildRowColumnAudit, BuildCellValueAudit, BuildCellFormulaAudit, BuildSystemGeneratedFormulaAudit,
+				BuildSystemGeneratedErrorFormulaAudit, BuildPivotCellAudit, BuildNamedItemDeletedAudit, BuildNamedItemAddedAudit,
+				BuildNamedItemChangedAudit, BuildSystemGeneratedNamedItemAudit, BuildSystemGeneratedErrorNamedItemAudit,
+				BuildModuleDeclarationDeletedAudit, BuildModuleDeclarationAddedAudit, BuildModuleDeclarationChangedAudit,
+				BuildModuleProcedureDeletedAudit, BuildModuleProcedureAddedAudit, BuildModuleProcedureChangedAudit,
+				BuildDataConnectionDeletedAudit, BuildDataConnectionAddedAudit, CreateDataConnectionAudit, CreateRuleViolationAudit,
+				CreateExternalLinkAudit, BuildKeyItemAudit
+			};
+			foreach (Func<ChangeRecord, AuditRecord> build in builders)
+			{
+				AuditRecord record = build(change);
+				if (record != null)
+				{
+					return record;
+				}
+			}
+			return null;
+		}
+
+		/// <summary>
+		/// Show the old and the new value of the selected difference side by side in the external diff tool (setting DiffTool).
+		/// </summary>
 		private void LaunchExternalDiff()
 		{
+			if (DifferenceList.SelectedIndices.Count == 0)
+			{
+				return;
+			}
+
+			AuditRecord record = auditRecords[DifferenceList.SelectedIndices[0]];
+			string folder = Path.Combine(Path.GetTempPath(), "CylaRo-diff");
+			Directory.CreateDirectory(folder);
+			string original = Path.Combine(folder, Resources.OriginalText + ".txt");
+			string modified = Path.Combine(folder, Resources.ModifiedText + ".txt");
+			File.WriteAllText(original, record.OldValue);
+			File.WriteAllText(modified, record.NewValue);
+			try
+			{
+				Process.Start(Settings.Default.DiffTool, "\"" + original + "\" \"" + modified + "\"");
+			}
+			catch (Exception ex)
+			{
+				ShowError(Settings.Default.DiffTool + ": " + ex.Message);
+			}
 		}
 
+		/// <summary>
+		/// Open the folder of the original workbook.
+		/// </summary>
 		private void OnOpenFolderClick(object sender, EventArgs e)
 		{
+			if (!string.IsNullOrEmpty(File1Path))
+			{
+				try
+				{
+					string folder = Path.GetDirectoryName(Path.GetFullPath(File1Path));
+					if (Environment.OSVersion.Platform == PlatformID.Unix) // Mono's shell execute does not open folders
+						Process.Start("xdg-open", "\"" + folder + "\"");
+					else
+						Process.Start(folder);
+				}
+				catch (Exception ex)
+				{
+					ShowError(ex.Message);
+				}
+			}
 		}
 
 		private void AutoFitGrids(object sender, EventArgs e)
 		{
+			FirstGrid.Refresh();
+			SecondGrid.Refresh();
 		}
 
 		private void OnCompareClick(object sender, EventArgs e)
 		{
+			RunComparison();
+			UpdateStatusBar();
 		}
 
 		private void OnFirstSourceSelected(object sender, EventArgs e)
 		{
+			FirstGrid.Focus();
 		}
 
 		private void OnSecondSourceSelected(object sender, EventArgs e)
 		{
+			SecondGrid.Focus();
 		}
 
 		private void OnGridCellChanged(object sender, DataGridViewCellEventArgs e)
 		{
+			OptionsGrid.InvalidateRow(e.RowIndex);
 		}
 
+		/// <summary>
+		/// A ticked or cleared option row: the list, the counts and the cells of both grids follow it (not while
+		/// InitializeOptionRows adds the rows, before the grids exist).
+		/// </summary>
 		private void CalculationResultDataGridView_CellValueChanged(object sender, DataGridViewCellEventArgs e)
 		{
+			if (FirstGrid != null)
+			{
+				FillStats();
+				RefreshResultList();
+				FirstGrid.Refresh();
+				SecondGrid.Refresh();
+			}
 		}
 
 		private void FocusSelectionGrid(object sender, MouseEventArgs e)
 		{
+			OptionsGrid.Focus();
 		}
 
+		/// <summary>
+		/// Show the worksheet of the chosen tab in the original grid; with the sync box ticked the modified side follows.
+		/// </summary>
 		private void OnFirstTabControlAdded(object sender, ControlEventArgs e)
 		{
+			ShowSheet(FirstTabBar, FirstGrid, ref FirstSheetIndex, SecondTabBar);
 		}
 
 		private void OnSecondTabControlAdded(object sender, ControlEventArgs e)
 		{
+			ShowSheet(SecondTabBar, SecondGrid, ref SecondSheetIndex, FirstTabBar);
+		}
+
+		private void ShowSheet(TabBarSplitterControl tabBar, GridControl grid, ref int sheetIndex, TabBarSplitterControl otherTabBar)
+		{
+			if (tabBar.ActivePageIndex < 0 || grid == null)
+			{
+				return;
+			}
+
+			sheetIndex = tabBar.ActivePageIndex;
+			tabBar.TabBarPages[sheetIndex].Controls.Add(grid);
+			grid.Refresh();
+			if (SyncTabsCheckBox.Checked)
+			{
+				int index = FindTabIndex(otherTabBar, tabBar.TabBarPages[sheetIndex].Name);
+				if (index < otherTabBar.TabBarPages.Count && index != otherTabBar.ActivePageIndex)
+				{
+					otherTabBar.ActivePageIndex = index;
+				}
+			}
 		}
 
 		#endregion Event Handlers

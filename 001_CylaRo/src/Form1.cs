@@ -97,6 +97,7 @@ namespace CylaRo {
                 sheetIndex = 0;
                 if (details != null) {
                     details.Dispose();
+                    details = null;
                     this.RemoveGridFromTabs(tabBar, grid);
                 }
 
@@ -364,7 +365,7 @@ namespace CylaRo {
                 e.Style.Text = string.Empty;
 
                 try {
-                    if (global::System.Convert.ToBoolean(this.OptionsGrid.Rows[1].Cells[0].Value, global::System.Globalization.CultureInfo.InvariantCulture)) {
+                    if (global::System.Convert.ToBoolean(this.OptionsGrid.Rows[0].Cells[0].Value, global::System.Globalization.CultureInfo.InvariantCulture)) {
                         string formula = details.GetCellFormula(
                             details.Worksheets[sheetIndex].SheetName,
                             e.RowIndex - 1,
@@ -386,7 +387,7 @@ namespace CylaRo {
                 /*
                  * Apply the font format.
                  */
-                if (global::System.Convert.ToBoolean(this.OptionsGrid.Rows[2].Cells[0].Value, global::System.Globalization.CultureInfo.InvariantCulture)) {
+                if (global::System.Convert.ToBoolean(this.OptionsGrid.Rows[1].Cells[0].Value, global::System.Globalization.CultureInfo.InvariantCulture)) {
                     e.Style.BackColor = backColor;
                     e.Style.TextColor = textColor;
                     e.Style.Font.FontStyle = font.Style;
@@ -409,7 +410,7 @@ namespace CylaRo {
                     global::System.Drawing.Point address = new global::System.Drawing.Point(e.ColIndex, e.RowIndex);
                     if (gridNumber == 1 && this.workbookComparison != null) {
                         try {
-                            address = this.workbookComparison.GetAdjustedAddressFromOriginal(details.Worksheets[sheetIndex].SheetName, address);
+                            address = this.workbookComparison.GetAdjustedAddressFromOriginal(details.Worksheets[sheetIndex].SheetName, new global::System.Drawing.Point(e.ColIndex - 1, e.RowIndex - 1)) + new global::System.Drawing.Size(1, 1);
                         } catch {
                         }
                     }
@@ -417,7 +418,7 @@ namespace CylaRo {
                     /*
                      * Find the colour to use to highlight the cell if we're able to find one.
                      */
-                    global::System.Drawing.Color highlight = this.FindDifferenceColor(details.Worksheets[sheetIndex].SheetName, global::CylaRo.ExcelFormulaParser.PointToA1Ref(address));
+                    global::System.Drawing.Color highlight = address.X < 1 || address.Y < 1 ? global::System.Drawing.Color.Transparent : this.FindDifferenceColor(details.Worksheets[sheetIndex].SheetName, global::CylaRo.ExcelFormulaParser.PointToA1Ref(address));
                     if (highlight != global::System.Drawing.Color.Transparent) {
                         e.Style.BackColor = highlight;
                         e.Style.TextColor = global::System.Drawing.Color.White;
@@ -471,7 +472,7 @@ namespace CylaRo {
                 int unusedColumn = 0;
                 this.FirstWorkbook.GetSheetSize(this.FirstWorkbook.Worksheets[this.FirstSheetIndex].SheetName, ref rows, ref columns, ref unusedRow, ref unusedColumn);
 
-                e.Count = columns;
+                e.Count = rows;
             }
             ((Syncfusion.ComponentModel.SyncfusionHandledEventArgs)e).Handled = true;
         }
@@ -492,7 +493,7 @@ namespace CylaRo {
                 int unusedColumn = 0;
                 this.FirstWorkbook.GetSheetSize(this.FirstWorkbook.Worksheets[this.FirstSheetIndex].SheetName, ref rows, ref columns, ref unusedRow, ref unusedColumn);
 
-                e.Count = rows;
+                e.Count = columns;
             }
             ((Syncfusion.ComponentModel.SyncfusionHandledEventArgs)e).Handled = true;
         }
@@ -528,7 +529,7 @@ namespace CylaRo {
                 int unusedColumn = 0;
                 this.SecondWorkbook.GetSheetSize(this.SecondWorkbook.Worksheets[this.SecondSheetIndex].SheetName, ref rows, ref columns, ref unusedRow, ref unusedColumn);
 
-                e.Count = columns;
+                e.Count = rows;
             }
             ((Syncfusion.ComponentModel.SyncfusionHandledEventArgs)e).Handled = true;
         }
@@ -548,7 +549,7 @@ namespace CylaRo {
                 int unusedColumn = 0;
                 this.SecondWorkbook.GetSheetSize(this.SecondWorkbook.Worksheets[this.SecondSheetIndex].SheetName, ref rows, ref columns, ref unusedRow, ref unusedColumn);
 
-                e.Count = rows;
+                e.Count = columns;
             }
             ((Syncfusion.ComponentModel.SyncfusionHandledEventArgs)e).Handled = true;
         }

@@ -50,6 +50,14 @@ namespace CylaRo.Properties {
         }
         
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("diff")]
+        public string DiffTool {
+            get {
+                return ((string)(this["DiffTool"]));
+            }
+        }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("https://127.0.0.1")]
         public string LicenseServerUrl {
             get {

@@ -21,7 +21,7 @@ namespace Fenladex.Common.ExcelServices
     /// <summary>
     /// The contents of an Excel workbook read from its Open XML package: sheets, cell values and formulas, styles.
     /// </summary>
-    public class OpenXmlDetails : IDisposable
+    public partial class OpenXmlDetails : IDisposable
     {
         #region Private Fields
 
@@ -94,6 +94,7 @@ namespace Fenladex.Common.ExcelServices
                 this.Date1904 = workbook.WorkbookProperties != null && workbook.WorkbookProperties.Date1904 != null && workbook.WorkbookProperties.Date1904.Value;
                 this.ReadStyles(workbookPart);
 
+                string[][] links = ReadExternalLinks(workbookPart, originalPath);
                 string[] sharedStrings = workbookPart.SharedStringTablePart == null ? new string[0]
                     : workbookPart.SharedStringTablePart.SharedStringTable.Elements<S.SharedStringItem>().Select(TextOf).ToArray();
 
@@ -111,9 +112,14 @@ namespace Fenladex.Common.ExcelServices
                     WorksheetPart part = workbookPart.GetPartById(relationshipId) as WorksheetPart;
                     if (part != null)
                     {
-                        ReadSheet(part, content, sharedStrings);
+                        ReadSheet(part, content, sharedStrings, links);
                     }
                 }
+
+                this.ReadDefinedNames(workbook, links);
+                this.ReadDataConnections(workbookPart);
+                this.ReadPivotTables(workbookPart);
+                this.ReadCodeModules(workbookPart);
             }
         }
 
@@ -331,7 +337,7 @@ namespace Fenladex.Common.ExcelServices
             return item.Text != null ? item.Text.Text : string.Concat(item.Elements<S.Run>().Select(r => r.Text == null ? "" : r.Text.Text));
         }
 
-        private static void ReadSheet(WorksheetPart part, SheetContent content, string[] sharedStrings)
+        private static void ReadSheet(WorksheetPart part, SheetContent content, string[] sharedStrings, string[][] links)
         {
             S.SheetData data = part.Worksheet.GetFirstChild<S.SheetData>();
             if (data == null)
@@ -363,7 +369,7 @@ namespace Fenladex.Common.ExcelServices
                     }
 
                     cell.Value = value;
-                    cell.Formula = ReadFormula(cellElement.CellFormula, row, column, sharedFormulas);
+                    cell.Formula = CellReferenceParser.ReplaceBracketReferences(ReadFormula(cellElement.CellFormula, row, column, sharedFormulas), links[0], links[1]);
                     content.Cells[Key(row, column)] = cell;
                     if (cell.Value.Length > 0 || cell.Formula.Length > 0)
                     {
