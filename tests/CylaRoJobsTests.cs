@@ -10,9 +10,6 @@ using System.Reflection;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using CylaRo;
-using DocumentFormat.OpenXml;
-using DocumentFormat.OpenXml.Packaging;
-using DocumentFormat.OpenXml.Spreadsheet;
 using Fenladex.Common.AuditItems;
 using Fenladex.Common.ExcelServices;
 using Fenladex.Common.PasswordManager;
@@ -21,7 +18,6 @@ using Syncfusion.Windows.Forms.Grid;
 using Xunit;
 using PasswordSettings = Fenladex.Common.PasswordManager.Properties.Settings;
 using Color = System.Drawing.Color;
-using Cell = DocumentFormat.OpenXml.Spreadsheet.Cell;
 
 /// <summary>
 /// The main window's jobs, run from their menus, toolbar, option grid, list and tabs on workbooks made here. Each test is
@@ -35,6 +31,7 @@ public class CylaRoJobsTests : IDisposable
     private readonly string savedConfig = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
     private readonly string savedData = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
     private readonly List<Form1> windows = new List<Form1>();
+    private readonly ExcelServicesTests books = new ExcelServicesTests();
     private readonly string original;
     private readonly string modified;
 
@@ -47,8 +44,8 @@ public class CylaRoJobsTests : IDisposable
         PasswordSettings.Default.GlobalPasswordPath = string.Empty;
         PasswordSettings.Default.ServerEnabled = false;
         // The modified version: Qty of Apples changed, a row inserted at 3, the Pears formula changed, the owner changed.
-        original = Book("v1.xlsx", new[] { "Budget", "Item;Qty;Total", "Apples;3;=B2*2|6", "Pears;4;=B3*2|8" }, new[] { "Notes", "Owner;Ann" });
-        modified = Book("v2.xlsx", new[] { "Budget", "Item;Qty;Total", "Apples;7;=B2*2|14", "Kiwis;2;=B3*2|4", "Pears;4;=B4*3|12" }, new[] { "Notes", "Owner;Bob" });
+        original = books.Book("v1.xlsx", new[] { "Budget", "Item;Qty;Total", "Apples;3;=B2*2|6", "Pears;4;=B3*2|8" }, new[] { "Notes", "Owner;Ann" });
+        modified = books.Book("v2.xlsx", new[] { "Budget", "Item;Qty;Total", "Apples;7;=B2*2|14", "Kiwis;2;=B3*2|4", "Pears;4;=B4*3|12" }, new[] { "Notes", "Owner;Bob" });
     }
 
     public void Dispose()
@@ -61,6 +58,7 @@ public class CylaRoJobsTests : IDisposable
         Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", savedConfig);
         Environment.SetEnvironmentVariable("XDG_DATA_HOME", savedData);
         Directory.Delete(folder, true);
+        books.Dispose();
     }
 
     [Fact]
@@ -412,53 +410,5 @@ public class CylaRoJobsTests : IDisposable
     {
         DataGridViewCell cell = Get<GridControl>(window, grid).Controls.OfType<DataGridView>().Single().CurrentCell;
         return new Point(cell.ColumnIndex, cell.RowIndex);
-    }
-
-    /// <summary>Writes a workbook: each sheet is its name then rows of ';'-separated cells, a number, a text or "=formula|value".</summary>
-    private string Book(string name, params string[][] sheets)
-    {
-        string path = Path.Combine(folder, name);
-        using (SpreadsheetDocument document = SpreadsheetDocument.Create(path, SpreadsheetDocumentType.Workbook))
-        {
-            WorkbookPart workbookPart = document.AddWorkbookPart();
-            Sheets sheetList = new Sheets();
-            workbookPart.Workbook = new Workbook(sheetList);
-            workbookPart.AddNewPart<WorkbookStylesPart>().Stylesheet = new Stylesheet(new Fonts(new DocumentFormat.OpenXml.Spreadsheet.Font(new FontSize { Val = 11 }, new FontName { Val = "Calibri" })),
-                new Fills(new Fill()), new Borders(new Border()), new CellFormats(new CellFormat()));
-            for (int s = 0; s < sheets.Length; s++)
-            {
-                SheetData data = new SheetData();
-                for (int r = 1; r < sheets[s].Length; r++)
-                {
-                    Row row = new Row { RowIndex = (uint)r };
-                    string[] cells = sheets[s][r].Split(';');
-                    for (int c = 0; c < cells.Length; c++)
-                    {
-                        string[] parts = cells[c].Split('|');
-                        Cell cell = new Cell { CellReference = (char)('A' + c) + r.ToString(CultureInfo.InvariantCulture) };
-                        double number;
-                        if (parts.Length > 1)
-                        {
-                            cell.CellFormula = new CellFormula(parts[0].Substring(1));
-                        }
-                        if (double.TryParse(parts[parts.Length - 1], NumberStyles.Float, CultureInfo.InvariantCulture, out number))
-                        {
-                            cell.CellValue = new CellValue(parts[parts.Length - 1]);
-                        }
-                        else
-                        {
-                            cell.DataType = CellValues.InlineString;
-                            cell.InlineString = new InlineString(new Text(cells[c]));
-                        }
-                        row.Append(cell);
-                    }
-                    data.Append(row);
-                }
-                WorksheetPart part = workbookPart.AddNewPart<WorksheetPart>();
-                part.Worksheet = new DocumentFormat.OpenXml.Spreadsheet.Worksheet(data);
-                sheetList.Append(new Sheet { Name = sheets[s][0], Id = workbookPart.GetIdOfPart(part), SheetId = (uint)(s + 1) });
-            }
-        }
-        return path;
     }
 }
