@@ -7,12 +7,14 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Security;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using CylaRo;
 using Fenladex.Common.AuditItems;
 using Fenladex.Common.ExcelServices;
 using Fenladex.Common.PasswordManager;
+using Fenladex.Licensing;
 using Syncfusion.Windows.Forms;
 using Syncfusion.Windows.Forms.Grid;
 using Xunit;
@@ -266,9 +268,15 @@ public class CylaRoJobsTests : IDisposable
     }
 
     [Fact]
-    public void TheLicenceMenuRefusesActivationAndDeactivationAndKeepsTheTrialItems()
+    public void TheWindowStartsInTheTrialWithItsOptionRowsAndTheLicenceMenuRefusesActivationAndDeactivation()
     {
         Form1 window = Shown();
+        Assert.StartsWith("Fenladex Spreadsheet Compare - ", window.Text);
+        DataGridView options = (DataGridView)window.Controls.Find("calculationResultDataGridView", true).Single();
+        Assert.Equal(15, options.Rows.Count);
+        Assert.Equal("Structural", options.Rows[4].Cells[1].Value);
+        Assert.Equal(Color.Brown, options.Rows[14].Cells[1].Style.BackColor);
+
         Drive(() => Item(window, "_helpToolStripMenuItem", "activateMenuItem").PerformClick(), dialog =>
         {
             dialog.Controls.Find("tbxSerialNumber", true).Single().Text = "ABC-123";
@@ -279,6 +287,30 @@ public class CylaRoJobsTests : IDisposable
         Assert.True(Item(window, "_helpToolStripMenuItem", "buyMenuItem").Available);
         Assert.True(Item(window, "_helpToolStripMenuItem", "activateMenuItem").Available);
         Assert.False(Item(window, "_helpToolStripMenuItem", "deactivateMenuItem").Available);
+    }
+
+    [Fact]
+    public void AnExpiredLicenceStopsTheWindow()
+    {
+        // A trial that ended yesterday, written by the licence manager itself.
+        SecureString key = new SecureString();
+        foreach (char c in "PLACEHOLDER")
+        {
+            key.AppendChar(c);
+        }
+        using (LicenseManager manager = new LicenseManager())
+        {
+            manager.InitLicenseManager(key, "https://127.0.0.1", "https://127.0.0.1/buy", "Fenladex", "CylaRo", -1);
+        }
+
+        Form1 window = new Form1();
+        List<string> seen = Drive(() =>
+        {
+            window.Show();
+            Application.DoEvents();
+        }, Answer(DialogResult.OK), Answer(DialogResult.OK));
+        Assert.True(window.IsDisposed);
+        Assert.Equal(new[] { "License Manager", "Fenladex Spreadsheet Compare" }, seen);
     }
 
     private Form1 Shown()

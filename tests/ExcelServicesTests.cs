@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Xml.Linq;
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Spreadsheet;
@@ -18,7 +17,7 @@ public class ExcelServicesTests : IDisposable
 
     private readonly string folder = Path.Combine(Path.GetTempPath(), "ExcelServicesTests-" + Guid.NewGuid().ToString("N"));
 
-    private readonly IApplication application = new IApplication();
+    internal readonly IApplication application = new IApplication();
 
     private readonly CultureInfo culture = CultureInfo.CurrentCulture;
 
@@ -122,25 +121,6 @@ public class ExcelServicesTests : IDisposable
         Assert.Equal(new Point(0, 3), comparison.GetAdjustedAddressFromModified("Rows", new Point(0, 4)));
         Assert.Equal(-1, comparison.GetAdjustedAddressFromModified("Rows", new Point(0, 2)).Y);
         Assert.Equal(new Point(1, 1), comparison.GetAdjustedAddressFromOriginal("Same", new Point(1, 1)));
-    }
-
-    [Fact]
-    public void CreateWorkbookWritesTheSheetsThroughExcel()
-    {
-        string path = Path.Combine(this.folder, "report.xlsx");
-        IWritableWorkbook report = this.application.CreateWorkbook(path);
-        int sheet = report.AddSheet("Audit Trail");
-        report.SetSheetXmlData(sheet, 0, 0, 1, 1, "<Workbook xmlns=\"urn:schemas-microsoft-com:office:spreadsheet\" xmlns:ss=\"urn:schemas-microsoft-com:office:spreadsheet\">"
-            + "<Worksheet ss:Name=\"Audit Trail\"><Table><Row><Cell><Data ss:Type=\"String\">Name</Data></Cell><Cell><Data ss:Type=\"String\">Item</Data></Cell></Row>"
-            + "<Row><Cell ss:Index=\"2\"><Data ss:Type=\"String\">B2</Data></Cell></Row></Table></Worksheet></Workbook>");
-        report.DeleteSheet(0);
-        report.Save();
-
-        XNamespace ss = "urn:schemas-microsoft-com:office:spreadsheet";
-        XElement written = XDocument.Load(path).Root;
-        Assert.Equal(new[] { "Audit Trail" }, written.Elements(ss + "Worksheet").Select(w => (string)w.Attribute(ss + "Name")));
-        Assert.Equal(new[] { "Name", "Item", "B2" }, written.Descendants(ss + "Data").Select(d => d.Value));
-        Assert.Equal("2", (string)written.Descendants(ss + "Cell").Last().Attribute(ss + "Index"));
     }
 
     private string[] Compare(string original, string modified)

@@ -17,21 +17,9 @@ public class ExcelServicesWorkbookTests : IDisposable
 {
     private readonly ExcelServicesTests books = new ExcelServicesTests();
 
-    private readonly IApplication application = new IApplication();
-
-    public ExcelServicesWorkbookTests()
-    {
-        this.application.TempPathRoot = Path.Combine(Path.GetTempPath(), "ExcelServicesWorkbookTests-" + Guid.NewGuid().ToString("N"));
-    }
-
     public void Dispose()
     {
-        this.application.Dispose();
         this.books.Dispose();
-        if (Directory.Exists(this.application.TempPathRoot))
-        {
-            Directory.Delete(this.application.TempPathRoot, true);
-        }
     }
 
     [Fact]
@@ -73,7 +61,7 @@ public class ExcelServicesWorkbookTests : IDisposable
             "KeyItemThresholdValue 10 Data B1 100 130 aux" }, this.Compare(original, modified, new KeyItem("Data!B1:B2", KeyItemCondition.Threshold, "10", "aux")));
 
         // Alerts leave the key items out: only the formula alerted on and the calculated values are reported.
-        WorkbookComparison comparison = this.application.WorkbookComparison;
+        WorkbookComparison comparison = this.books.application.WorkbookComparison;
         comparison.OriginalVersionPath = original;
         comparison.ModifiedVersionPath = modified;
         comparison.KeyItems.Add(new KeyItem("Data!B1:B2", KeyItemCondition.Threshold, "10", "aux"));
@@ -87,10 +75,10 @@ public class ExcelServicesWorkbookTests : IDisposable
         string path = this.books.Book("protected.xlsx", new[] { "Secret", "hidden text" });
         Encrypt(path, "right");
         Assert.True(IApplication.IsExcelWorkbook(path));
-        this.application.PasswordList.Add("wrong");
-        Assert.Throws<UnauthorizedAccessException>(() => this.application.GetWorkbookDetails(path));
-        this.application.PasswordList.Add("right");
-        using (OpenXmlDetails details = this.application.GetWorkbookDetails(path))
+        this.books.application.PasswordList.Add("wrong");
+        Assert.Throws<UnauthorizedAccessException>(() => this.books.application.GetWorkbookDetails(path));
+        this.books.application.PasswordList.Add("right");
+        using (OpenXmlDetails details = this.books.application.GetWorkbookDetails(path))
         {
             Assert.Equal("hidden text", details.GetRawCellValue("Secret", 0, 0));
         }
@@ -109,13 +97,13 @@ public class ExcelServicesWorkbookTests : IDisposable
             }
 
             Assert.True(IApplication.IsExcelWorkbook(legacy));
-            Assert.Equal(records.Length == 4 ? typeof(ArgumentException) : typeof(UnauthorizedAccessException), Record.Exception(() => this.application.GetWorkbookDetails(legacy)).GetType());
+            Assert.Equal(records.Length == 4 ? typeof(ArgumentException) : typeof(UnauthorizedAccessException), Record.Exception(() => this.books.application.GetWorkbookDetails(legacy)).GetType());
         }
     }
 
     private string[] Compare(string original, string modified, KeyItem keyItem)
     {
-        WorkbookComparison comparison = this.application.WorkbookComparison;
+        WorkbookComparison comparison = this.books.application.WorkbookComparison;
         comparison.OriginalVersionPath = original;
         comparison.ModifiedVersionPath = modified;
         if (keyItem != null)
@@ -123,7 +111,7 @@ public class ExcelServicesWorkbookTests : IDisposable
             comparison.KeyItems.Add(keyItem);
         }
 
-        return comparison.Compare().Changes.Select(record => record.GetType().Name.Substring(record is ChangeRecord && record.GetType().Name.StartsWith("Change") ? 6 : 0) + string.Concat(record.GetType().GetProperties()
+        return comparison.Compare().Changes.Select(record => record.GetType().Name.Substring(record.GetType().Name.StartsWith("Change") ? 6 : 0) + string.Concat(record.GetType().GetProperties()
             .Where(p => p.PropertyType == typeof(string) && !p.Name.Contains("DataType") && !p.Name.Contains("Display")).Select(p => " " + p.GetValue(record)))
             + (record is ChangeDataConnectionChanged ? " " + ((ChangeDataConnectionChanged)record).OldDataConnection.DatabaseCommand + " " + ((ChangeDataConnectionChanged)record).NewDataConnection.DatabaseCommand : "")).ToArray();
     }

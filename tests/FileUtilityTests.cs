@@ -87,22 +87,18 @@ public class FileUtilityTests : IDisposable
     }
 
     [Fact]
-    public void InvokeFTMethodWritesTheFileAHostAsksFor()
+    public void InvokeFTMethodWritesTheFileAHostAsksForAndRefusesARequestWithoutFunctionOrFile()
     {
+        IFileUtilControl control = new FileUtilControl();
         using (WebDavServer.Server server = new WebDavServer.Server(folder, 0))
         {
-            string result = new FileUtilControl().InvokeFTMethod(
+            string result = control.InvokeFTMethod(
                 "<RequestParameters><RequestType>WriteFile</RequestType><FilePath>" + server.Url + "host.txt</FilePath>"
                 + "<FileText>from the host</FileText></RequestParameters>");
             Assert.Equal("", result);
             Assert.Equal("from the host", File.ReadAllText(folder + "/host.txt"));
         }
-    }
 
-    [Fact]
-    public void InvokeFTMethodRefusesARequestWithoutFunctionOrFile()
-    {
-        IFileUtilControl control = new FileUtilControl();
         Exception noFunction = Assert.Throws<NotSupportedException>(() => control.InvokeFTMethod("<RequestParameters><FilePath>x</FilePath></RequestParameters>"));
         Assert.Contains("RequestType", noFunction.Message);
         Exception unknown = Assert.Throws<NotSupportedException>(() => control.InvokeFTMethod("<RequestParameters><RequestType>Print</RequestType></RequestParameters>"));

@@ -18,6 +18,7 @@ public class LicensingTests : IDisposable
     private readonly Timer user = new Timer { Interval = 100 };
     private string message;
     private LicenseStatus state;
+    private EventHandler answering;
 
     public LicensingTests()
     {
@@ -46,7 +47,8 @@ public class LicensingTests : IDisposable
     /// <summary>Plays the user: types the serial (and phone code) and clicks on; every message box gets the answer.</summary>
     private void Answer(DialogResult answer, string serial = null, string phoneCode = null)
     {
-        user.Tick += (sender, e) =>
+        user.Tick -= answering;
+        answering = (sender, e) =>
         {
             if (Application.OpenForms.Count == 0)
                 return;
@@ -70,11 +72,12 @@ public class LicensingTests : IDisposable
             }
             top.BeginInvoke((Action)(() => ((Button)top.Controls[button]).PerformClick()));
         };
+        user.Tick += answering;
         user.Start();
     }
 
     [Fact]
-    public void FirstStartWritesTheTrialRecordWhichIsValid()
+    public void TheTrialRecordIsValidUntilItComesFromAnotherComputerIsGoneOrHasExpired()
     {
         Init(30);
         string written = File.ReadAllText(Record);
@@ -82,22 +85,8 @@ public class LicensingTests : IDisposable
         Assert.Equal(written, File.ReadAllText(Record));
         Assert.True(manager.IsLicenseActivated(ref message, ref state));
         Assert.Equal(LicenseStatus.LicenseTrial, state);
-    }
 
-    [Fact]
-    public void AnExpiredTrialIsRefused()
-    {
-        Init(-1);
-        Answer(DialogResult.No);
-        Assert.False(manager.IsLicenseActivated(ref message, ref state));
-        Assert.Equal(LicenseStatus.LicenseExpired, state);
-    }
-
-    [Fact]
-    public void ARecordFromAnotherComputerOrNoRecordIsRefused()
-    {
-        Init(30);
-        string[] keys = LicenseCrypto.Decrypt(File.ReadAllText(Record), GlobalDefinitions.LocalPhrase()).Split(' ');
+        string[] keys = LicenseCrypto.Decrypt(written, GlobalDefinitions.LocalPhrase()).Split(' ');
         keys[3] = "0123456789ABCDEF";
         File.WriteAllText(Record, LicenseCrypto.Encrypt(string.Join(" ", keys), GlobalDefinitions.LocalPhrase()));
         Assert.False(manager.IsLicenseActivated(ref message, ref state));
@@ -106,35 +95,24 @@ public class LicensingTests : IDisposable
         File.Delete(Record);
         Assert.False(manager.IsLicenseActivated(ref message, ref state));
         Assert.Equal(LicenseStatus.LicenseNotFound, state);
+
+        Init(-1);
+        Answer(DialogResult.No);
+        Assert.False(manager.IsLicenseActivated(ref message, ref state));
+        Assert.Equal(LicenseStatus.LicenseExpired, state);
     }
 
     [Fact]
-    public void ActivationWithASerialNumberIsRefused()
+    public void ActivationBySerialOrPhoneAndDeactivationAreRefused()
     {
         Init(30);
         string before = File.ReadAllText(Record);
         Answer(DialogResult.OK, "ABC-123");
         Assert.False(manager.ActivateLicense());
-        Assert.Equal(before, File.ReadAllText(Record));
-    }
-
-    [Fact]
-    public void DeactivationIsRefused()
-    {
-        Init(30);
-        string before = File.ReadAllText(Record);
-        Answer(DialogResult.Yes);
-        Assert.NotEqual(0, manager.DeactivateLicense("ABC-123"));
-        Assert.Equal(before, File.ReadAllText(Record));
-    }
-
-    [Fact]
-    public void PhoneActivationWithAWrongCodeIsRefused()
-    {
-        Init(30);
-        string before = File.ReadAllText(Record);
         Answer(DialogResult.OK, "ABC-123", "WRONG1");
         Assert.False(manager.ActivateLicense());
+        Answer(DialogResult.Yes);
+        Assert.NotEqual(0, manager.DeactivateLicense("ABC-123"));
         Assert.Equal(before, File.ReadAllText(Record));
     }
 }

@@ -1,4 +1,3 @@
-using System;
 using System.ComponentModel;
 using System.Data;
 
@@ -15,7 +14,6 @@ namespace CylaRo
 
         public DataSet1()
         {
-            DataSetName = "DataSet1";
             foreach (string kind in new string[] { "Structural", "Formula", "SysGenFormula", "SysGenFormulaWithErrors", "EnteredValue", "CalculatedValue", "NamedItem", "SysGenNamedItem", "SysGenNamedItemWithErrors", "CodeModules", "DataConnection" })
             {
                 stats.Columns.Add(kind, typeof(int));

@@ -1,37 +1,18 @@
 using System;
 using System.Drawing;
 using System.Globalization;
+using Fenladex.Common.ExcelServices;
 
 namespace CylaRo
 {
+  /// <summary>The kind of a formula token (FormulaToken.cs): no code names a kind.</summary>
   public enum FormulaTokenType
   {
-    Noop,
-    Operand,
-    Function,
-    Subexpression,
-    Argument,
-    OperatorPrefix,
-    OperatorInfix,
-    OperatorPostfix,
-    Whitespace,
-    Unknown
   }
 
+  /// <summary>The sub-kind of a formula token (FormulaToken.cs): no code names a sub-kind.</summary>
   public enum FormulaTokenSubtype
   {
-    Nothing,
-    Start,
-    Stop,
-    Text,
-    Number,
-    Logical,
-    Error,
-    Range,
-    Math,
-    Concatenation,
-    Intersection,
-    Union
   }
 
   /// <summary>
@@ -44,30 +25,20 @@ namespace CylaRo
     /// </summary>
     public enum FileType
     {
-      Type2003AndXP,
-      Type2007AndLater
+      Type2003AndXP
     }
 
     public static string PointToA1Ref(Point cell)
     {
-      if (cell.X < 1 || cell.Y < 1)
-        throw new ArgumentOutOfRangeException("cell");
-
-      string column = "";
-      for (int c = cell.X; c > 0; c = (c - 1) / 26)
-        column = (char)('A' + (c - 1) % 26) + column;
-      return column + cell.Y.ToString(CultureInfo.InvariantCulture);
+      return OpenXmlDetails.PointToA1Ref(new Point(cell.X - 1, cell.Y - 1));
     }
 
     public static Point A1RefToPoint(FileType type, String reference)
     {
-      if (reference == null)
-        throw new ArgumentNullException("reference");
-
       string text = reference.Replace("$", "").Trim().ToUpperInvariant();
       int i = 0;
       int column = 0;
-      while (i < text.Length && text[i] >= 'A' && text[i] <= 'Z' && column <= 16384)
+      while (i < text.Length && text[i] >= 'A' && text[i] <= 'Z' && column <= 256)
         column = column * 26 + (text[i++] - 'A' + 1);
 
       int row;
@@ -75,9 +46,8 @@ namespace CylaRo
           !int.TryParse(text.Substring(i), NumberStyles.None, CultureInfo.InvariantCulture, out row))
         throw new FormatException("Not a cell reference in A1 form: " + reference);
 
-      int lastColumn = type == FileType.Type2003AndXP ? 256 : 16384;
-      int lastRow = type == FileType.Type2003AndXP ? 65536 : 1048576;
-      if (column > lastColumn || row > lastRow)
+      // The last column and row of an Excel 97-2003 worksheet, the one format callers name.
+      if (column > 256 || row > 65536)
         throw new ArgumentOutOfRangeException("reference", reference, "The cell is outside the worksheet.");
 
       return new Point(column, row);

@@ -403,40 +403,23 @@ namespace CylaRo
             AuditRecord audit = null;
 
             ChangeEnteredCellValueChanged valueChange = change as ChangeEnteredCellValueChanged;
+            bool entered = (valueChange != null) && string.CompareOrdinal(valueChange.GetType().Name, typeof(ChangeEnteredCellValueChanged).Name) == 0;
 
-            if ((valueChange != null) && string.CompareOrdinal(valueChange.GetType().Name, typeof(ChangeEnteredCellValueChanged).Name) == 0)
+            if (entered || ((valueChange != null) && string.CompareOrdinal(valueChange.GetType().Name, typeof(ChangeCalculatedCellValueChanged).Name) == 0))
             {
-                string description = Properties.Resources.EnteredValueChanged;
+                string description = entered ? Properties.Resources.EnteredValueChanged : Properties.Resources.CalculatedValueChanged;
 
                 if (string.IsNullOrEmpty(valueChange.OldValue) && (!string.IsNullOrEmpty(valueChange.NewValue)))
                 {
-                    description = Properties.Resources.EnteredValueAdded;
+                    description = entered ? Properties.Resources.EnteredValueAdded : Properties.Resources.CalculatedValueAdded;
                 }
 
                 if ((!string.IsNullOrEmpty(valueChange.OldValue)) && string.IsNullOrEmpty(valueChange.NewValue))
                 {
-                    description = Properties.Resources.EnteredValueDeleted;
+                    description = entered ? Properties.Resources.EnteredValueDeleted : Properties.Resources.CalculatedValueDeleted;
                 }
 
-                audit = new AuditRecord(AuditItemType.ExcelEnteredValue, valueChange.SheetName, valueChange.CellRow,
-                    valueChange.CellColumn, valueChange.CellAddress, valueChange.OldValue, valueChange.NewValue, description);
-            }
-
-            if ((valueChange != null) && string.CompareOrdinal(valueChange.GetType().Name, typeof(ChangeCalculatedCellValueChanged).Name) == 0)
-            {
-                string description = Properties.Resources.CalculatedValueChanged;
-
-                if (string.IsNullOrEmpty(valueChange.OldValue) && (!string.IsNullOrEmpty(valueChange.NewValue)))
-                {
-                    description = Properties.Resources.CalculatedValueAdded;
-                }
-
-                if ((!string.IsNullOrEmpty(valueChange.OldValue)) && string.IsNullOrEmpty(valueChange.NewValue))
-                {
-                    description = Properties.Resources.CalculatedValueDeleted;
-                }
-
-                audit = new AuditRecord(AuditItemType.ExcelCalculatedValue, valueChange.SheetName, valueChange.CellRow,
+                audit = new AuditRecord(entered ? AuditItemType.ExcelEnteredValue : AuditItemType.ExcelCalculatedValue, valueChange.SheetName, valueChange.CellRow,
                     valueChange.CellColumn, valueChange.CellAddress, valueChange.OldValue, valueChange.NewValue, description);
             }
 

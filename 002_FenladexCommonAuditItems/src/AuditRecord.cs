@@ -2,9 +2,9 @@
 // AuditRecord.cs
 //
 // One reported difference between two versions of a file: its
-// audit item type, where it is (sheet name, row, column and
-// item, e.g. the cell in A1 form), the old and new values and a
-// user-readable description.
+// audit item type, where it is (sheet name and item, e.g. the
+// cell in A1 form; the row and column given are not kept), the
+// old and new values and a user-readable description.
 //---------------------------------------------------------------
 
 namespace Fenladex.Common.AuditItems {
@@ -13,8 +13,6 @@ namespace Fenladex.Common.AuditItems {
 		public AuditRecord(AuditItemType itemType, string name, int row, int column, string item, string oldValue, string newValue, string description) {
 			ItemType = itemType;
 			Name = name;
-			Row = row;
-			Column = column;
 			Item = item;
 			OldValue = oldValue;
 			NewValue = newValue;
@@ -24,10 +22,6 @@ namespace Fenladex.Common.AuditItems {
 		public AuditItemType ItemType { get; private set; }
 
 		public string Name { get; private set; }
-
-		public int Row { get; private set; }
-
-		public int Column { get; private set; }
 
 		public string Item { get; private set; }
 

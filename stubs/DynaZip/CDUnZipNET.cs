@@ -1,6 +1,6 @@
 // Stand-in for the DynaZIP CDUnZipNET unzip component (not available here): only the members that
 // Archive.ZipMemoryExtractor uses. Setting ActionDZ to the memory-to-memory action asks the caller for the
-// zip data block by block, unzips the selected entry with System.IO.Compression and hands the data back.
+// zip data block by block, unzips its first file with System.IO.Compression and hands the data back.
 using System;
 using System.IO;
 using System.IO.Compression;
@@ -10,7 +10,7 @@ public class CDUnZipNET : IDisposable
 {
     public enum UNZIPSUBOPTION { }
 
-    public enum DUZACTION { None = 0, MemoryToMemory = 10 }
+    public enum DUZACTION { MemoryToMemory = 10 }
 
     public enum MEMTOMEMACTION { RequestData = 0, ReturnData = 1 }
 
@@ -21,14 +21,10 @@ public class CDUnZipNET : IDisposable
 
     public event UnZipMemToMemCallbackEventHandler UnZipMemToMemCallback;
 
-    private DUZACTION action;
-
     public DUZACTION ActionDZ
     {
-        get { return this.action; }
         set
         {
-            this.action = value;
             if (value == DUZACTION.MemoryToMemory)
             {
                 this.UnzipMemoryToMemory();
@@ -88,10 +84,8 @@ public class CDUnZipNET : IDisposable
             zipData.Position = 0;
             using (var archive = new ZipArchive(zipData, ZipArchiveMode.Read))
             {
-                var files = archive.Entries.Where(e => !e.FullName.EndsWith("/", StringComparison.Ordinal)).ToList();
-                ZipArchiveEntry entry = this.UnZIPIndex >= 0 && this.UnZIPIndex < files.Count
-                    ? files[this.UnZIPIndex]
-                    : files.FirstOrDefault(e => string.IsNullOrEmpty(this.Filespec) || string.Equals(e.FullName, this.Filespec, StringComparison.OrdinalIgnoreCase));
+                // No Filespec and no UnZIPIndex are given: the first file of the archive.
+                var entry = archive.Entries.FirstOrDefault(e => !e.FullName.EndsWith("/", StringComparison.Ordinal));
                 if (entry == null)
                 {
                     this.ErrorCode = 11;

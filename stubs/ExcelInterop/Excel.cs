@@ -20,7 +20,7 @@ namespace Microsoft.Office.Interop.Excel
 
     public enum XlSheetType { xlWorksheet = -4167 }
 
-    public enum XlRangeValueDataType { xlRangeValueDefault = 10, xlRangeValueXMLSpreadsheet = 11 }
+    public enum XlRangeValueDataType { xlRangeValueXMLSpreadsheet = 11 }
 
     public enum XlInsertShiftDirection { xlShiftDown = -4121, xlShiftToRight = -4161 }
 
@@ -34,19 +34,9 @@ namespace Microsoft.Office.Interop.Excel
 
     public interface _Application
     {
-        string Version { get; }
-
-        bool Visible { get; set; }
-
-        int Hwnd { get; }
-
-        Workbooks Workbooks { get; }
-
         object ConvertFormula(object formula, XlReferenceStyle fromReferenceStyle, object toReferenceStyle, object toAbsolute, object relativeTo);
 
         object ExecuteExcel4Macro(string macro);
-
-        void Quit();
     }
 
     public interface _Workbook
@@ -70,8 +60,6 @@ namespace Microsoft.Office.Interop.Excel
         void SaveAs(object Filename, object FileFormat, object Password, object WriteResPassword, object ReadOnlyRecommended,
             object CreateBackup, XlSaveAsAccessMode AccessMode, object ConflictResolution, object AddToMru, object TextCodepage,
             object TextVisualLayout, object Local);
-
-        void Close(object SaveChanges, object Filename, object RouteWorkbook);
     }
 
     public interface _Worksheet
@@ -115,7 +103,6 @@ namespace Microsoft.Office.Interop.Excel
 
         public void Quit()
         {
-            this.workbooks.Clear();
         }
 
         internal static COMException Refused(string what)
@@ -127,20 +114,16 @@ namespace Microsoft.Office.Interop.Excel
     public class Workbooks
     {
         private readonly Application application;
-        private readonly List<Workbook> open = new List<Workbook>();
+        private int created;
 
         internal Workbooks(Application application)
         {
             this.application = application;
         }
 
-        public int Count { get { return this.open.Count; } }
-
         public Workbook Add(object Template)
         {
-            var workbook = new Workbook(this.application, "Book" + (this.open.Count + 1).ToString(CultureInfo.InvariantCulture));
-            this.open.Add(workbook);
-            return workbook;
+            return new Workbook(this.application, "Book" + (++this.created).ToString(CultureInfo.InvariantCulture));
         }
 
         public Workbook Open(string Filename, object UpdateLinks, object ReadOnly, object Format, object Password, object WriteResPassword,
@@ -148,16 +131,6 @@ namespace Microsoft.Office.Interop.Excel
             object AddToMru, object Local, object CorruptLoad)
         {
             throw Application.Refused("opening " + Path.GetFileName(Filename));
-        }
-
-        internal void Remove(Workbook workbook)
-        {
-            this.open.Remove(workbook);
-        }
-
-        internal void Clear()
-        {
-            this.open.Clear();
         }
     }
 
@@ -203,7 +176,7 @@ namespace Microsoft.Office.Interop.Excel
             XNamespace o = "urn:schemas-microsoft-com:office:office";
             var root = new XElement(ss + "Workbook", new XAttribute("xmlns", ss.NamespaceName), new XAttribute(XNamespace.Xmlns + "ss", ss.NamespaceName),
                 new XElement(o + "DocumentProperties", new XElement(o + "Title", this.Title)));
-            foreach (Worksheet sheet in this.Worksheets)
+            foreach (Worksheet sheet in this.Worksheets.List)
             {
                 var table = new XElement(ss + "Table");
                 foreach (var row in sheet.Cells.GroupBy(c => c.Key.Item1).OrderBy(g => g.Key))
@@ -223,13 +196,13 @@ namespace Microsoft.Office.Interop.Excel
             this.Saved = true;
         }
 
+        /// <summary>The workbook lives only in memory: nothing to release.</summary>
         public void Close(object SaveChanges, object Filename, object RouteWorkbook)
         {
-            this.application.Workbooks.Remove(this);
         }
     }
 
-    public class Sheets : IEnumerable<Worksheet>
+    public class Sheets
     {
         private readonly Workbook workbook;
         private readonly List<Worksheet> sheets = new List<Worksheet>();
@@ -242,33 +215,21 @@ namespace Microsoft.Office.Interop.Excel
 
         public int Count { get { return this.sheets.Count; } }
 
-        /// <summary>Gets a sheet by its 1-based index or its name.</summary>
+        internal List<Worksheet> List { get { return this.sheets; } }
+
+        /// <summary>Gets a sheet by its 1-based index.</summary>
         public object this[object Index]
         {
-            get
-            {
-                var name = Index as string;
-                return name != null ? this.sheets.First(s => string.Equals(s.Name, name, StringComparison.OrdinalIgnoreCase)) : this.sheets[Convert.ToInt32(Index, CultureInfo.InvariantCulture) - 1];
-            }
+            get { return this.sheets[(int)Index - 1]; }
         }
 
         public object Add(object Before, object After, object Count, object Type)
         {
-            var position = After is Worksheet ? this.sheets.IndexOf((Worksheet)After) + 1 : Before is Worksheet ? this.sheets.IndexOf((Worksheet)Before) : 0;
+            var position = After is Worksheet ? this.sheets.IndexOf((Worksheet)After) + 1 : 0;
             var sheet = new Worksheet(this.workbook, "Sheet" + (++this.created).ToString(CultureInfo.InvariantCulture));
             this.sheets.Insert(position, sheet);
             this.workbook.Saved = false;
             return sheet;
-        }
-
-        public IEnumerator<Worksheet> GetEnumerator()
-        {
-            return this.sheets.GetEnumerator();
-        }
-
-        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
-        {
-            return this.sheets.GetEnumerator();
         }
 
         internal void Remove(Worksheet sheet)

@@ -15,14 +15,6 @@ namespace Infragistics.UltraChart.Shared.Styles
     public enum ColorModels { CustomLinear }
 }
 
-namespace Infragistics.UltraChart.Resources
-{
-    /// <summary>A drawing effect of a chart.</summary>
-    public abstract class ChartEffect
-    {
-    }
-}
-
 namespace Infragistics.UltraChart.Data
 {
     /// <summary>How the chart reads its data source.</summary>
@@ -38,7 +30,6 @@ namespace Infragistics.UltraChart.Resources.Appearance
 {
     using System.Collections.Generic;
     using System.Drawing;
-    using Infragistics.UltraChart.Resources;
     using Infragistics.UltraChart.Shared.Styles;
 
     public class PaintElement
@@ -49,15 +40,15 @@ namespace Infragistics.UltraChart.Resources.Appearance
     }
 
     /// <summary>Shades each bar from light to full colour.</summary>
-    public class GradientEffect : ChartEffect
+    public class GradientEffect
     {
     }
 
     public class EffectsAppearance
     {
-        private readonly List<ChartEffect> effects = new List<ChartEffect>();
+        private readonly List<GradientEffect> effects = new List<GradientEffect>();
 
-        public List<ChartEffect> Effects
+        public List<GradientEffect> Effects
         {
             get { return effects; }
         }
@@ -147,7 +138,6 @@ namespace Infragistics.UltraChart.Resources.Appearance
             Y2 = new AxisItem();
             Z = new AxisItem();
             Z2 = new AxisItem();
-            PE = new PaintElement();
         }
 
         public Color BackColor { get; set; }

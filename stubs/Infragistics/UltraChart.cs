@@ -1,6 +1,6 @@
 // Stand-in for the Infragistics UltraChart control (Infragistics.Win.UltraWinChart.UltraChart): a WinForms control
 // that draws a column chart of the numbers in its bound table (DataSource, a DataSet with DataMember naming the
-// table, or a DataTable): one column per numeric field of each row, labelled with the field's name, coloured along
+// table): one column per numeric field of each row, labelled with the field's name, coloured along
 // the ColorModel from ColorBegin to ColorEnd. It redraws when the table's rows change.
 namespace Infragistics.Win.UltraWinChart
 {
@@ -17,7 +17,7 @@ namespace Infragistics.Win.UltraWinChart
 
     public class UltraChart : Control, ISupportInitialize
     {
-        private object dataSource;
+        private DataSet dataSource;
 
         public UltraChart()
         {
@@ -48,28 +48,12 @@ namespace Infragistics.Win.UltraWinChart
 
         public object DataSource
         {
-            get { return dataSource; }
             set
             {
-                dataSource = value;
-                DataSet set = value as DataSet;
-                List<DataTable> tables = new List<DataTable>();
-                if (set != null)
-                {
-                    foreach (DataTable table in set.Tables)
-                    {
-                        tables.Add(table);
-                    }
-                }
-                else if (value is DataTable)
-                {
-                    tables.Add((DataTable)value);
-                }
-                foreach (DataTable table in tables)
+                dataSource = (DataSet)value;
+                foreach (DataTable table in dataSource.Tables)
                 {
                     table.RowChanged += (s, e) => Invalidate();
-                    table.RowDeleted += (s, e) => Invalidate();
-                    table.TableCleared += (s, e) => Invalidate();
                 }
                 Invalidate();
             }
@@ -87,12 +71,7 @@ namespace Infragistics.Win.UltraWinChart
         /// <summary>The bound table, or null when the data member names no table of the data set.</summary>
         private DataTable BoundTable()
         {
-            DataSet set = dataSource as DataSet;
-            if (set != null)
-            {
-                return !string.IsNullOrEmpty(DataMember) && set.Tables.Contains(DataMember) ? set.Tables[DataMember] : null;
-            }
-            return dataSource as DataTable;
+            return dataSource != null && !string.IsNullOrEmpty(DataMember) && dataSource.Tables.Contains(DataMember) ? dataSource.Tables[DataMember] : null;
         }
 
         protected override void OnPaint(PaintEventArgs e)
@@ -105,21 +84,11 @@ namespace Infragistics.Win.UltraWinChart
             {
                 foreach (DataRow row in table.Rows)
                 {
-                    if (row.RowState == DataRowState.Deleted)
-                    {
-                        continue;
-                    }
-                    string rowLabel = null;
                     foreach (DataColumn column in table.Columns)
                     {
-                        if (Data.UseRowLabelsColumn && rowLabel == null && column.DataType == typeof(string))
+                        if (!row.IsNull(column))
                         {
-                            rowLabel = Convert.ToString(row[column], CultureInfo.CurrentCulture);
-                        }
-                        else if (column.DataType != typeof(string) && !row.IsNull(column))
-                        {
-                            string label = table.Rows.Count > 1 && rowLabel != null ? rowLabel + " " + column.ColumnName : column.ColumnName;
-                            values.Add(new KeyValuePair<string, double>(label, Convert.ToDouble(row[column], CultureInfo.InvariantCulture)));
+                            values.Add(new KeyValuePair<string, double>(column.ColumnName, Convert.ToDouble(row[column], CultureInfo.InvariantCulture)));
                         }
                     }
                 }

@@ -169,15 +169,6 @@ namespace Syncfusion.Windows.Forms.Grid
             base.Refresh();
         }
 
-        protected override void OnParentChanged(EventArgs e)
-        {
-            base.OnParentChanged(e);
-            if (Parent != null)
-            {
-                Refresh();
-            }
-        }
-
         /// <summary>The spreadsheet name of a 1-based column: A..Z, AA..</summary>
         private static string ColumnName(int column)
         {

@@ -9,7 +9,6 @@ namespace Syncfusion.Windows.Forms
     [Flags]
     public enum DynamicSplitBars
     {
-        None = 0,
         Horizontal = 1,
         Vertical = 2,
         SplitBarHorizontal = Horizontal,

@@ -10,21 +10,15 @@ namespace Syncfusion.Windows.Forms.Tools
         {
         }
 
-        public CheckBox CheckBox
-        {
-            get { return (CheckBox)Control; }
-        }
-
         public bool Checked
         {
-            get { return CheckBox.Checked; }
-            set { CheckBox.Checked = value; }
+            get { return ((CheckBox)Control).Checked; }
+            set { ((CheckBox)Control).Checked = value; }
         }
 
         public CheckState CheckState
         {
-            get { return CheckBox.CheckState; }
-            set { CheckBox.CheckState = value; }
+            set { ((CheckBox)Control).CheckState = value; }
         }
     }
 }

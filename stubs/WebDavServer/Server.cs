@@ -172,10 +172,6 @@ namespace WebDavServer
                     {
                         status = 404;
                     }
-                    else if (targetExists && request.Headers["Overwrite"] == "F")
-                    {
-                        status = 412;
-                    }
                     else if (!Directory.Exists(Path.GetDirectoryName(target)))
                     {
                         status = 409;

@@ -41,7 +41,6 @@ namespace UploadProgress
 
         public int Progress
         {
-            get { return this.progressBar.Value; }
             set { this.progressBar.Value = Math.Max(0, Math.Min(100, value)); }
         }
 

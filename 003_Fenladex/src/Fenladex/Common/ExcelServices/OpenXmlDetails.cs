@@ -176,7 +176,7 @@ namespace Fenladex.Common.ExcelServices
         /// <returns>The reference, e.g. "B3".</returns>
         public static string PointToA1Ref(Point point)
         {
-            return CellReferenceParser.ColumnToLetters(point.X + 1) + (point.Y + 1).ToString(CultureInfo.InvariantCulture);
+            return CellReferenceParser.PointToReference(new Point(point.X + 1, point.Y + 1));
         }
 
         /// <summary>
