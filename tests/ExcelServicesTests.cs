@@ -123,6 +123,21 @@ public class ExcelServicesTests : IDisposable
         Assert.Equal(new Point(1, 1), comparison.GetAdjustedAddressFromOriginal("Same", new Point(1, 1)));
     }
 
+    [Fact]
+    public void CompareReadsWorkbooksServedOverWebDavAsLocalOnes()
+    {
+        string original = this.Book("d1.xlsx", new[] { "Calc", "Qty;Total", "1;=A2*10|10" });
+        string modified = this.Book("d2.xlsx", new[] { "Calc", "Qty;Total", "5;=A2*20|100" }, new[] { "Added", "x" });
+        string[] local = this.Compare(original, modified);
+        using (WebDavServer.Server server = new WebDavServer.Server(this.folder, 0))
+        {
+            Assert.Equal(local, this.Compare(server.Url + "d1.xlsx", server.Url + "d2.xlsx"));
+        }
+
+        Assert.Contains("SheetAdded Added 2", local);
+        Assert.Contains("CellFormulaChanged Calc B2 =A2*10 =A2*20", local);
+    }
+
     private string[] Compare(string original, string modified)
     {
         WorkbookComparison comparison = this.application.WorkbookComparison;

@@ -315,9 +315,9 @@ namespace Fenladex.Common.ExcelServices
                 File.SetLastWriteTime(fileCopyName, fileDetails.LastWriteTime);
 
                 // If it's an open XML workbook, handle it as such - else handle it as a legacy file type.
-                if (OpenXmlFile.IsOpenXmlFile(workbookPath))
+                if (OpenXmlFile.IsOpenXmlFile(fileCopyName))
                 {
-                    if (OpenXmlFile.IsExcelOpenXmlFile(workbookPath))
+                    if (OpenXmlFile.IsExcelOpenXmlFile(fileCopyName))
                     {
                         result = this.ProcessOpenXmlExcelFile(fileCopyName, string.IsNullOrEmpty(originalWorkbookPath) ? workbookPath : originalWorkbookPath);
                     }
