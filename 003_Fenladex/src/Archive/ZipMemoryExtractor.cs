@@ -76,8 +76,10 @@ namespace Archive
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public static byte[] Extract(byte[] b)
         {
-            ZipMemoryExtractor extractor = new ZipMemoryExtractor();
-            return extractor.ExtractInternal(b);
+            using (ZipMemoryExtractor extractor = new ZipMemoryExtractor())
+            {
+                return extractor.ExtractInternal(b);
+            }
         }
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]

@@ -356,7 +356,7 @@ namespace Streams
             // Check if requested number of bytes are available to fetch past
             // the current position, which means that the record doesn't fit
             // outside stream end.
-            if ((this.GetPosition() + toFetch) <= this.GetLength())
+            if (((ulong)this.GetPosition() + toFetch) <= this.GetLength())
             {
                 // Read directly from the system stream (it returns requested
                 // number of bytes).

@@ -173,7 +173,7 @@ namespace WorkbookWriters
 						format = Microsoft.Office.Interop.Excel.XlFileFormat.xlOpenXMLWorkbook;
 						break;
 					case ".XLTX":
-						format = Microsoft.Office.Interop.Excel.XlFileFormat.xlOpenXMLWorkbookMacroEnabled;
+						format = Microsoft.Office.Interop.Excel.XlFileFormat.xlOpenXMLTemplate;
 						break;
 				}
 
@@ -205,7 +205,7 @@ namespace WorkbookWriters
 				//if sheet exists, return existing index
 				for (int i = 0; i < m_Workbook.Worksheets.Count; i++)
 				{
-					if (((_Worksheet)m_Workbook.Worksheets[i + 1]).Name == sheetName)
+					if (string.Compare(((_Worksheet)m_Workbook.Worksheets[i + 1]).Name, sheetName, StringComparison.CurrentCultureIgnoreCase) == 0)
 					{
 						return i;
 					}

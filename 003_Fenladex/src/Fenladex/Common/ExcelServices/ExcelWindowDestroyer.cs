@@ -125,7 +125,6 @@ namespace Fenladex.Common.ExcelServices
         {
             try
             {
-                ExcelInstance.Visible = _visibility;
                 if (_backgroundWorker != null)
                 {
                     if (_backgroundWorker.IsBusy)
@@ -138,6 +137,7 @@ namespace Fenladex.Common.ExcelServices
                 {
                     NativeMethods.UnhookWinEvent(_autoHook);
                 }
+                ExcelInstance.Visible = _visibility;
             }
             catch {}
         }

@@ -759,7 +759,7 @@ namespace Fenladex.Common.ExcelServices
         private static string ConvertWorkbookUsingLibrary(string fileName, string destinationDirectory)
         {
             // Copy the workbook to the temp folder.
-            string tempConversionBatchFile = Path.Combine(destinationDirectory, "FenladexConversionCommands.BAT");
+            string tempConversionBatchFile = Path.Combine(destinationDirectory, "FenladexConversionCommands.xls");
             File.Copy(fileName, tempConversionBatchFile);
 
             // Create a command file for the converter
@@ -785,13 +785,13 @@ namespace Fenladex.Common.ExcelServices
             oxcFileLines.Add("@rem pause");
             oxcFileLines.Add("@rem pause");
             oxcFileLines.Add("@rem pause");
-            File.WriteAllLines(Path.Combine(workingDirectory, "FenladexConversionCommands.txt"), oxcFileLines.ToArray());
+            File.WriteAllLines(Path.Combine(workingDirectory, "FenladexConversionCommands.BAT"), oxcFileLines.ToArray());
 
             ProcessStartInfo startInfo = new ProcessStartInfo();
             startInfo.FileName = "cmd.exe";
             startInfo.WindowStyle = ProcessWindowStyle.Hidden;
-            startInfo.Arguments = " /C cmd /C " + Path.Combine(workingDirectory, "FenladexConversionCommands.txt") +
-                                  " FenladexConversionCommands.txt";
+            startInfo.Arguments = " /C cmd /C " + Path.Combine(workingDirectory, "FenladexConversionCommands.BAT") +
+                                  " FenladexConversionCommands.BAT";
             startInfo.WorkingDirectory = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
 
             Process exeProcess = null;
@@ -801,6 +801,7 @@ namespace Fenladex.Common.ExcelServices
                 if (exeProcess != null)
                 {
                     exeProcess.WaitForExit();
+                    exeProcess.Dispose();
                 }
             }
             catch
@@ -896,19 +897,22 @@ namespace Fenladex.Common.ExcelServices
             utilVersionProcessInfo.WorkingDirectory = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
 
             Process exeProcess = null;
+            int exitCode = -1;
             try
             {
                 exeProcess = Process.Start(utilVersionProcessInfo);
                 if (exeProcess != null)
                 {
                     exeProcess.WaitForExit();
+                    exitCode = exeProcess.ExitCode;
+                    exeProcess.Dispose();
                 }
             }
             catch (System.ComponentModel.Win32Exception)
             {
             }
 
-            return (exeProcess != null);
+            return (exitCode == 0);
         }
 
         [SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes")]

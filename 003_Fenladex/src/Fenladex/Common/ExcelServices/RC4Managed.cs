@@ -149,6 +149,7 @@ namespace Fenladex.Common.ExcelServices
 
             byte[] key = new byte[KeySizeValue >> 3];
             rng.GetBytes(key);
+            rng.Dispose();
             Key = key;
         }
 
