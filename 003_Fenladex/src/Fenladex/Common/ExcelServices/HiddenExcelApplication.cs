@@ -114,6 +114,7 @@ namespace Fenladex.Common.ExcelServices
             Excel.Workbook workbook = this.application.Workbooks.Add(Type.Missing);
             if (!this.SaveWorkbookAs(workbook, path))
             {
+                this.CloseWorkbook(workbook);
                 throw new UnauthorizedAccessException(string.Format(CultureInfo.CurrentCulture, Properties.Resources.UnableToCreateWorkbookError, path));
             }
 

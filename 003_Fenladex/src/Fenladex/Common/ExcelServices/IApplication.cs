@@ -481,14 +481,14 @@ namespace Fenladex.Common.ExcelServices
         [SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes")]
         protected virtual void Dispose(bool disposing)
         {
-            // Remove the temporary folder if required
-            this.CleanupTempRootPath();
-
             if (this.hiddenExcelApp != null)
             {
                 this.hiddenExcelApp.Dispose();
                 this.hiddenExcelApp = null;
             }
+
+            // Remove the temporary folder if required
+            this.CleanupTempRootPath();
         }
 
         #endregion

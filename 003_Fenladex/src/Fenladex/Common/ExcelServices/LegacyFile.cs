@@ -120,9 +120,10 @@ namespace Fenladex.Common.ExcelServices
             List<int[]> records = ReadRecords(stream).Where(r => r[1] + 4 + r[2] <= stream.Length).ToList();
             int length = records.Count == 0 ? 0 : records[records.Count - 1][1] + 4 + records[records.Count - 1][2];
             byte[] workbook = stream.Take(length).Concat(records.Count > 0 && records[records.Count - 1][0] == EndOfFile ? new byte[0] : new byte[] { EndOfFile, 0, 0, 0 }).ToArray();
+            string name = OpenXmlFile.Contains(source, "Workbook") ? "Workbook" : "Book";
             File.Delete(destination);
             using (RootStorage root = RootStorage.Create(destination))
-            using (CfbStream output = root.CreateStream("Workbook"))
+            using (CfbStream output = root.CreateStream(name))
             {
                 output.Write(workbook, 0, workbook.Length);
             }

@@ -137,6 +137,12 @@ namespace Fenladex.Common.ExcelServices
                 }
             }
 
+            // Lines after the last procedure belong to it, as in the VBA editor.
+            if (procedures.Count > 0)
+            {
+                procedures[procedures.Count - 1] = new CodeModuleProcedure(procedureName, (procedures[procedures.Count - 1].ProcedureText + "\r\n" + pending).TrimEnd());
+            }
+
             CodeModule module = new CodeModule();
             module.ModuleName = name;
             module.Declarations = declarations.ToString().Trim();
