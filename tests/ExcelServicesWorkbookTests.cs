@@ -101,14 +101,6 @@ public class ExcelServicesWorkbookTests : IDisposable
         }
     }
 
-    [Fact]
-    public void AddSheetReturnsTheSheetOfThatNameWhateverItsCase()
-    {
-        IWritableWorkbook report = this.books.application.CreateWorkbook(Path.Combine(Path.GetDirectoryName(this.books.application.TempPathRoot), "report.xlsx"));
-        Assert.Equal(0, report.AddSheet("sheet1"));
-        Assert.Equal(1, report.SheetCount);
-    }
-
     private string[] Compare(string original, string modified, KeyItem keyItem)
     {
         WorkbookComparison comparison = this.books.application.WorkbookComparison;

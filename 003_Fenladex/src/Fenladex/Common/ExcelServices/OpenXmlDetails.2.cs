@@ -140,7 +140,7 @@ namespace Fenladex.Common.ExcelServices
             // Lines after the last procedure belong to it, as in the VBA editor.
             if (procedures.Count > 0)
             {
-                procedures[procedures.Count - 1] = new CodeModuleProcedure(procedureName, (procedures[procedures.Count - 1].ProcedureText + "\r\n" + pending).TrimEnd());
+                procedures[procedures.Count - 1] = new CodeModuleProcedure(procedures[procedures.Count - 1].ProcedureName, (procedures[procedures.Count - 1].ProcedureText + "\r\n" + pending).TrimEnd());
             }
 
             CodeModule module = new CodeModule();
