@@ -199,9 +199,16 @@ public class CylaRoJobsTests : IDisposable
     {
         Form1 window = Compared(original, modified);
         Item(window, "_fileToolStripMenuItem", "_clearAllResultToolStripMenuItem").PerformClick();
-        string[] lines = Clipboard.GetText().Split(new[] { "\n\r" }, StringSplitOptions.None);
-        Assert.Equal(5, lines.Length);
-        Assert.EndsWith("Budget C4 Left Excel Value: =B3*2 Right Excel Value: =B4*3 Description: Changed formula in address <OldValue> from <FormulaA> to <FormulaB>", lines[1]);
+        string[] lines = Clipboard.GetText().Split(new[] { "\r\n" }, StringSplitOptions.None);
+        Assert.Equal(6, lines.Length);
+        Assert.Equal("Budget C4 Left Excel Value: =B3*2 Right Excel Value: =B4*3 Description: Changed formula in address <OldValue> from <FormulaA> to <FormulaB>", lines[2]);
+
+        // Plain text: a plain heading, and values as they are in the workbooks.
+        string other = books.Book("v3.xlsx", new[] { "Budget", "Item;Qty;Total", "Apples;3;=B2*2|6", "Pears;4;=IF(B3>3,B3*2,0)|8" }, new[] { "Notes", "Owner;Ann" });
+        Compare(window, original, other, DialogResult.OK);
+        Item(window, "_fileToolStripMenuItem", "_clearAllResultToolStripMenuItem").PerformClick();
+        Assert.Equal("Item Description Left Excel Value Right Excel Value\r\nBudget C3 Left Excel Value: =B3*2 Right Excel Value: =IF(B3>3,B3*2,0) Description: "
+            + "Changed formula in address <OldValue> from <FormulaA> to <FormulaB>\r\n", Clipboard.GetText());
     }
 
     [Fact]

@@ -200,15 +200,7 @@ namespace CylaRo
             string temp = " ";
             string dd = string.Empty;
 
-            dd = dd + ("<p><table" + temp + "\"border=\"1\"cellpadding=\"5\"cellspacing=\"0\"><tr" + temp +
-                      "align=\"left\"" + temp +
-                      "valign=\"middle\"" + temp +
-                      "bgcolor=\"#E3E9F2\">" +
-                      "<th align=\"left\">Item</th>" +
-                      "<th align=\"left\">Description</th>" +
-                      "<th align=\"left\">Left Excel Value</th>" +
-                      "<th align=\"left\">Right Excel Value</th>" +
-                      "</tr>");
+            dd = dd + ("Item" + temp + "Description" + temp + "Left Excel Value" + temp + "Right Excel Value" + "\r\n");
 
             for (int i = 0; i < auditRecords.Count; i++)
             {
@@ -216,16 +208,16 @@ namespace CylaRo
                 int len = auditRecords[i].OldValue.Length;
                 if (len > 1023) { len = 1023; }
 
-                vOld = auditRecords[i].OldValue.Substring(0, len).Replace("<", "&#60;").Replace(">", "&#62;");
+                vOld = auditRecords[i].OldValue.Substring(0, len);
                 len = auditRecords[i].NewValue.Length;
                 if (len > 1023) { len = 1023; }
 
-                na = auditRecords[i].NewValue.Substring(0, len).Replace("<", "&#60;").Replace(">", "&#62;");
+                na = auditRecords[i].NewValue.Substring(0, len);
                 newString = auditRecords[i].Name;
                 if (string.IsNullOrEmpty(newString)) { newString = "Workbook"; }
 
                 s = newString + temp + auditRecords[i].Item + temp + "Left Excel Value: " + vOld + " Right" + temp + "Excel Value: " + na + " Description:" + temp + auditRecords[i].Description;
-                dd += s + "\n\r";
+                dd += s + "\r\n";
             }
 
             Clipboard.SetText(dd);

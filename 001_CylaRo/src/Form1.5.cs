@@ -63,8 +63,10 @@ namespace CylaRo
 
 		private void OnOptionsClick(object sender, EventArgs e)
 		{
-			var co = new CompareOptions();
-			co.ShowDialog();
+			using (var co = new CompareOptions())
+			{
+				co.ShowDialog();
+			}
 		}
 
 		private void OnResetClick(object sender, EventArgs e)
@@ -79,6 +81,7 @@ namespace CylaRo
 
 			if (res == DialogResult.Cancel)
 			{
+				cf.Dispose();
 				return;
 			}
 
@@ -87,6 +90,7 @@ namespace CylaRo
 
 			File1Path = file1Name = cf.File1;
 			File2Path = file2Name = cf.File2;
+			cf.Dispose();
 			if (LoadLeftWorkbook())
 			{
 				ConfigureGrid(FirstGrid, ResourceStrings.StringTable.GetString(21284));

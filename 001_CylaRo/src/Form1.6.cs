@@ -251,6 +251,7 @@ namespace CylaRo
 			ShowStatus(Resources.AboutToCompareStart + Path.GetFileName(File1Path) + Resources.AboutToCompareMiddle + Path.GetFileName(File2Path));
 			SourceRecords.Clear();
 			ResetCounts();
+			bool failed = false;
 			try
 			{
 				workbookComparison = excelApplication.WorkbookComparison;
@@ -272,9 +273,10 @@ namespace CylaRo
 			catch (Exception ex)
 			{
 				ShowError(ex.Message);
+				failed = true;
 			}
 
-			if (SourceRecords.Count == 0)
+			if (!failed && SourceRecords.Count == 0)
 			{
 				SourceRecords.Add(new AuditRecord(AuditItemType.None, string.Empty, 1, 1, string.Empty, string.Empty, string.Empty, Resources.FilesIdentical));
 			}

@@ -124,8 +124,10 @@ namespace CylaRo {
                              */
                             this.excelApplication.PasswordList.Add(pw.NewPassword);
                             this.passwordList.Add(pw.NewPassword);
+                            pw.Dispose();
                             details = this.excelApplication.GetWorkbookDetails(fileName);
                         } else {
+                            pw.Dispose();
                             details = null;
                             loaded = false;
                         }
