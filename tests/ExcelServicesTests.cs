@@ -111,11 +111,20 @@ public class ExcelServicesTests : IDisposable
         string[] grid = { "1;2;3;4", "5;6;7;8", "9;10;11;12", "13;14;15;16" };
         WorkbookComparison comparison = this.application.WorkbookComparison;
         comparison.OriginalVersionPath = this.Book("r1.xlsx", new[] { "Rows" }.Concat(grid).ToArray(), new[] { "Columns" }.Concat(grid).ToArray(),
-            new[] { "Same", "x;y", "z;w" });
+            new[] { "Same", "x;y", "z;w" }, new[] { "Appended", "Name;Qty;Price", "a;1;2", "b;3;4" }, new[] { "Widened", "Name;Qty", "a;1", "b;2", "c;3" },
+            new[] { "Fixed", "a", "b" });
         comparison.ModifiedVersionPath = this.Book("r2.xlsx", new[] { "Rows", grid[0], grid[1], "new;row;is;here", grid[2], grid[3] },
-            new[] { "Columns", "1;3;4", "5;7;8", "9;11;12", "13;15;16" }, new[] { "Same", "x;y", "z;w" });
+            new[] { "Columns", "1;3;4", "5;7;8", "9;11;12", "13;15;16" }, new[] { "Same", "x;y", "z;w" },
+            new[] { "Appended", "Name;Qty;Price", "a;1;2", "z;3;4", "n1;7;8", "n2;9;10" }, new[] { "Widened", "Name;Qtx;P;Q", "a;1;p;q", "b;2;r;s", "c;3;t;u" },
+            new[] { "Fixed", "x", "a", "b" });
+        comparison.DisabledRangeDetection.Add("F?xed");
         string[] records = comparison.Compare().Changes.Select(Describe).ToArray();
-        Assert.Equal(new[] { "RowRangeAdded Rows 3 3", "ColumnRangeDeleted Columns B B" }, records);
+        Assert.Equal(new[]
+        {
+            "RowRangeAdded Rows 3 3", "ColumnRangeDeleted Columns B B", "RowRangeAdded Appended 4 5", "ColumnRangeAdded Widened C D",
+            "EnteredCellValueChanged Appended A3 b z", "EnteredCellValueChanged Widened B1 Qty Qtx",
+            "EnteredCellValueChanged Fixed A1 a x", "EnteredCellValueChanged Fixed A2 b a", "EnteredCellValueChanged Fixed A3  b"
+        }, records);
 
         Assert.Equal(new Point(0, 4), comparison.GetAdjustedAddressFromOriginal("Rows", new Point(0, 3)));
         Assert.Equal(new Point(0, 3), comparison.GetAdjustedAddressFromModified("Rows", new Point(0, 4)));

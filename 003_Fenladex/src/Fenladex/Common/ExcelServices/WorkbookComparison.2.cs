@@ -243,8 +243,8 @@ namespace Fenladex.Common.ExcelServices
          {
             var regexText = disabledRange.Trim()
                                          .Replace("$", String.Empty)
-                                         .Replace("?", @"\.")
                                          .Replace(".", @"\.")
+                                         .Replace("?", ".")
                                          .Replace("*", ".*")
                                          .Replace("[", @"\[")
                                          .Replace("]", @"\]")

@@ -50,7 +50,7 @@ namespace Fenladex.Common.ExcelServices
                         {
                             if (itemTracker.ContainsKey(j))
                             {
-                                break;
+                                continue;
                             }
                             else
                             {
@@ -186,7 +186,7 @@ namespace Fenladex.Common.ExcelServices
                             }
 
                             int idx2 = 0;
-                            for (int j = idxWithMaximumCommonSentences; j <= unknownRowsEnd; j++)
+                            for (int j = idxWithMaximumCommonSentences; j < idxWithMaximumCommonSentences + list1.Count; j++)
                             {
                                 if (!itemTracker.ContainsKey(preItemVaccumStart + idx2))
                                 {

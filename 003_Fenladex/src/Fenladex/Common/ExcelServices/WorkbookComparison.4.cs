@@ -44,7 +44,7 @@ namespace Fenladex.Common.ExcelServices
                         {
                             if (indexMappingDictionary.ContainsKey(j))
                             {
-                                break;
+                                continue;
                             }
                             indexMappingDictionary.Add(j, 0);
                             originalToModified[i] = j;
@@ -192,7 +192,7 @@ namespace Fenladex.Common.ExcelServices
                         }
 
                         var counter = 0;
-                        for (var i = maxIndexOfMatchingSubSequence; i <= endMissingSeqIndex; ++i)
+                        for (var i = maxIndexOfMatchingSubSequence; i < maxIndexOfMatchingSubSequence + modifiedStringIndex.Count; ++i)
                         {
                             if (!indexMappingDictionary.ContainsKey((prevModifiedMappedIndex + counter)))
                             {
@@ -342,8 +342,8 @@ namespace Fenladex.Common.ExcelServices
                 }
                 var arr1 = ComputeDiffIndexes(array1, array2, array1StartIndex, endIdxOfS1 - array1StartIndex, array2StartIndex,
                                          endIdxOfS2 - array2StartIndex);
-                var arr2 = ComputeDiffIndexes(array1, array2, endIdxOfS1 + length, array1Length - (endIdxOfS1 + length) - 1,
-                    endIdxOfS2 + length, array2Length - (endIdxOfS2 + length) - 1);
+                var arr2 = ComputeDiffIndexes(array1, array2, endIdxOfS1 + length, array1StartIndex + array1Length - (endIdxOfS1 + length),
+                    endIdxOfS2 + length, array2StartIndex + array2Length - (endIdxOfS2 + length));
                 if (arr1.Length > 0)
                 {
                     for (var i = 0; i < arr1.Length; ++i)

@@ -505,7 +505,9 @@ namespace Fenladex.Common.ExcelServices
 
 			modifiedRegion.Intersect(new Rectangle(1, 1, maxMCol + 1, maxMRow + 1));
 
-			RectangleF[] regions = modifiedRegion.GetRegionScans(new Matrix());
+			Matrix matrix = new Matrix();
+			RectangleF[] regions = modifiedRegion.GetRegionScans(matrix);
+			matrix.Dispose();
 			modifiedRegion.Dispose();
 			return regions;
 		}

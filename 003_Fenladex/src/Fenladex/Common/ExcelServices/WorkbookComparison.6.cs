@@ -741,7 +741,8 @@ namespace Fenladex.Common.ExcelServices
                 {
                     foreach (KeyValuePair<string, Region> map in this.regionsByAuditType[type])
                     {
-                        foreach (RectangleF rs in map.Value.GetRegionScans(new Matrix()))
+                        using (Matrix matrix = new Matrix())
+                        foreach (RectangleF rs in map.Value.GetRegionScans(matrix))
                         {
                             if (!rs.IsEmpty)
                             {
@@ -765,7 +766,8 @@ namespace Fenladex.Common.ExcelServices
                 {
                     foreach (KeyValuePair<string, Region> map in this.regionsByAuditType[type])
                     {
-                        foreach (RectangleF rs in map.Value.GetRegionScans(new Matrix()))
+                        using (Matrix matrix = new Matrix())
+                        foreach (RectangleF rs in map.Value.GetRegionScans(matrix))
                         {
                             if (!rs.IsEmpty)
                             {

@@ -381,7 +381,7 @@ namespace Fenladex.Common.ExcelServices
         {
             foreach (Region region in this.regionsByAuditType[auditType].Values)
             {
-                System.Drawing.Drawing2D.Matrix matrix = new System.Drawing.Drawing2D.Matrix();
+                using (System.Drawing.Drawing2D.Matrix matrix = new System.Drawing.Drawing2D.Matrix())
                 foreach (RectangleF rectangleF in region.GetRegionScans(matrix))
                 {
                     if (!rectangleF.IsEmpty)

@@ -994,7 +994,7 @@ namespace Fenladex.Common.ExcelServices
                                     Resources.DATATYPEDELETED,
                                     newValue,
                                     string.Empty,
-                                    this.ModifiedWorkbookObject.Date1904));
+                                    this.OriginalWorkbookObject.Date1904));
                             }
 
                             if ((formula.Length > 0) && (value.Length > 0))
@@ -1009,7 +1009,7 @@ namespace Fenladex.Common.ExcelServices
                                     Resources.DATATYPEDELETED,
                                     newValue,
                                     string.Empty,
-                                    this.ModifiedWorkbookObject.Date1904));
+                                    this.OriginalWorkbookObject.Date1904));
                             }
                         }
                     }
