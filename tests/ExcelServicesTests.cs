@@ -112,16 +112,18 @@ public class ExcelServicesTests : IDisposable
         WorkbookComparison comparison = this.application.WorkbookComparison;
         comparison.OriginalVersionPath = this.Book("r1.xlsx", new[] { "Rows" }.Concat(grid).ToArray(), new[] { "Columns" }.Concat(grid).ToArray(),
             new[] { "Same", "x;y", "z;w" }, new[] { "Appended", "Name;Qty;Price", "a;1;2", "b;3;4" }, new[] { "Widened", "Name;Qty", "a;1", "b;2", "c;3" },
-            new[] { "Fixed", "a", "b" });
+            new[] { "Fixed", "a", "b" }, new[] { "Moved", "Old;1", "Keep;2", "Last;3" }, new[] { "Shifted", "Old;Keep;Last", "1;2;3", "4;5;6" });
         comparison.ModifiedVersionPath = this.Book("r2.xlsx", new[] { "Rows", grid[0], grid[1], "new;row;is;here", grid[2], grid[3] },
             new[] { "Columns", "1;3;4", "5;7;8", "9;11;12", "13;15;16" }, new[] { "Same", "x;y", "z;w" },
             new[] { "Appended", "Name;Qty;Price", "a;1;2", "z;3;4", "n1;7;8", "n2;9;10" }, new[] { "Widened", "Name;Qtx;P;Q", "a;1;p;q", "b;2;r;s", "c;3;t;u" },
-            new[] { "Fixed", "x", "a", "b" });
+            new[] { "Fixed", "x", "a", "b" }, new[] { "Moved", "Keep;2", "X;7", "Y;8", "Z;9", "Last;3" },
+            new[] { "Shifted", "Keep;X;Y;Z;Last", "2;7;8;9;3", "5;7;8;9;6" });
         comparison.DisabledRangeDetection.Add("F?xed");
         string[] records = comparison.Compare().Changes.Select(Describe).ToArray();
         Assert.Equal(new[]
         {
             "RowRangeAdded Rows 3 3", "ColumnRangeDeleted Columns B B", "RowRangeAdded Appended 4 5", "ColumnRangeAdded Widened C D",
+            "RowRangeDeleted Moved 1 1", "RowRangeAdded Moved 2 4", "ColumnRangeDeleted Shifted A A", "ColumnRangeAdded Shifted B D",
             "EnteredCellValueChanged Appended A3 b z", "EnteredCellValueChanged Widened B1 Qty Qtx",
             "EnteredCellValueChanged Fixed A1 a x", "EnteredCellValueChanged Fixed A2 b a", "EnteredCellValueChanged Fixed A3  b"
         }, records);

@@ -197,6 +197,8 @@ namespace Fenladex.Common.ExcelServices
                             }
                         }
                     }
+
+                    i = unknownRowsEnd;
                 }
             }
 

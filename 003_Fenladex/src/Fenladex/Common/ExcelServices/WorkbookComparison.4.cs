@@ -202,6 +202,8 @@ namespace Fenladex.Common.ExcelServices
                             ++counter;
                         }
                     }
+
+                    modifiedCounter = endMissingSeqIndex;
                 }
             }
             return originalToModified;
