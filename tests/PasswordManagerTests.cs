@@ -209,6 +209,49 @@ public class PasswordManagerTests : IDisposable
         Assert.Equal("http://127.0.0.1:9/", Settings.Default.ServerUrl);
     }
 
+    [Fact]
+    public void ManagerWindow_SaveShowsAFailedGlobalSaveAndKeepsAnUncheckedServiceUrlOut()
+    {
+        string notAFolder = Path.Combine(root, "file");
+        Directory.CreateDirectory(root);
+        File.WriteAllText(notAFolder, string.Empty);
+        Drive(ManagePasswords.ShowUI,
+            ("MainUI", f =>
+            {
+                Find<TabControl>(f, "tabControl").SelectedIndex = 1;
+                Find<TextBox>(f, "txtGlobalPath").Text = Path.Combine(notAFolder, "global");
+                Click(f, "btnAdd");
+            }),
+            Enter("g1", "g1", "Global one"),
+            ("MainUI", f => Click(f, "btnSave")),
+            Box("Error: "),
+            ("MainUI", f =>
+            {
+                // The window stays open with the unsaved global list; a good folder saves it.
+                Assert.Equal(new[] { "g1|Global one" }, Items(f, "lstGlobalPasswords"));
+                Find<TextBox>(f, "txtGlobalPath").Text = global;
+                Find<CheckBox>(f, "cbxEnableWebservice").Checked = true;
+                Find<TextBox>(f, "txtWebserviceURL").Text = "not a url";
+                Find<CheckBox>(f, "cbxEnableWebservice").Checked = false;
+                Click(f, "btnSave");
+            }));
+        Assert.Equal(new[] { "g1" }, new ManagePasswords().GetAllPasswords(PassCode));
+    }
+
+    [Fact]
+    public void Lists_KeepDescriptionsWithPipesAndLoadAPastedLineBreak()
+    {
+        ManagePasswords.SavePasswords(true, new Collection<PasswordClass>
+        {
+            new PasswordClass { Password = "l1", Description = "Finance | Q3" },
+            new PasswordClass { Password = "pasted\nline", Description = "Pasted" },
+            new PasswordClass { Password = "l2", Description = "Local" },
+        });
+        string[] loaded = ManagePasswords.LoadPasswords(true).Select(p => p.Password + "|" + p.Description).ToArray();
+        Assert.Contains("l1|Finance | Q3", loaded);
+        Assert.Contains("l2|Local", loaded);
+    }
+
     private static T Field<T>(object owner, Type type, string name) =>
         (T)type.GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
 }

@@ -196,8 +196,10 @@ namespace Fenladex.Common.PasswordManager
                         Properties.Settings.Default.GlobalPasswordPath = this.txtGlobalPath.Text;
                         MainUI.SaveListView(this.lstGlobalPasswords, false);
                     }
-                    catch
+                    catch (InvalidOperationException ex)
                     {
+                        MessageBox.Show(Resources.Error + ex.Message, this.Text + Resources.CompanyName, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        return;
                     }
                 }
 
@@ -425,7 +427,7 @@ namespace Fenladex.Common.PasswordManager
 
             if (!string.IsNullOrEmpty(this.txtWebserviceURL.Text))
             {
-                webUri = new Uri(this.txtWebserviceURL.Text);
+                Uri.TryCreate(this.txtWebserviceURL.Text, UriKind.Absolute, out webUri);
             }
 
             bool ok = false;

@@ -213,10 +213,10 @@ namespace Fenladex.Common.PasswordManager
                     {
                         if (!string.IsNullOrEmpty(passwordArr[i]))
                         {
-                            string[] strArr = (passwordArr[i]).Split('|');
+                            string[] strArr = (passwordArr[i]).Split(new char[] { '|' }, 2);
                             PasswordClass pass = new PasswordClass();
                             pass.Password = strArr[0];
-                            pass.Description = strArr[1];
+                            pass.Description = strArr.Length > 1 ? strArr[1] : string.Empty;
                             passwordList.Add(pass);
                         }
                     }
@@ -255,8 +255,9 @@ namespace Fenladex.Common.PasswordManager
                     File.WriteAllText(Path.Combine(Properties.Settings.Default.GlobalPasswordPath, @"GlobalPasswords.txt"), encData);
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                throw new InvalidOperationException(ex.Message, ex);
             }
         }
 
