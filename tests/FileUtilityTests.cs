@@ -1,5 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
 using Fenladex.Common.FileUtils;
 using Xunit;
 
@@ -52,6 +58,7 @@ public class FileUtilityTests : IDisposable
             string url = server.Url;
             Assert.True(FileUtility.CreateFolder(url + "in/deep"));
             Assert.True(Directory.Exists(folder + "/in/deep"));
+            Assert.True(FileUtility.CreateFolder(url + "in/deep"));
             Assert.True(FileUtility.FolderExists(url + "in"));
             Assert.False(FileUtility.FolderExists(url + "out"));
 
@@ -62,6 +69,7 @@ public class FileUtilityTests : IDisposable
             File.WriteAllText(folder + "/book.xlsx", "workbook");
             Assert.True(FileUtility.FileExists(url + "book.xlsx"));
             Assert.False(FileUtility.FileExists(url + "none.xlsx"));
+            Assert.False(FileUtility.FileExists(url + "none.txt"));
             FileInformation info = FileUtility.GetFileProperties(url + "book.xlsx");
             Assert.Equal("book.xlsx", info.Name);
             Assert.Equal(File.GetLastWriteTime(folder + "/book.xlsx"), info.LastWriteTime, TimeSpan.FromSeconds(1));
@@ -70,6 +78,9 @@ public class FileUtilityTests : IDisposable
             FileUtility.CopyFile(url + "book.xlsx", folder + "/copy.xlsx", true, false, ref canceled);
             Assert.False(canceled);
             Assert.Equal("workbook", File.ReadAllText(folder + "/copy.xlsx"));
+            // A Windows-style local path (backslashes) is reached through a temporary folder beside it.
+            FileUtility.CopyFile(url + "book.xlsx", folder + "/win\\copy.xlsx", true, false, ref canceled);
+            Assert.Equal("workbook", File.ReadAllText(folder + "/win\\copy.xlsx"));
             FileUtility.CopyFile(folder + "/copy.xlsx", url + "in/deep/up.xlsx", true, false, ref canceled);
             Assert.Equal("workbook", File.ReadAllText(folder + "/in/deep/up.xlsx"));
 
@@ -84,6 +95,66 @@ public class FileUtilityTests : IDisposable
             Assert.True(FileUtility.DeleteFolder(url + "in/deep"));
             Assert.False(Directory.Exists(folder + "/in/deep"));
         }
+    }
+
+    [Fact]
+    public void CancelOnTheProgressDialogStopsACopyAndKeepsItsTarget()
+    {
+        // The source sends the start of a file and then waits, so each copy runs until Cancel is pressed.
+        TcpListener source = new TcpListener(IPAddress.Loopback, 0);
+        source.Start();
+        List<TcpClient> held = new List<TcpClient>();
+        new Thread(() =>
+        {
+            try
+            {
+                while (true)
+                {
+                    TcpClient client = source.AcceptTcpClient();
+                    held.Add(client);
+                    byte[] head = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 1000\r\n\r\npartial");
+                    client.GetStream().Write(head, 0, head.Length);
+                }
+            }
+            catch (Exception)
+            {
+                // Stopped.
+            }
+        }) { IsBackground = true }.Start();
+        string sourceUrl = "http://127.0.0.1:" + ((IPEndPoint)source.LocalEndpoint).Port + "/book.xlsx";
+
+        using (System.Windows.Forms.Timer clicker = new System.Windows.Forms.Timer { Interval = 200 })
+        using (WebDavServer.Server server = new WebDavServer.Server(folder, 0))
+        {
+            clicker.Tick += delegate
+            {
+                foreach (Form form in Application.OpenForms)
+                {
+                    if (form.GetType().Name == "UploadProgressForm")
+                    {
+                        foreach (Control control in form.Controls)
+                        {
+                            (control as Button)?.PerformClick();
+                        }
+                    }
+                }
+            };
+            clicker.Start();
+
+            File.WriteAllText(folder + "/target.xlsx", "old");
+            bool canceled = false;
+            FileUtility.CopyFile(sourceUrl, server.Url + "target.xlsx", true, true, ref canceled);
+            Assert.True(canceled);
+            Assert.Equal("old", File.ReadAllText(folder + "/target.xlsx"));
+
+            File.WriteAllText(folder + "/win\\target.xlsx", "old");
+            canceled = false;
+            FileUtility.CopyFile(sourceUrl, folder + "/win\\target.xlsx", true, true, ref canceled);
+            Assert.True(canceled);
+            Assert.Equal("old", File.ReadAllText(folder + "/win\\target.xlsx"));
+        }
+        source.Stop();
+        held.ForEach(client => client.Close());
     }
 
     [Fact]

@@ -90,7 +90,7 @@ namespace RemoteFileTransfer
                     Application.DoEvents();
                 }
 
-                if (lastError != null)
+                if (lastError != null && !wasCanceled)
                 {
                     throw lastError;
                 }
@@ -104,6 +104,7 @@ namespace RemoteFileTransfer
                 if (statusDialog != null)
                 {
                     statusDialog.Close();
+                    statusDialog = null;
                 }
 
                 if (webClient != null)

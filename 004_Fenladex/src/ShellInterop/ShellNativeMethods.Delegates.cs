@@ -5,9 +5,9 @@ namespace ShellInterop
     internal static partial class ShellNativeMethods
     {
         /// <summary>
-        /// OFNHOOKPROC: the Explorer-style hook of GetOpenFileName (32-bit: handles and LPARAM as int).
+        /// OFNHOOKPROC: the Explorer-style hook of GetOpenFileName (handles as int; LPARAM, a pointer, as IntPtr).
         /// </summary>
-        internal delegate int FileDialogHook(int hwnd, int msg, int wParam, int lParam);
+        internal delegate int FileDialogHook(int hwnd, int msg, int wParam, IntPtr lParam);
 
         /// <summary>
         /// BFFCALLBACK: the callback of SHBrowseForFolder.

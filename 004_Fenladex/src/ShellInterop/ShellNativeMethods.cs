@@ -23,7 +23,7 @@ namespace ShellInterop
         internal struct OpenFileName : IDisposable {
             public int StructSize;
             public IntPtr OwnerWindow;
-            public int Instance;
+            public IntPtr Instance;
             [MarshalAs(UnmanagedType.LPWStr)]
             public string Filter;
             [MarshalAs(UnmanagedType.LPWStr)]
@@ -45,11 +45,11 @@ namespace ShellInterop
             public short ExtensionOffset;
             [MarshalAs(UnmanagedType.LPWStr)]
             public string DefaultExtension;
-            public int CustomData;
+            public IntPtr CustomData;
             public FileDialogHook Hook;
             [MarshalAs(UnmanagedType.LPWStr)]
             public string TemplateName;
-            public int ReservedCode;
+            public IntPtr ReservedCode;
             public int ReservedData;
             public int ExtendedFlags;
 
@@ -58,7 +58,7 @@ namespace ShellInterop
             {
                 StructSize = structSize;
                 OwnerWindow = IntPtr.Zero;
-                Instance = 0;
+                Instance = IntPtr.Zero;
                 Filter = "";
                 CustomFilter = "";
                 MaxCustomFilter = 0;
@@ -73,10 +73,10 @@ namespace ShellInterop
                 FileOffset = 0;
                 ExtensionOffset = 0;
                 DefaultExtension = "";
-                CustomData = 0;
+                CustomData = IntPtr.Zero;
                 Hook = null;
                 TemplateName = "";
-                ReservedCode = 0;
+                ReservedCode = IntPtr.Zero;
                 ReservedData = 0;
                 ExtendedFlags = 0;
             }
@@ -142,10 +142,12 @@ namespace ShellInterop
         internal struct ShellHandleInfo
         {
             public IntPtr Handle;
-            public int Code;
+            public IntPtr Code;
             public int State;
         }
 
+        // STRRET: uType, then a union holding up to a char[260] (264 bytes on 32 bits, 272 on 64).
+        [StructLayout(LayoutKind.Sequential, Size = 272)]
         internal struct StrRet
         {
             public uint Type;
@@ -166,7 +168,7 @@ namespace ShellInterop
             public System.UInt32 Flags;
             [MarshalAs(UnmanagedType.FunctionPtr)]
             public BrowseCallbackProc Callback;
-            public int CallbackData;
+            public IntPtr CallbackData;
             public int Image;
         }
 
@@ -263,7 +265,7 @@ namespace ShellInterop
         {
             bool found = false;
             displayName = null;
-            IntPtr pathIdList = IntPtr.Zero;
+            IntPtr pathIdList = itemIdList;
             var pathBuffer = new StringBuilder( 32768 );
             pathBuffer.Length = 32768;
             if(SHGetPathFromIDList(pathIdList, pathBuffer) > 0)

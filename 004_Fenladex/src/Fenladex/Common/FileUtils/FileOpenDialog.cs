@@ -115,6 +115,7 @@ namespace Fenladex.Common.FileUtils {
 			int result = ShellInterop.ShellNativeMethods.GetOpenFileName(ref ofn);
 			if (result != 0 ||
 					ShellInterop.ShellNativeMethods.CommDlgExtendedError() == FNERR_BUFFERTOOSMALL) {
+				fileNames.Clear();
 				bool httpFile = FileUtility.IsHttp(fileName);
 				string slash = FileUtility.BackSlash;
 				if (httpFile) {
@@ -171,17 +172,18 @@ namespace Fenladex.Common.FileUtils {
 				}
 				retValue = true;
 			}
+			ofn.Dispose();
 			return retValue;
 		}
 
-		private int Hook(int hwnd, int uiMsg, int wParam, int lParam) {
+		private int Hook(int hwnd, int uiMsg, int wParam, IntPtr lParam) {
 			ShellInterop.ShellNativeMethods.ShellHandleInfo ofn;
 			int retValue = 0;
 
 			switch (uiMsg) {
 				//Notification
 				case WM_NOTIFY:
-					ofn = (ShellInterop.ShellNativeMethods.ShellHandleInfo) Marshal.PtrToStructure(new IntPtr(lParam),
+					ofn = (ShellInterop.ShellNativeMethods.ShellHandleInfo) Marshal.PtrToStructure(lParam,
 							typeof(ShellInterop.ShellNativeMethods.ShellHandleInfo));
 					if (ofn.State == CDN_FOLDERCHANGE ||
 							ofn.State == CDN_FILEOK) {

@@ -132,6 +132,7 @@ namespace Fenladex.Common.FileUtils {
 				retValue = true;
 			}
 
+			ofn.Dispose();
 			return retValue;
 		}
 
@@ -170,7 +171,7 @@ namespace Fenladex.Common.FileUtils {
 		[SuppressMessage("Microsoft.Usage", "CA1806:DoNotIgnoreMethodResults", MessageId = "Fenladex.Common.FileUtils.SafeNativeMethods.SetWindowLong(System.IntPtr,System.Int32,System.Int32)")]
 		[SuppressMessage("Microsoft.Usage", "CA1806:DoNotIgnoreMethodResults", MessageId = "Fenladex.Common.FileUtils.SafeNativeMethods.GetWindowText(System.IntPtr,System.Text.StringBuilder,System.Int32)")]
 		[SuppressMessage("Microsoft.Globalization", "CA1300:SpecifyMessageBoxOptions")]
-		private int Hook(int hwnd, int uiMsg, int wParam, int lParam) {
+		private int Hook(int hwnd, int uiMsg, int wParam, IntPtr lParam) {
 			ShellInterop.ShellNativeMethods.ShellHandleInfo ofn;
 			int retValue = 0;
 
@@ -180,7 +181,7 @@ namespace Fenladex.Common.FileUtils {
 							IDOK, Resources.saveButtonText);
 					break;
 				case WM_NOTIFY:
-					ofn = (ShellInterop.ShellNativeMethods.ShellHandleInfo) Marshal.PtrToStructure(new IntPtr(lParam),
+					ofn = (ShellInterop.ShellNativeMethods.ShellHandleInfo) Marshal.PtrToStructure(lParam,
 							typeof(ShellInterop.ShellNativeMethods.ShellHandleInfo));
 
 					if (ofn.State == CDN_FOLDERCHANGE ||

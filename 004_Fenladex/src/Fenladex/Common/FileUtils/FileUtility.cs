@@ -244,7 +244,7 @@ namespace Fenladex.Common.FileUtils
                         sanFileName = destinationDirName.Substring(pos + 1);
                         destinationDirName = destinationDirName.Substring(0, pos);
                         tempDestinationDirName = destinationDirName + @"\";
-                        tempDestinationDirName += sanFileName.Replace('/', '\\');
+                        tempDestinationDirName += sanFileName.Replace('/', '\\') + Guid.NewGuid().ToString();
 
                         Directory.CreateDirectory(tempDestinationDirName);
                     }
@@ -263,8 +263,10 @@ namespace Fenladex.Common.FileUtils
                         {
                             canceled = true;
                         }
-
-                        File.Copy(sourceSanFileName, tempSanFileName, true);
+                        else
+                        {
+                            File.Copy(sourceSanFileName, tempSanFileName, true);
+                        }
 
                         File.Delete(sourceSanFileName);
                         Directory.Delete(tempDestinationDirName);
@@ -294,7 +296,7 @@ namespace Fenladex.Common.FileUtils
                 {
                     FileTransferClient webDav = new FileTransferClient();
 
-                    if (!webDav.TransferFileAsync(FileTransferClient.TransferDirection.WriteTextFile, sourceFileName, destinationPath, showProgress))
+                    if (!canceled && !webDav.TransferFileAsync(FileTransferClient.TransferDirection.WriteTextFile, sourceFileName, destinationPath, showProgress))
                     {
                         canceled = true;
                     }
@@ -532,6 +534,8 @@ namespace Fenladex.Common.FileUtils
 
                     sbPath = null;
                 }
+
+                result = (existingDir == directories.Length);
 
                 for (int i = existingDir; i < directories.Length; i++)
                 {
@@ -786,12 +790,6 @@ namespace Fenladex.Common.FileUtils
         /// </returns>
         private static bool FolderOrFileExistsHttp(string path)
         {
-            if (path.Contains(@".txt") || path.Contains(@".png"))
-            {
-                return true;
-            }
-
-
             bool result = false;
             HttpWebResponse httpWebResponse = null;
             Stream reqStream = null;
@@ -847,7 +845,8 @@ namespace Fenladex.Common.FileUtils
             }
             catch (Exception ex)
             {
-                if (!ex.Message.Contains("The remote server returned an error: (404) Not Found."))
+                if (!(ex is WebException webException && webException.Response is HttpWebResponse errorResponse
+                      && errorResponse.StatusCode == HttpStatusCode.NotFound))
                 {
                     throw new IOException(Fenladex.Common.FileUtils.Properties.Resources.errorWebDavQuery + ex.Message);
                 }
@@ -1030,7 +1029,11 @@ namespace Fenladex.Common.FileUtils
                         fileProperties.accessStamp = Convert.ToDateTime(lastAccessDate, Application.CurrentCulture);
                     }
 
-                    fileProperties.sizeInBytes = Convert.ToInt64(streamLength, Application.CurrentCulture);
+                    if (!string.IsNullOrEmpty(streamLength))
+                    {
+                        fileProperties.sizeInBytes = Convert.ToInt64(streamLength, Application.CurrentCulture);
+                    }
+
                     fileProperties.fileName = Uri.UnescapeDataString(displayName);
                 }
             }

@@ -187,6 +187,9 @@ namespace Fenladex.Common.FileUtils
                 Marshal.ReleaseComObject(shellMalloc);
             }
 
+            // Free the network PIDL from SHGetSpecialFolderLocation.
+            Marshal.FreeCoTaskMem(networkPidl);
+
             return returnResult;
         }
     }
