@@ -36,11 +36,12 @@ public class PasswordManagerTests : IDisposable
             Directory.Delete(root, true);
     }
 
-    /// <summary>Plays the user: each step runs once the topmost window is of its type; any failure closes all windows.</summary>
+    /// <summary>Plays the user: each step runs once the topmost window has been of its type for a tick; any failure closes all windows.</summary>
     private static void Drive(Action show, params (string form, Action<Form> act)[] steps)
     {
         int next = 0;
         Exception failure = null;
+        Form seen = null;
         DateTime end = DateTime.Now.AddSeconds(30);
         Form[] before = Application.OpenForms.Cast<Form>().ToArray();
         using (Timer user = new Timer { Interval = 100 })
@@ -54,9 +55,12 @@ public class PasswordManagerTests : IDisposable
                     failure = new TimeoutException("stuck before step " + next + " on " + top.GetType().Name);
                 if (failure != null)
                     top.Close();
+                else if (top != seen)
+                    seen = top; // a window is played once it has stood a tick: a dialog that was just shown or closed may still be busy
                 else if (next < steps.Length && top.GetType().Name == steps[next].form)
                 {
                     Action<Form> act = steps[next++].act;
+                    seen = null;
                     top.BeginInvoke(new Action(() =>
                     {
                         try { act(top); }
