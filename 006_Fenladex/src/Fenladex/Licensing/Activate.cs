@@ -48,7 +48,7 @@ namespace Fenladex.Licensing
 		///</summary>
 		///<param name="sender">Sender.</param>
 		///<param name="e">Event for submitting the form.</param>
-		private void Submit_Button_Click(object sender, EventArgs o)
+		private void Submit_Button_Click(object sender, EventArgs e)
 		{
 			//Retrieve the Serial Number and place it into the LicenseManager so it can
 			//be accessed later when activating the license key.
@@ -65,7 +65,7 @@ namespace Fenladex.Licensing
 		///</summary>
 		///<param name="sender">Sender.</param>
 		///<param name="e">Event</param>
-		private void Cancel_Button_Click(object sender, EventArgs o)
+		private void Cancel_Button_Click(object sender, EventArgs e)
 		{
 			//Signal the main application to know that the cancel was clicked.
 			this.DialogResult = System.Windows.Forms.DialogResult.Cancel;
@@ -76,7 +76,7 @@ namespace Fenladex.Licensing
 		///</summary>
 		///<param name="sender">Sender.</param>
 		///<param name="e">Event</param>
-		private void Phone_Button_Click(object sender, EventArgs o)
+		private void Phone_Button_Click(object sender, EventArgs e)
 		{
 			//Display the PhoneActivation form and pass the Serial Number 
 			//that was entered.
@@ -106,7 +106,7 @@ namespace Fenladex.Licensing
 		///</summary>
 		///<param name="sender">Sender.</param>
 		///<param name="e">Event</param>
-		private void tbxSerialNumber_TextChanged(object sender, EventArgs o)
+		private void tbxSerialNumber_TextChanged(object sender, EventArgs e)
 		{
 			if (tbxSerialNumber.Text.Length == 0)
 			{

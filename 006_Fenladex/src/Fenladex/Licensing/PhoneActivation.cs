@@ -24,7 +24,7 @@ namespace Fenladex.Licensing
 		///<summary>
 		///OK Button: accepted only when the activation code matches the serial number and customer code.
 		///</summary>
-		private void OK_Button_Click(object sender, EventArgs o)
+		private void OK_Button_Click(object sender, EventArgs e)
 		{
 			if (String.CompareOrdinal(tbxActivationCode.Text.Trim(), LicenseManager.GetPhoneActivationCode(_serialNumber, tbxCustomerCode.Text)) == 0)
 			{
@@ -37,7 +37,7 @@ namespace Fenladex.Licensing
 			}
 		}
 
-		private void tbxActivationCode_TextChanged(object sender, EventArgs o)
+		private void tbxActivationCode_TextChanged(object sender, EventArgs e)
 		{
 			btnOK.Enabled = tbxActivationCode.Text.Length != 0;
 		}
