@@ -333,7 +333,7 @@ namespace Fenladex.Common.PasswordManager
                 MessageBox.Show(Resources.CouldNotLoadConfiguration + loadException.Message, this.Text + Resources.DotDotDot, MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1, 0);
             }
 
-            this.DisableIfChecked();
+            this.EnableUrlIfChecked();
         }
 
         /// <summary>
@@ -454,7 +454,7 @@ namespace Fenladex.Common.PasswordManager
         }
 
         /// <summary>Enables or disables the webservice controls checked.</summary>
-        private void DisableIfChecked()
+        private void EnableUrlIfChecked()
         {
             this.txtWebserviceURL.Enabled = this.cbxEnableWebservice.Checked;
         }
@@ -464,7 +464,7 @@ namespace Fenladex.Common.PasswordManager
         /// <param name="e">The event arguments.</param>
         private void OnEnableWebserviceChanged(object sender, EventArgs e)
         {
-            this.DisableIfChecked();
+            this.EnableUrlIfChecked();
         }
 
         /// <summary>
