@@ -17,7 +17,7 @@ namespace Fenladex.Common.PasswordManager
     {
         private bool isOnline = false;
 
-        private static string desKey = "IBV|62011P-";
+        private static string passwordListKey = "IBV|62011P-";
 
         /// <summary>
         /// Checks if online
@@ -207,7 +207,7 @@ namespace Fenladex.Common.PasswordManager
                 try
                 {
                     string data = (lines);
-                    string passStr = PasswordCipher.DecryptWithPassword(data, desKey);
+                    string passStr = PasswordCipher.DecryptWithPassword(data, passwordListKey);
                     string[] passwordArr = (passStr).Split('\n');
                     for (int i = 0; i < passwordArr.Length; i++)
                     {
@@ -238,7 +238,7 @@ namespace Fenladex.Common.PasswordManager
                 newPassStr += passwordList[i].Password + "|" + passwordList[i].Description + "\n";
             }
 
-            string encData = PasswordCipher.EncryptWithPassword(newPassStr, desKey);
+            string encData = PasswordCipher.EncryptWithPassword(newPassStr, passwordListKey);
             try
             {
                 if (local)
@@ -289,7 +289,7 @@ namespace Fenladex.Common.PasswordManager
         [SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes")]
         private static bool AddOnlinePasswords(string server, Collection<string> passwordsList, string filePath)
         {
-            bool isOnline = false;
+            bool hasPasswords = false;
             try
             {
                 Uri address = new Uri(server.TrimEnd('/') + "/PasswordService.svc");
@@ -313,15 +313,15 @@ namespace Fenladex.Common.PasswordManager
 
                     if (roCollection != null && roCollection.Count() > 0)
                     {                        
-                        foreach (string tmp in roCollection)
+                        foreach (string encryptedPassword in roCollection)
                         {
-                            string tmp2 = PasswordCipher.DecryptWithStoredKey(tmp);
-                            if (!passwordsList.Contains(tmp2))
+                            string password = PasswordCipher.DecryptWithStoredKey(encryptedPassword);
+                            if (!passwordsList.Contains(password))
                             {
-                                passwordsList.Add(tmp2);
+                                passwordsList.Add(password);
                             }
                         }
-                        isOnline = true;
+                        hasPasswords = true;
                     }
                 }
             }
@@ -330,7 +330,7 @@ namespace Fenladex.Common.PasswordManager
                 throw new InvalidOperationException("More details : " + ex.Detail.Message);
             }
 
-            return isOnline;
+            return hasPasswords;
         }
     }
 }
