@@ -108,7 +108,7 @@ namespace Fenladex.Common.PasswordManager
                 if (getPassword.ShowDialog() == DialogResult.OK)
                 {
                     this.focusedListView.Items[index].Remove();
-                    item = this.focusedListView.Items.Insert(index, getPassword.Password, getPassword.Description, 0);
+                    this.focusedListView.Items.Insert(index, getPassword.Password, getPassword.Description, 0);
                 }
 
                 this.focusedListView.Refresh();
@@ -248,9 +248,7 @@ namespace Fenladex.Common.PasswordManager
 
                 if (this.openFileDialog.ShowDialog() == DialogResult.OK)
                 {
-                    string openfile = this.openFileDialog.FileName;
-
-                    string[] lines = File.ReadAllLines(openfile);
+                    string[] lines = File.ReadAllLines(this.openFileDialog.FileName);
 
                     for (int i = 0; i < lines.Length; i++)
                     {
@@ -326,7 +324,7 @@ namespace Fenladex.Common.PasswordManager
             {
                 ServerSetting server = ManagePasswords.ServerConfiguration;
                 this.cbxEnableWebservice.Checked = server.Enabled;
-                this.txtWebserviceURL.Text = server.Server == null ? string.Empty : server.Server.ToString();
+                this.txtWebserviceURL.Text = server.Server == null ? string.Empty : server.Server;
             }
             catch (InvalidOperationException loadException)
             {

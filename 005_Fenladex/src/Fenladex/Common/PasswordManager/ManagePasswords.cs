@@ -58,7 +58,7 @@ namespace Fenladex.Common.PasswordManager
                 if (newSettings.Enabled && newSettings.Server != null)
                 {
                     Uri address = new Uri(newSettings.Server.TrimEnd('/') + "/PasswordService.svc/mex");
-                    bool isSsl = newSettings.Server.ToString().ToLower(CultureInfo.CurrentCulture)
+                    bool isSsl = newSettings.Server.ToLower(CultureInfo.CurrentCulture)
                         .StartsWith("https", StringComparison.CurrentCultureIgnoreCase);
                     BasicHttpBinding binding = new BasicHttpBinding(isSsl ? BasicHttpSecurityMode.Transport : BasicHttpSecurityMode.TransportCredentialOnly);
                     binding.Security.Transport.ClientCredentialType = HttpClientCredentialType.Windows;
@@ -206,14 +206,13 @@ namespace Fenladex.Common.PasswordManager
             {
                 try
                 {
-                    string data = (lines);
-                    string passStr = PasswordCipher.DecryptWithPassword(data, passwordListKey);
-                    string[] passwordArr = (passStr).Split('\n');
+                    string passStr = PasswordCipher.DecryptWithPassword(lines, passwordListKey);
+                    string[] passwordArr = passStr.Split('\n');
                     for (int i = 0; i < passwordArr.Length; i++)
                     {
                         if (!string.IsNullOrEmpty(passwordArr[i]))
                         {
-                            string[] strArr = (passwordArr[i]).Split(new char[] { '|' }, 2);
+                            string[] strArr = passwordArr[i].Split(new char[] { '|' }, 2);
                             PasswordClass pass = new PasswordClass();
                             pass.Password = strArr[0];
                             pass.Description = strArr.Length > 1 ? strArr[1] : string.Empty;
@@ -278,7 +277,7 @@ namespace Fenladex.Common.PasswordManager
                 {
                     if (value.Server != null)
                     {
-                        Properties.Settings.Default.ServerUrl = value.Server.ToString();
+                        Properties.Settings.Default.ServerUrl = value.Server;
                     }
                     Properties.Settings.Default.ServerEnabled = value.Enabled;
                     Properties.Settings.Default.Save();
@@ -293,7 +292,7 @@ namespace Fenladex.Common.PasswordManager
             try
             {
                 Uri address = new Uri(server.TrimEnd('/') + "/PasswordService.svc");
-                bool isSsl = server.ToString().ToLower(CultureInfo.CurrentCulture).
+                bool isSsl = server.ToLower(CultureInfo.CurrentCulture).
                     StartsWith("https", StringComparison.CurrentCultureIgnoreCase);
                 BasicHttpBinding binding = new BasicHttpBinding(isSsl ? BasicHttpSecurityMode.Transport : BasicHttpSecurityMode.TransportCredentialOnly);
                 binding.Security.Transport.ClientCredentialType = HttpClientCredentialType.Windows;
