@@ -108,7 +108,7 @@ namespace Fenladex.Common.PasswordManager
                 if (getPassword.ShowDialog() == DialogResult.OK)
                 {
                     this.focusedListView.Items[index].Remove();
-                    item = this.focusedListView.Items.Insert(index, getPassword.Password, getPassword.Description, 0);
+                    this.focusedListView.Items.Insert(index, getPassword.Password, getPassword.Description, 0);
                 }
 
                 this.focusedListView.Refresh();
@@ -248,9 +248,7 @@ namespace Fenladex.Common.PasswordManager
 
                 if (this.openFileDialog.ShowDialog() == DialogResult.OK)
                 {
-                    string openfile = this.openFileDialog.FileName;
-
-                    string[] lines = File.ReadAllLines(openfile);
+                    string[] lines = File.ReadAllLines(this.openFileDialog.FileName);
 
                     for (int i = 0; i < lines.Length; i++)
                     {
@@ -326,14 +324,14 @@ namespace Fenladex.Common.PasswordManager
             {
                 ServerSetting server = ManagePasswords.ServerConfiguration;
                 this.cbxEnableWebservice.Checked = server.Enabled;
-                this.txtWebserviceURL.Text = server.Server == null ? string.Empty : server.Server.ToString();
+                this.txtWebserviceURL.Text = server.Server == null ? string.Empty : server.Server;
             }
             catch (InvalidOperationException loadException)
             {
                 MessageBox.Show(Resources.CouldNotLoadConfiguration + loadException.Message, this.Text + Resources.DotDotDot, MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1, 0);
             }
 
-            this.DisableIfChecked();
+            this.EnableUrlIfChecked();
         }
 
         /// <summary>
@@ -454,7 +452,7 @@ namespace Fenladex.Common.PasswordManager
         }
 
         /// <summary>Enables or disables the webservice controls checked.</summary>
-        private void DisableIfChecked()
+        private void EnableUrlIfChecked()
         {
             this.txtWebserviceURL.Enabled = this.cbxEnableWebservice.Checked;
         }
@@ -464,7 +462,7 @@ namespace Fenladex.Common.PasswordManager
         /// <param name="e">The event arguments.</param>
         private void OnEnableWebserviceChanged(object sender, EventArgs e)
         {
-            this.DisableIfChecked();
+            this.EnableUrlIfChecked();
         }
 
         /// <summary>

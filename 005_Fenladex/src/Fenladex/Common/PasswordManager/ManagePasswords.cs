@@ -17,7 +17,7 @@ namespace Fenladex.Common.PasswordManager
     {
         private bool isOnline = false;
 
-        private static string desKey = "IBV|62011P-";
+        private static string passwordListKey = "IBV|62011P-";
 
         /// <summary>
         /// Checks if online
@@ -58,7 +58,7 @@ namespace Fenladex.Common.PasswordManager
                 if (newSettings.Enabled && newSettings.Server != null)
                 {
                     Uri address = new Uri(newSettings.Server.TrimEnd('/') + "/PasswordService.svc/mex");
-                    bool isSsl = newSettings.Server.ToString().ToLower(CultureInfo.CurrentCulture)
+                    bool isSsl = newSettings.Server.ToLower(CultureInfo.CurrentCulture)
                         .StartsWith("https", StringComparison.CurrentCultureIgnoreCase);
                     BasicHttpBinding binding = new BasicHttpBinding(isSsl ? BasicHttpSecurityMode.Transport : BasicHttpSecurityMode.TransportCredentialOnly);
                     binding.Security.Transport.ClientCredentialType = HttpClientCredentialType.Windows;
@@ -206,14 +206,13 @@ namespace Fenladex.Common.PasswordManager
             {
                 try
                 {
-                    string data = (lines);
-                    string passStr = PasswordCipher.DecryptWithPassword(data, desKey);
-                    string[] passwordArr = (passStr).Split('\n');
+                    string passStr = PasswordCipher.DecryptWithPassword(lines, passwordListKey);
+                    string[] passwordArr = passStr.Split('\n');
                     for (int i = 0; i < passwordArr.Length; i++)
                     {
                         if (!string.IsNullOrEmpty(passwordArr[i]))
                         {
-                            string[] strArr = (passwordArr[i]).Split(new char[] { '|' }, 2);
+                            string[] strArr = passwordArr[i].Split(new char[] { '|' }, 2);
                             PasswordClass pass = new PasswordClass();
                             pass.Password = strArr[0];
                             pass.Description = strArr.Length > 1 ? strArr[1] : string.Empty;
@@ -238,7 +237,7 @@ namespace Fenladex.Common.PasswordManager
                 newPassStr += passwordList[i].Password + "|" + passwordList[i].Description + "\n";
             }
 
-            string encData = PasswordCipher.EncryptWithPassword(newPassStr, desKey);
+            string encData = PasswordCipher.EncryptWithPassword(newPassStr, passwordListKey);
             try
             {
                 if (local)
@@ -278,7 +277,7 @@ namespace Fenladex.Common.PasswordManager
                 {
                     if (value.Server != null)
                     {
-                        Properties.Settings.Default.ServerUrl = value.Server.ToString();
+                        Properties.Settings.Default.ServerUrl = value.Server;
                     }
                     Properties.Settings.Default.ServerEnabled = value.Enabled;
                     Properties.Settings.Default.Save();
@@ -289,11 +288,11 @@ namespace Fenladex.Common.PasswordManager
         [SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes")]
         private static bool AddOnlinePasswords(string server, Collection<string> passwordsList, string filePath)
         {
-            bool isOnline = false;
+            bool hasPasswords = false;
             try
             {
                 Uri address = new Uri(server.TrimEnd('/') + "/PasswordService.svc");
-                bool isSsl = server.ToString().ToLower(CultureInfo.CurrentCulture).
+                bool isSsl = server.ToLower(CultureInfo.CurrentCulture).
                     StartsWith("https", StringComparison.CurrentCultureIgnoreCase);
                 BasicHttpBinding binding = new BasicHttpBinding(isSsl ? BasicHttpSecurityMode.Transport : BasicHttpSecurityMode.TransportCredentialOnly);
                 binding.Security.Transport.ClientCredentialType = HttpClientCredentialType.Windows;
@@ -313,15 +312,15 @@ namespace Fenladex.Common.PasswordManager
 
                     if (roCollection != null && roCollection.Count() > 0)
                     {                        
-                        foreach (string tmp in roCollection)
+                        foreach (string encryptedPassword in roCollection)
                         {
-                            string tmp2 = PasswordCipher.DecryptWithStoredKey(tmp);
-                            if (!passwordsList.Contains(tmp2))
+                            string password = PasswordCipher.DecryptWithStoredKey(encryptedPassword);
+                            if (!passwordsList.Contains(password))
                             {
-                                passwordsList.Add(tmp2);
+                                passwordsList.Add(password);
                             }
                         }
-                        isOnline = true;
+                        hasPasswords = true;
                     }
                 }
             }
@@ -330,7 +329,7 @@ namespace Fenladex.Common.PasswordManager
                 throw new InvalidOperationException("More details : " + ex.Detail.Message);
             }
 
-            return isOnline;
+            return hasPasswords;
         }
     }
 }
