@@ -273,11 +273,11 @@ namespace Fenladex.Common.FileUtils {
 				if (lastSlashPos != -1) {
 					int questionMarkPos = s.IndexOf(FileUtility.QuestionMark, lastSlashPos, StringComparison.OrdinalIgnoreCase);
 					if (questionMarkPos != -1) {
-						int wifiPos = s.IndexOf(FileUtility.WifiVersion, questionMarkPos, StringComparison.OrdinalIgnoreCase);
-						if (wifiPos != -1 && (wifiPos == s.Length - 1 || s[wifiPos + 1] == '.')) {
+						int suffixEndPos = s.IndexOf(FileUtility.SuffixEndMarker, questionMarkPos, StringComparison.OrdinalIgnoreCase);
+						if (suffixEndPos != -1 && (suffixEndPos == s.Length - 1 || s[suffixEndPos + 1] == '.')) {
 							StringBuilder builder = new StringBuilder(fileNames[i].Substring(0, questionMarkPos));
-							if (wifiPos != s.Length - 1) {
-								builder.Append(fileNames[i].Substring(wifiPos + 1));
+							if (suffixEndPos != s.Length - 1) {
+								builder.Append(fileNames[i].Substring(suffixEndPos + 1));
 							}
 							fileNames[i] = builder.ToString();
 							builder = null;

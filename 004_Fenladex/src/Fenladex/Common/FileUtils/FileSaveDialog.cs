@@ -155,10 +155,10 @@ namespace Fenladex.Common.FileUtils {
 				if (slashPos != -1) {
 					int questionMarkPos = s.IndexOf(FileUtility.QuestionMark, slashPos, StringComparison.OrdinalIgnoreCase);
 					if (questionMarkPos != -1) {
-						int wifiPos = s.IndexOf(FileUtility.WifiVersion, questionMarkPos, StringComparison.OrdinalIgnoreCase);
-						if (wifiPos != -1 && (wifiPos == s.Length - 1 || s[wifiPos + 1] == '.')) {
+						int suffixEndPos = s.IndexOf(FileUtility.SuffixEndMarker, questionMarkPos, StringComparison.OrdinalIgnoreCase);
+						if (suffixEndPos != -1 && (suffixEndPos == s.Length - 1 || s[suffixEndPos + 1] == '.')) {
 							s = retValue.Substring(0, questionMarkPos);
-							s += retValue.Substring(wifiPos + 1);
+							s += retValue.Substring(suffixEndPos + 1);
 							retValue = s;
 						}
 					}

@@ -22,8 +22,8 @@ namespace Fenladex.Common.FileUtils
         internal const string BackSlash = @"\";
         internal const string ForwardSlash = "/";
         internal const string QuestionMark = "?";
-        // The one-character marker ending a "?..." suffix on WebDAV file names (its original value is not known).
-        internal const string WifiVersion = "~";
+        // The one-character marker ending the "?..." suffix that the file dialogs strip from WebDAV file names.
+        internal const string SuffixEndMarker = "~";
 
         private FileUtility()
         {
