@@ -138,12 +138,13 @@ namespace ShellInterop
         [DllImport("shell32.dll")]
         internal static extern IntPtr SHBrowseForFolder(ref BrowseInfo p0);
 
+        // NMHDR: the header of a WM_NOTIFY message.
         [StructLayout(LayoutKind.Sequential)]
-        internal struct ShellHandleInfo
+        internal struct NotifyHeader
         {
             public IntPtr Handle;
-            public IntPtr Code;
-            public int State;
+            public IntPtr ControlId;
+            public int NotifyCode;
         }
 
         // STRRET: uType, then a union holding up to a char[260] (264 bytes on 32 bits, 272 on 64).

@@ -177,17 +177,17 @@ namespace Fenladex.Common.FileUtils {
 		}
 
 		private int Hook(int hwnd, int uiMsg, int wParam, IntPtr lParam) {
-			ShellInterop.ShellNativeMethods.ShellHandleInfo ofn;
+			ShellInterop.ShellNativeMethods.NotifyHeader header;
 			int retValue = 0;
 
 			switch (uiMsg) {
 				//Notification
 				case WM_NOTIFY:
-					ofn = (ShellInterop.ShellNativeMethods.ShellHandleInfo) Marshal.PtrToStructure(lParam,
-							typeof(ShellInterop.ShellNativeMethods.ShellHandleInfo));
-					if (ofn.State == CDN_FOLDERCHANGE ||
-							ofn.State == CDN_FILEOK) {
-						fileName = ToUnicodeFilePath(ofn.Handle);
+					header = (ShellInterop.ShellNativeMethods.NotifyHeader) Marshal.PtrToStructure(lParam,
+							typeof(ShellInterop.ShellNativeMethods.NotifyHeader));
+					if (header.NotifyCode == CDN_FOLDERCHANGE ||
+							header.NotifyCode == CDN_FILEOK) {
+						fileName = ToUnicodeFilePath(header.Handle);
 					}
 					break;
 			}

@@ -172,7 +172,7 @@ namespace Fenladex.Common.FileUtils {
 		[SuppressMessage("Microsoft.Usage", "CA1806:DoNotIgnoreMethodResults", MessageId = "Fenladex.Common.FileUtils.SafeNativeMethods.GetWindowText(System.IntPtr,System.Text.StringBuilder,System.Int32)")]
 		[SuppressMessage("Microsoft.Globalization", "CA1300:SpecifyMessageBoxOptions")]
 		private int Hook(int hwnd, int uiMsg, int wParam, IntPtr lParam) {
-			ShellInterop.ShellNativeMethods.ShellHandleInfo ofn;
+			ShellInterop.ShellNativeMethods.NotifyHeader header;
 			int retValue = 0;
 
 			switch (uiMsg) {
@@ -181,14 +181,14 @@ namespace Fenladex.Common.FileUtils {
 							IDOK, Resources.saveButtonText);
 					break;
 				case WM_NOTIFY:
-					ofn = (ShellInterop.ShellNativeMethods.ShellHandleInfo) Marshal.PtrToStructure(lParam,
-							typeof(ShellInterop.ShellNativeMethods.ShellHandleInfo));
+					header = (ShellInterop.ShellNativeMethods.NotifyHeader) Marshal.PtrToStructure(lParam,
+							typeof(ShellInterop.ShellNativeMethods.NotifyHeader));
 
-					if (ofn.State == CDN_FOLDERCHANGE ||
-							ofn.State == CDN_FILEOK) {
-						fileName = ToUnicodeFilePath(ofn.Handle);
+					if (header.NotifyCode == CDN_FOLDERCHANGE ||
+							header.NotifyCode == CDN_FILEOK) {
+						fileName = ToUnicodeFilePath(header.Handle);
 					}
-					if (ofn.State == CDN_FILEOK) {
+					if (header.NotifyCode == CDN_FILEOK) {
 						IntPtr hwndEdit = ShellInterop.ShellNativeMethods.GetDlgItem(ShellInterop.ShellNativeMethods.GetParent(new IntPtr(hwnd)),
 								FILE_NAME_CONTROL);
 						if (hwndEdit != IntPtr.Zero) {
