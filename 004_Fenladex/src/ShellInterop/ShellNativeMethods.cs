@@ -95,48 +95,48 @@ namespace ShellInterop
         }
 
         [DllImport("comdlg32.dll", CharSet = CharSet.Unicode)]
-        internal static extern int GetOpenFileName(ref OpenFileName p0);
+        internal static extern int GetOpenFileName(ref OpenFileName openFileName);
 
 
         [DllImport("user32.dll", CharSet = CharSet.Ansi)]
-        internal static extern IntPtr SendMessage(IntPtr p0, int p1, IntPtr p2, IntPtr p3);
+        internal static extern IntPtr SendMessage(IntPtr window, int message, IntPtr wParam, IntPtr lParam);
 
         [DllImport("comdlg32.dll", CharSet = CharSet.Ansi)]
         internal static extern int CommDlgExtendedError();
 
         [DllImport("user32.dll", CharSet = CharSet.Unicode)]
-        internal static extern int SetDlgItemText(IntPtr p0, int p1, string p2);
+        internal static extern int SetDlgItemText(IntPtr dialog, int itemId, string text);
 
         [DllImport("user32.dll", CharSet = CharSet.Unicode)]
-        internal static extern int GetWindowText(IntPtr p0, StringBuilder p1, int p2);
+        internal static extern int GetWindowText(IntPtr window, StringBuilder text, int maxCount);
 
         [DllImport("user32.dll", CharSet = CharSet.Ansi)]
-        internal static extern IntPtr GetParent(IntPtr p0);
+        internal static extern IntPtr GetParent(IntPtr window);
 
         [DllImport("user32.dll", CharSet = CharSet.Ansi)]
-        internal static extern IntPtr GetDlgItem(IntPtr p0, int p1);
+        internal static extern IntPtr GetDlgItem(IntPtr dialog, int itemId);
 
         [DllImport("user32.dll", CharSet = CharSet.Ansi)]
-        internal static extern int SetWindowLong(IntPtr p0, int p1, int p2);
+        internal static extern int SetWindowLong(IntPtr window, int index, int newLong);
 
 
         [DllImport("shell32.dll", CharSet = CharSet.Auto)]
-        internal static extern uint SHGetSpecialFolderLocation(IntPtr p0, int p1, out IntPtr p2);
+        internal static extern uint SHGetSpecialFolderLocation(IntPtr owner, int folder, out IntPtr idList);
 
         [DllImport("shell32.dll")]
-        internal static extern int SHGetMalloc(out IntPtr p0);
+        internal static extern int SHGetMalloc(out IntPtr malloc);
 
         [DllImport("shell32.dll")]
-        internal static extern int SHBindToParent(IntPtr p0, [MarshalAs(UnmanagedType.LPStruct)] Guid p1, out IntPtr p2, ref IntPtr p3);
+        internal static extern int SHBindToParent(IntPtr idList, [MarshalAs(UnmanagedType.LPStruct)] Guid iid, out IntPtr parentFolder, ref IntPtr lastItem);
 
         [DllImport("shlwapi.dll")]
-        internal static extern int StrRetToBSTR(ref StrRet p0, IntPtr p1, [MarshalAs(UnmanagedType.BStr)] out string p2);
+        internal static extern int StrRetToBSTR(ref StrRet strRet, IntPtr idList, [MarshalAs(UnmanagedType.BStr)] out string name);
 
         [DllImport("shell32.dll", CharSet = CharSet.Unicode)]
-        internal static extern int SHGetPathFromIDList(IntPtr p0, StringBuilder p1);
+        internal static extern int SHGetPathFromIDList(IntPtr idList, StringBuilder path);
 
         [DllImport("shell32.dll")]
-        internal static extern IntPtr SHBrowseForFolder(ref BrowseInfo p0);
+        internal static extern IntPtr SHBrowseForFolder(ref BrowseInfo browseInfo);
 
         // NMHDR: the header of a WM_NOTIFY message.
         [StructLayout(LayoutKind.Sequential)]
@@ -178,34 +178,34 @@ namespace ShellInterop
         internal interface IShellFolder
         {
             [MethodImpl(MethodImplOptions.PreserveSig)]
-            int ParseDisplayName(IntPtr p0, IntPtr p1, [MarshalAs(UnmanagedType.LPWStr)] string p2, ref uint p3, out IntPtr p4, ref uint p5);
+            int ParseDisplayName(IntPtr owner, IntPtr bindContext, [MarshalAs(UnmanagedType.LPWStr)] string displayName, ref uint eaten, out IntPtr idList, ref uint attributes);
 
             [MethodImpl(MethodImplOptions.PreserveSig)]
-            int EnumObjects(IntPtr p0, int p1, out IntPtr p2);
+            int EnumObjects(IntPtr owner, int flags, out IntPtr enumIdList);
 
             [MethodImpl(MethodImplOptions.PreserveSig)]
-            int BindToObject(IntPtr p0, IntPtr p1, System.Guid p2, out IntPtr p3);
+            int BindToObject(IntPtr idList, IntPtr bindContext, System.Guid iid, out IntPtr result);
 
             [MethodImpl(MethodImplOptions.PreserveSig)]
-            int BindToStorage(IntPtr p0, IntPtr p1, System.Guid p2, out IntPtr p3);
+            int BindToStorage(IntPtr idList, IntPtr bindContext, System.Guid iid, out IntPtr result);
 
             [MethodImpl(MethodImplOptions.PreserveSig)]
-            int CompareIDs(int p0, IntPtr p1, IntPtr p2);
+            int CompareIDs(int sortParameter, IntPtr idList1, IntPtr idList2);
 
             [MethodImpl(MethodImplOptions.PreserveSig)]
-            int CreateViewObject(IntPtr p0, System.Guid p1, out IntPtr p2);
+            int CreateViewObject(IntPtr owner, System.Guid iid, out IntPtr result);
 
             [MethodImpl(MethodImplOptions.PreserveSig)]
-            int GetAttributesOf(uint p0, [MarshalAs(UnmanagedType.LPArray, SizeParamIndex=0)] IntPtr[] p1, ref uint p2);
+            int GetAttributesOf(uint count, [MarshalAs(UnmanagedType.LPArray, SizeParamIndex=0)] IntPtr[] idLists, ref uint attributes);
 
             [MethodImpl(MethodImplOptions.PreserveSig)]
-            int GetUIObjectOf(IntPtr p0, uint p1, [MarshalAs(UnmanagedType.LPArray)] IntPtr[] p2, ref System.Guid p3, IntPtr p4, out IntPtr p5);
+            int GetUIObjectOf(IntPtr owner, uint count, [MarshalAs(UnmanagedType.LPArray)] IntPtr[] idLists, ref System.Guid iid, IntPtr reserved, out IntPtr result);
 
             [MethodImpl(MethodImplOptions.PreserveSig)]
-            int GetDisplayNameOf(IntPtr p0, uint p1, out StrRet p2);
+            int GetDisplayNameOf(IntPtr idList, uint flags, out StrRet name);
 
             [MethodImpl(MethodImplOptions.PreserveSig)]
-            int SetNameOf(IntPtr p0, IntPtr p1, [MarshalAs(UnmanagedType.LPWStr)] string p2, uint p3, out IntPtr p4);
+            int SetNameOf(IntPtr owner, IntPtr idList, [MarshalAs(UnmanagedType.LPWStr)] string name, uint flags, out IntPtr newIdList);
         }
 
         [ComImport, InterfaceType(ComInterfaceType.InterfaceIsIUnknown),
@@ -213,10 +213,10 @@ namespace ShellInterop
         internal interface IMalloc
         {
             [MethodImpl(MethodImplOptions.PreserveSig)]
-            IntPtr Alloc(uint p0);
+            IntPtr Alloc(uint size);
 
             [MethodImpl(MethodImplOptions.PreserveSig)]
-            void Free(IntPtr p0);
+            void Free(IntPtr block);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
