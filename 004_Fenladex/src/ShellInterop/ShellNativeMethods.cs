@@ -229,24 +229,19 @@ namespace ShellInterop
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static System.Type GetShellFolderType()
         {
-            System.Type type = typeof (IShellFolder);
-            return type;
+            return typeof (IShellFolder);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static IShellFolder GetShellFolder(IntPtr unknown)
         {
-            var folderType = GetShellFolderType();
-            object instance = Marshal.GetTypedObjectForIUnknown(unknown, folderType);
-            var folder = (IShellFolder) instance;
-            return folder;
+            return (IShellFolder) Marshal.GetTypedObjectForIUnknown(unknown, GetShellFolderType());
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static System.Type GetMallocType()
         {
-            System.Type type = typeof (IMalloc);
-            return type;
+            return typeof (IMalloc);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -255,9 +250,7 @@ namespace ShellInterop
         {
             IntPtr mallocPointer;
             SHGetMalloc( out mallocPointer );
-            object instance = Marshal.GetTypedObjectForIUnknown( mallocPointer, GetMallocType() );
-            var malloc = (IMalloc) instance;
-            return malloc;
+            return (IMalloc) Marshal.GetTypedObjectForIUnknown( mallocPointer, GetMallocType() );
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -266,10 +259,9 @@ namespace ShellInterop
         {
             bool found = false;
             displayName = null;
-            IntPtr pathIdList = itemIdList;
             var pathBuffer = new StringBuilder( 32768 );
             pathBuffer.Length = 32768;
-            if(SHGetPathFromIDList(pathIdList, pathBuffer) > 0)
+            if(SHGetPathFromIDList(itemIdList, pathBuffer) > 0)
             {
                 displayName = pathBuffer.ToString();
                 found = true;
@@ -284,8 +276,7 @@ namespace ShellInterop
                     var parentFolder = GetShellFolder(parentFolderPointer);
                     if(parentFolder != null)
                     {
-                        StrRet strRet;
-                        strRet = new StrRet();
+                        StrRet strRet = new StrRet();
                         result = parentFolder.GetDisplayNameOf(childIdList, 32768, out strRet);
                         if(LowWord(result) == 0)
                         {
@@ -297,8 +288,7 @@ namespace ShellInterop
                 }
                 if(childIdList != IntPtr.Zero)
                 {
-                    IMalloc malloc;
-                    malloc = GetMalloc();
+                    IMalloc malloc = GetMalloc();
                     Marshal.ReleaseComObject(malloc);
                 }
                 if(parentFolderPointer != IntPtr.Zero)
