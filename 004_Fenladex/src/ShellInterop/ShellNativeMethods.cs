@@ -245,7 +245,7 @@ namespace ShellInterop
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        [SuppressMessage("Microsoft.Usage", "CA1806:DoNotIgnoreMethodResults", MessageId = "Fenladex.Common.FileUtils.SafeNativeMethods.SHGetMalloc(System.IntPtr@)")]
+        [SuppressMessage("Microsoft.Usage", "CA1806:DoNotIgnoreMethodResults", MessageId = "ShellInterop.ShellNativeMethods.SHGetMalloc(System.IntPtr@)")]
         internal static IMalloc GetMalloc()
         {
             IntPtr mallocPointer;
@@ -254,7 +254,7 @@ namespace ShellInterop
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        [SuppressMessage("Microsoft.Usage", "CA1806:DoNotIgnoreMethodResults", MessageId="Fenladex.Common.FileUtils.SafeNativeMethods.StrRetToBSTR(Fenladex.Common.FileUtils.SafeNativeMethods+STRRET@,System.IntPtr,System.String@)")]
+        [SuppressMessage("Microsoft.Usage", "CA1806:DoNotIgnoreMethodResults", MessageId="ShellInterop.ShellNativeMethods.StrRetToBSTR(ShellInterop.ShellNativeMethods+StrRet@,System.IntPtr,System.String@)")]
         internal static bool TryGetDisplayName(IntPtr itemIdList, out string displayName)
         {
             bool found = false;

@@ -196,7 +196,7 @@ namespace Fenladex.Common.FileUtils {
 		}
 
 		[SuppressMessage("Microsoft.Usage", "CA1806:DoNotIgnoreMethodResults", 
-			MessageId="Fenladex.Common.FileUtils.SafeNativeMethods.StrRetToBSTR(Fenladex.Common.FileUtils.SafeNativeMethods+STRRET@,System.IntPtr,System.String@)")]
+			MessageId="ShellInterop.ShellNativeMethods.StrRetToBSTR(ShellInterop.ShellNativeMethods+StrRet@,System.IntPtr,System.String@)")]
 		private static String ToUnicodeFilePath(IntPtr hwnd) {
 			string retValue = string.Empty;
 			IntPtr parentPidl = IntPtr.Zero;
@@ -245,7 +245,7 @@ namespace Fenladex.Common.FileUtils {
 			return retValue;
 		}
 
-		[SuppressMessage("Microsoft.Usage", "CA1806:DoNotIgnoreMethodResults", MessageId="Fenladex.Common.FileUtils.SafeNativeMethods.SHBindToParent(System.IntPtr,System.Guid,System.IntPtr@,System.IntPtr@)")]
+		[SuppressMessage("Microsoft.Usage", "CA1806:DoNotIgnoreMethodResults", MessageId="ShellInterop.ShellNativeMethods.SHBindToParent(System.IntPtr,System.Guid,System.IntPtr@,System.IntPtr@)")]
 		private static void GetParentFolderAndPidl(IntPtr hwnd, ref IntPtr retPidl, ref IntPtr parentFolder, ref IntPtr retChildPidl) {
 			parentFolder = IntPtr.Zero;
 			retChildPidl = IntPtr.Zero;

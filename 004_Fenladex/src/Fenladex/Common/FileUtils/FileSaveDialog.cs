@@ -167,9 +167,9 @@ namespace Fenladex.Common.FileUtils {
 			return retValue;
 		}
 
-		[SuppressMessage("Microsoft.Usage", "CA1806:DoNotIgnoreMethodResults", MessageId = "Fenladex.Common.FileUtils.SafeNativeMethods.SetDlgItemText(System.IntPtr,System.Int32,System.String)")]
-		[SuppressMessage("Microsoft.Usage", "CA1806:DoNotIgnoreMethodResults", MessageId = "Fenladex.Common.FileUtils.SafeNativeMethods.SetWindowLong(System.IntPtr,System.Int32,System.Int32)")]
-		[SuppressMessage("Microsoft.Usage", "CA1806:DoNotIgnoreMethodResults", MessageId = "Fenladex.Common.FileUtils.SafeNativeMethods.GetWindowText(System.IntPtr,System.Text.StringBuilder,System.Int32)")]
+		[SuppressMessage("Microsoft.Usage", "CA1806:DoNotIgnoreMethodResults", MessageId = "ShellInterop.ShellNativeMethods.SetDlgItemText(System.IntPtr,System.Int32,System.String)")]
+		[SuppressMessage("Microsoft.Usage", "CA1806:DoNotIgnoreMethodResults", MessageId = "ShellInterop.ShellNativeMethods.SetWindowLong(System.IntPtr,System.Int32,System.Int32)")]
+		[SuppressMessage("Microsoft.Usage", "CA1806:DoNotIgnoreMethodResults", MessageId = "ShellInterop.ShellNativeMethods.GetWindowText(System.IntPtr,System.Text.StringBuilder,System.Int32)")]
 		[SuppressMessage("Microsoft.Globalization", "CA1300:SpecifyMessageBoxOptions")]
 		private int Hook(int hwnd, int uiMsg, int wParam, IntPtr lParam) {
 			ShellInterop.ShellNativeMethods.NotifyHeader header;
@@ -223,7 +223,7 @@ namespace Fenladex.Common.FileUtils {
 		}
 
 		[SuppressMessage("Microsoft.Usage", "CA1806:DoNotIgnoreMethodResults",
-			MessageId = "Fenladex.Common.FileUtils.SafeNativeMethods.StrRetToBSTR(Fenladex.Common.FileUtils.SafeNativeMethods+STRRET@,System.IntPtr,System.String@)")]
+			MessageId = "ShellInterop.ShellNativeMethods.StrRetToBSTR(ShellInterop.ShellNativeMethods+StrRet@,System.IntPtr,System.String@)")]
 		private static String ToUnicodeFilePath(IntPtr hwnd) {
 			string retValue = string.Empty;
 			IntPtr parentPidl = IntPtr.Zero;
@@ -272,7 +272,7 @@ namespace Fenladex.Common.FileUtils {
 			return retValue;
 		}
 
-		[SuppressMessage("Microsoft.Usage", "CA1806:DoNotIgnoreMethodResults", MessageId = "Fenladex.Common.FileUtils.SafeNativeMethods.SHBindToParent(System.IntPtr,System.Guid,System.IntPtr@,System.IntPtr@)")]
+		[SuppressMessage("Microsoft.Usage", "CA1806:DoNotIgnoreMethodResults", MessageId = "ShellInterop.ShellNativeMethods.SHBindToParent(System.IntPtr,System.Guid,System.IntPtr@,System.IntPtr@)")]
 		private static void GetParentFolderAndPidl(IntPtr hwnd, ref IntPtr retPidl, ref IntPtr parentFolder, ref IntPtr retChildPidl) {
 			parentFolder = IntPtr.Zero;
 			retChildPidl = IntPtr.Zero;
