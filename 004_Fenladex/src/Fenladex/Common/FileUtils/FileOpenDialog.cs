@@ -30,7 +30,7 @@ namespace Fenladex.Common.FileUtils {
 		private const int FNERR_BUFFERTOOSMALL = 0x3003;
 		private const int MAX_FILE = 65535;
 
-		private string fileName;
+		private string folderPath;
 		private StringCollection fileNames;
 		private bool allowMultiSelect;
 		private string dialogTitle;
@@ -39,7 +39,7 @@ namespace Fenladex.Common.FileUtils {
 		private int filterIndex;
 
 		public FileOpenDialog() {
-			fileName = string.Empty;
+			folderPath = string.Empty;
 			dialogTitle = string.Empty;
 			filter = string.Empty;
 			fileNames = new StringCollection();
@@ -116,13 +116,13 @@ namespace Fenladex.Common.FileUtils {
 			if (result != 0 ||
 					ShellInterop.ShellNativeMethods.CommDlgExtendedError() == FNERR_BUFFERTOOSMALL) {
 				fileNames.Clear();
-				bool httpFile = FileUtility.IsHttp(fileName);
+				bool httpFile = FileUtility.IsHttp(folderPath);
 				string slash = FileUtility.BackSlash;
 				if (httpFile) {
 					slash = FileUtility.ForwardSlash;
 				}
-				if (!fileName.EndsWith(slash, StringComparison.OrdinalIgnoreCase)) {
-					fileName += slash;
+				if (!folderPath.EndsWith(slash, StringComparison.OrdinalIgnoreCase)) {
+					folderPath += slash;
 				}
 				if (allowMultiSelect) {
 					string strTemp = Marshal.PtrToStringUni(ofn.FileBuffer, MAX_FILE);
@@ -138,7 +138,7 @@ namespace Fenladex.Common.FileUtils {
 								fileTitle = s;
 							}
 							if (fileTitle.Length > 0) {
-								string name = fileName + fileTitle;
+								string name = folderPath + fileTitle;
 								if (httpFile) {
 									name = Uri.UnescapeDataString(name);
 								}
@@ -148,7 +148,7 @@ namespace Fenladex.Common.FileUtils {
 					}
 				}
 				else {
-					string value = fileName + Marshal.PtrToStringUni(ofn.FileTitleBuffer);
+					string value = folderPath + Marshal.PtrToStringUni(ofn.FileTitleBuffer);
 					if (httpFile) {
 						value = Uri.UnescapeDataString(value);
 					}
@@ -187,7 +187,7 @@ namespace Fenladex.Common.FileUtils {
 							typeof(ShellInterop.ShellNativeMethods.NotifyHeader));
 					if (header.NotifyCode == CDN_FOLDERCHANGE ||
 							header.NotifyCode == CDN_FILEOK) {
-						fileName = ToUnicodeFilePath(header.Handle);
+						folderPath = ToUnicodeFilePath(header.Handle);
 					}
 					break;
 			}

@@ -34,7 +34,7 @@ namespace Fenladex.Common.FileUtils {
 		private const int DWL_MSGRESULT = 0;
 		private const int MAX_FILE = 65535;
 
-		private string fileName;
+		private string folderPath;
 		private string filePath;
 		private string dialogTitle;
 		private string filter;
@@ -42,7 +42,7 @@ namespace Fenladex.Common.FileUtils {
 		private string defExt;
 
 		public FileSaveDialog() {
-			fileName = string.Empty;
+			folderPath = string.Empty;
 			filePath = string.Empty;
 			dialogTitle = Resources.saveAsText;
 			filter = string.Empty;
@@ -128,7 +128,7 @@ namespace Fenladex.Common.FileUtils {
 			if (result != 0 ||
 					ShellInterop.ShellNativeMethods.CommDlgExtendedError() == FNERR_BUFFERTOOSMALL) {
 
-				FilePath = BuildFullPath(fileName, Marshal.PtrToStringUni(ofn.FileTitleBuffer));
+				FilePath = BuildFullPath(folderPath, Marshal.PtrToStringUni(ofn.FileTitleBuffer));
 				retValue = true;
 			}
 
@@ -186,7 +186,7 @@ namespace Fenladex.Common.FileUtils {
 
 					if (header.NotifyCode == CDN_FOLDERCHANGE ||
 							header.NotifyCode == CDN_FILEOK) {
-						fileName = ToUnicodeFilePath(header.Handle);
+						folderPath = ToUnicodeFilePath(header.Handle);
 					}
 					if (header.NotifyCode == CDN_FILEOK) {
 						IntPtr hwndEdit = ShellInterop.ShellNativeMethods.GetDlgItem(ShellInterop.ShellNativeMethods.GetParent(new IntPtr(hwnd)),
@@ -196,7 +196,7 @@ namespace Fenladex.Common.FileUtils {
 							ShellInterop.ShellNativeMethods.GetWindowText(hwndEdit, sbEdit, 16384);
 							string editString = sbEdit.ToString().Trim();
 							if (editString.Length > 0) {
-								string filePath = FileSaveDialog.BuildFullPath(fileName, editString);
+								string filePath = FileSaveDialog.BuildFullPath(folderPath, editString);
 								bool doCancel = false;
 								if (FileUtility.FileExists(filePath)) {
 									string msg = string.Format(Application.CurrentCulture,
