@@ -998,14 +998,14 @@ namespace Fenladex.Common.FileUtils
                     string lastAccessDate = GetValueFromXmlDocument(xmlDocument, "g0:Win32LastAccessTime");
                     string streamLength = GetValueFromXmlDocument(xmlDocument, "a:getcontentlength");
                     
-                    string foundFileDirectoryName = GetValueFromXmlDocument(xmlDocument, "a:href");
-                    string foundFileSourceUrl = foundFileDirectoryName;
+                    string foundFileUrl = GetValueFromXmlDocument(xmlDocument, "a:href");
+                    string foundFileDirectoryUrl = foundFileUrl;
 
-                    int pos = foundFileSourceUrl.LastIndexOf(@"/", StringComparison.OrdinalIgnoreCase);
+                    int pos = foundFileDirectoryUrl.LastIndexOf(@"/", StringComparison.OrdinalIgnoreCase);
                     
                     if (pos != -1)
                     {
-                        foundFileSourceUrl = foundFileSourceUrl.Substring(0, pos);
+                        foundFileDirectoryUrl = foundFileDirectoryUrl.Substring(0, pos);
                     }
 
 
@@ -1016,8 +1016,8 @@ namespace Fenladex.Common.FileUtils
                         fileProperties.creationStamp = Convert.ToDateTime(creationDate, Application.CurrentCulture);
                     }
 
-                    fileProperties.parentDirectory = Uri.UnescapeDataString(foundFileSourceUrl);
-                    fileProperties.fullPath = Uri.UnescapeDataString(foundFileDirectoryName);
+                    fileProperties.parentDirectory = Uri.UnescapeDataString(foundFileDirectoryUrl);
+                    fileProperties.fullPath = Uri.UnescapeDataString(foundFileUrl);
 
                     if (!string.IsNullOrEmpty(lastModifiedDate))
                     {
