@@ -205,7 +205,7 @@ namespace RemoteFileTransfer
             if (e.TotalBytesToSend != 0 && statusDialog != null)
             {
                 int percentComplete = (int)(
-                    ((double)e.BytesSent / (double)e.TotalBytesToSend) * 100);
+                    ((double)e.BytesSent / e.TotalBytesToSend) * 100);
                 statusDialog.Progress = percentComplete;
             }
         }
@@ -217,7 +217,7 @@ namespace RemoteFileTransfer
             if (e.TotalBytesToReceive != 0 && statusDialog != null)
             {
                 int percentComplete = (int)(
-                    ((double)e.BytesReceived / (double)e.TotalBytesToReceive) * 100);
+                    ((double)e.BytesReceived / e.TotalBytesToReceive) * 100);
                 statusDialog.Progress = percentComplete;
             }
         }

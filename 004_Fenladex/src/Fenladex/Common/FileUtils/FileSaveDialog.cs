@@ -146,8 +146,7 @@ namespace Fenladex.Common.FileUtils {
 			if (!path.EndsWith(slash, StringComparison.OrdinalIgnoreCase)) {
 				path += slash;
 			}
-			string s2 = title;
-			retValue = path + s2;
+			retValue = path + title;
 			if (httpFile) {
 				retValue = Uri.UnescapeDataString(retValue);
 				string s = retValue;

@@ -1210,7 +1210,7 @@ namespace Fenladex.Common.FileUtils
 
                 if (nodeList.Count > 0)
                 {
-                    result = Convert.ToString(nodeList[0].InnerText, Application.CurrentCulture);
+                    result = nodeList[0].InnerText;
                 }
             }
             catch (XmlException)
