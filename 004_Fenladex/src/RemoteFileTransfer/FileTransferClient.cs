@@ -142,9 +142,9 @@ namespace RemoteFileTransfer
                         Encoding.UTF8.GetBytes(text);
                     req.ContentLength = sBytes.Length;
 
-                    using (Stream sTream = req.GetRequestStream())
+                    using (Stream stream = req.GetRequestStream())
                     {
-                        sTream.Write(sBytes, 0, sBytes.Length);
+                        stream.Write(sBytes, 0, sBytes.Length);
                     }
                 }
                 else
@@ -162,9 +162,9 @@ namespace RemoteFileTransfer
 
                 if (verb == TransferDirection.ReadTextFile)
                 {
-                    using (Stream sTream = response.GetResponseStream())
+                    using (Stream stream = response.GetResponseStream())
                     {
-                        var reader = new StreamReader(sTream);
+                        var reader = new StreamReader(stream);
                         text = reader.ReadToEnd();
                         reader.Close();
                     }
