@@ -14,16 +14,4 @@ namespace RemoteFileTransfer
         internal const string ClientVersionHeader = "X-Client-Version";
         internal const string ClientVersion = "1.0";
     }
-
-    internal partial class FileTransferClient
-    {
-        /// <summary>
-        /// The direction of a transfer: WriteTextFile sends (PUT/upload), ReadTextFile fetches (GET/download).
-        /// </summary>
-        public enum TransferDirection
-        {
-            WriteTextFile,
-            ReadTextFile
-        }
-    }
 }
