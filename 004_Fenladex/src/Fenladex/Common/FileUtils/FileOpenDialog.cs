@@ -30,7 +30,7 @@ namespace Fenladex.Common.FileUtils {
 		private const int FNERR_BUFFERTOOSMALL = 0x3003;
 		private const int MAX_FILE = 65535;
 
-		private string fileName;
+		private string folderPath;
 		private StringCollection fileNames;
 		private bool allowMultiSelect;
 		private string dialogTitle;
@@ -39,7 +39,7 @@ namespace Fenladex.Common.FileUtils {
 		private int filterIndex;
 
 		public FileOpenDialog() {
-			fileName = string.Empty;
+			folderPath = string.Empty;
 			dialogTitle = string.Empty;
 			filter = string.Empty;
 			fileNames = new StringCollection();
@@ -116,13 +116,13 @@ namespace Fenladex.Common.FileUtils {
 			if (result != 0 ||
 					ShellInterop.ShellNativeMethods.CommDlgExtendedError() == FNERR_BUFFERTOOSMALL) {
 				fileNames.Clear();
-				bool httpFile = FileUtility.IsHttp(fileName);
+				bool httpFile = FileUtility.IsHttp(folderPath);
 				string slash = FileUtility.BackSlash;
 				if (httpFile) {
 					slash = FileUtility.ForwardSlash;
 				}
-				if (!fileName.EndsWith(slash, StringComparison.OrdinalIgnoreCase)) {
-					fileName += slash;
+				if (!folderPath.EndsWith(slash, StringComparison.OrdinalIgnoreCase)) {
+					folderPath += slash;
 				}
 				if (allowMultiSelect) {
 					string strTemp = Marshal.PtrToStringUni(ofn.FileBuffer, MAX_FILE);
@@ -138,7 +138,7 @@ namespace Fenladex.Common.FileUtils {
 								fileTitle = s;
 							}
 							if (fileTitle.Length > 0) {
-								string name = fileName + fileTitle;
+								string name = folderPath + fileTitle;
 								if (httpFile) {
 									name = Uri.UnescapeDataString(name);
 								}
@@ -148,7 +148,7 @@ namespace Fenladex.Common.FileUtils {
 					}
 				}
 				else {
-					string value = fileName + Marshal.PtrToStringUni(ofn.FileTitleBuffer);
+					string value = folderPath + Marshal.PtrToStringUni(ofn.FileTitleBuffer);
 					if (httpFile) {
 						value = Uri.UnescapeDataString(value);
 					}
@@ -177,17 +177,17 @@ namespace Fenladex.Common.FileUtils {
 		}
 
 		private int Hook(int hwnd, int uiMsg, int wParam, IntPtr lParam) {
-			ShellInterop.ShellNativeMethods.ShellHandleInfo ofn;
+			ShellInterop.ShellNativeMethods.NotifyHeader header;
 			int retValue = 0;
 
 			switch (uiMsg) {
 				//Notification
 				case WM_NOTIFY:
-					ofn = (ShellInterop.ShellNativeMethods.ShellHandleInfo) Marshal.PtrToStructure(lParam,
-							typeof(ShellInterop.ShellNativeMethods.ShellHandleInfo));
-					if (ofn.State == CDN_FOLDERCHANGE ||
-							ofn.State == CDN_FILEOK) {
-						fileName = ToUnicodeFilePath(ofn.Handle);
+					header = (ShellInterop.ShellNativeMethods.NotifyHeader) Marshal.PtrToStructure(lParam,
+							typeof(ShellInterop.ShellNativeMethods.NotifyHeader));
+					if (header.NotifyCode == CDN_FOLDERCHANGE ||
+							header.NotifyCode == CDN_FILEOK) {
+						folderPath = ToUnicodeFilePath(header.Handle);
 					}
 					break;
 			}
@@ -196,7 +196,7 @@ namespace Fenladex.Common.FileUtils {
 		}
 
 		[SuppressMessage("Microsoft.Usage", "CA1806:DoNotIgnoreMethodResults", 
-			MessageId="Fenladex.Common.FileUtils.SafeNativeMethods.StrRetToBSTR(Fenladex.Common.FileUtils.SafeNativeMethods+STRRET@,System.IntPtr,System.String@)")]
+			MessageId="ShellInterop.ShellNativeMethods.StrRetToBSTR(ShellInterop.ShellNativeMethods+StrRet@,System.IntPtr,System.String@)")]
 		private static String ToUnicodeFilePath(IntPtr hwnd) {
 			string retValue = string.Empty;
 			IntPtr parentPidl = IntPtr.Zero;
@@ -245,7 +245,7 @@ namespace Fenladex.Common.FileUtils {
 			return retValue;
 		}
 
-		[SuppressMessage("Microsoft.Usage", "CA1806:DoNotIgnoreMethodResults", MessageId="Fenladex.Common.FileUtils.SafeNativeMethods.SHBindToParent(System.IntPtr,System.Guid,System.IntPtr@,System.IntPtr@)")]
+		[SuppressMessage("Microsoft.Usage", "CA1806:DoNotIgnoreMethodResults", MessageId="ShellInterop.ShellNativeMethods.SHBindToParent(System.IntPtr,System.Guid,System.IntPtr@,System.IntPtr@)")]
 		private static void GetParentFolderAndPidl(IntPtr hwnd, ref IntPtr retPidl, ref IntPtr parentFolder, ref IntPtr retChildPidl) {
 			parentFolder = IntPtr.Zero;
 			retChildPidl = IntPtr.Zero;
@@ -273,11 +273,11 @@ namespace Fenladex.Common.FileUtils {
 				if (lastSlashPos != -1) {
 					int questionMarkPos = s.IndexOf(FileUtility.QuestionMark, lastSlashPos, StringComparison.OrdinalIgnoreCase);
 					if (questionMarkPos != -1) {
-						int wifiPos = s.IndexOf(FileUtility.WifiVersion, questionMarkPos, StringComparison.OrdinalIgnoreCase);
-						if (wifiPos != -1 && (wifiPos == s.Length - 1 || s[wifiPos + 1] == '.')) {
+						int suffixEndPos = s.IndexOf(FileUtility.SuffixEndMarker, questionMarkPos, StringComparison.OrdinalIgnoreCase);
+						if (suffixEndPos != -1 && (suffixEndPos == s.Length - 1 || s[suffixEndPos + 1] == '.')) {
 							StringBuilder builder = new StringBuilder(fileNames[i].Substring(0, questionMarkPos));
-							if (wifiPos != s.Length - 1) {
-								builder.Append(fileNames[i].Substring(wifiPos + 1));
+							if (suffixEndPos != s.Length - 1) {
+								builder.Append(fileNames[i].Substring(suffixEndPos + 1));
 							}
 							fileNames[i] = builder.ToString();
 							builder = null;

@@ -34,7 +34,7 @@ namespace Fenladex.Common.FileUtils {
 		private const int DWL_MSGRESULT = 0;
 		private const int MAX_FILE = 65535;
 
-		private string fileName;
+		private string folderPath;
 		private string filePath;
 		private string dialogTitle;
 		private string filter;
@@ -42,7 +42,7 @@ namespace Fenladex.Common.FileUtils {
 		private string defExt;
 
 		public FileSaveDialog() {
-			fileName = string.Empty;
+			folderPath = string.Empty;
 			filePath = string.Empty;
 			dialogTitle = Resources.saveAsText;
 			filter = string.Empty;
@@ -128,7 +128,7 @@ namespace Fenladex.Common.FileUtils {
 			if (result != 0 ||
 					ShellInterop.ShellNativeMethods.CommDlgExtendedError() == FNERR_BUFFERTOOSMALL) {
 
-				FilePath = BuildFullPath(fileName, Marshal.PtrToStringUni(ofn.FileTitleBuffer));
+				FilePath = BuildFullPath(folderPath, Marshal.PtrToStringUni(ofn.FileTitleBuffer));
 				retValue = true;
 			}
 
@@ -146,8 +146,7 @@ namespace Fenladex.Common.FileUtils {
 			if (!path.EndsWith(slash, StringComparison.OrdinalIgnoreCase)) {
 				path += slash;
 			}
-			string s2 = title;
-			retValue = path + s2;
+			retValue = path + title;
 			if (httpFile) {
 				retValue = Uri.UnescapeDataString(retValue);
 				string s = retValue;
@@ -155,10 +154,10 @@ namespace Fenladex.Common.FileUtils {
 				if (slashPos != -1) {
 					int questionMarkPos = s.IndexOf(FileUtility.QuestionMark, slashPos, StringComparison.OrdinalIgnoreCase);
 					if (questionMarkPos != -1) {
-						int wifiPos = s.IndexOf(FileUtility.WifiVersion, questionMarkPos, StringComparison.OrdinalIgnoreCase);
-						if (wifiPos != -1 && (wifiPos == s.Length - 1 || s[wifiPos + 1] == '.')) {
+						int suffixEndPos = s.IndexOf(FileUtility.SuffixEndMarker, questionMarkPos, StringComparison.OrdinalIgnoreCase);
+						if (suffixEndPos != -1 && (suffixEndPos == s.Length - 1 || s[suffixEndPos + 1] == '.')) {
 							s = retValue.Substring(0, questionMarkPos);
-							s += retValue.Substring(wifiPos + 1);
+							s += retValue.Substring(suffixEndPos + 1);
 							retValue = s;
 						}
 					}
@@ -167,12 +166,12 @@ namespace Fenladex.Common.FileUtils {
 			return retValue;
 		}
 
-		[SuppressMessage("Microsoft.Usage", "CA1806:DoNotIgnoreMethodResults", MessageId = "Fenladex.Common.FileUtils.SafeNativeMethods.SetDlgItemText(System.IntPtr,System.Int32,System.String)")]
-		[SuppressMessage("Microsoft.Usage", "CA1806:DoNotIgnoreMethodResults", MessageId = "Fenladex.Common.FileUtils.SafeNativeMethods.SetWindowLong(System.IntPtr,System.Int32,System.Int32)")]
-		[SuppressMessage("Microsoft.Usage", "CA1806:DoNotIgnoreMethodResults", MessageId = "Fenladex.Common.FileUtils.SafeNativeMethods.GetWindowText(System.IntPtr,System.Text.StringBuilder,System.Int32)")]
+		[SuppressMessage("Microsoft.Usage", "CA1806:DoNotIgnoreMethodResults", MessageId = "ShellInterop.ShellNativeMethods.SetDlgItemText(System.IntPtr,System.Int32,System.String)")]
+		[SuppressMessage("Microsoft.Usage", "CA1806:DoNotIgnoreMethodResults", MessageId = "ShellInterop.ShellNativeMethods.SetWindowLong(System.IntPtr,System.Int32,System.Int32)")]
+		[SuppressMessage("Microsoft.Usage", "CA1806:DoNotIgnoreMethodResults", MessageId = "ShellInterop.ShellNativeMethods.GetWindowText(System.IntPtr,System.Text.StringBuilder,System.Int32)")]
 		[SuppressMessage("Microsoft.Globalization", "CA1300:SpecifyMessageBoxOptions")]
 		private int Hook(int hwnd, int uiMsg, int wParam, IntPtr lParam) {
-			ShellInterop.ShellNativeMethods.ShellHandleInfo ofn;
+			ShellInterop.ShellNativeMethods.NotifyHeader header;
 			int retValue = 0;
 
 			switch (uiMsg) {
@@ -181,14 +180,14 @@ namespace Fenladex.Common.FileUtils {
 							IDOK, Resources.saveButtonText);
 					break;
 				case WM_NOTIFY:
-					ofn = (ShellInterop.ShellNativeMethods.ShellHandleInfo) Marshal.PtrToStructure(lParam,
-							typeof(ShellInterop.ShellNativeMethods.ShellHandleInfo));
+					header = (ShellInterop.ShellNativeMethods.NotifyHeader) Marshal.PtrToStructure(lParam,
+							typeof(ShellInterop.ShellNativeMethods.NotifyHeader));
 
-					if (ofn.State == CDN_FOLDERCHANGE ||
-							ofn.State == CDN_FILEOK) {
-						fileName = ToUnicodeFilePath(ofn.Handle);
+					if (header.NotifyCode == CDN_FOLDERCHANGE ||
+							header.NotifyCode == CDN_FILEOK) {
+						folderPath = ToUnicodeFilePath(header.Handle);
 					}
-					if (ofn.State == CDN_FILEOK) {
+					if (header.NotifyCode == CDN_FILEOK) {
 						IntPtr hwndEdit = ShellInterop.ShellNativeMethods.GetDlgItem(ShellInterop.ShellNativeMethods.GetParent(new IntPtr(hwnd)),
 								FILE_NAME_CONTROL);
 						if (hwndEdit != IntPtr.Zero) {
@@ -196,7 +195,7 @@ namespace Fenladex.Common.FileUtils {
 							ShellInterop.ShellNativeMethods.GetWindowText(hwndEdit, sbEdit, 16384);
 							string editString = sbEdit.ToString().Trim();
 							if (editString.Length > 0) {
-								string filePath = FileSaveDialog.BuildFullPath(fileName, editString);
+								string filePath = FileSaveDialog.BuildFullPath(folderPath, editString);
 								bool doCancel = false;
 								if (FileUtility.FileExists(filePath)) {
 									string msg = string.Format(Application.CurrentCulture,
@@ -223,7 +222,7 @@ namespace Fenladex.Common.FileUtils {
 		}
 
 		[SuppressMessage("Microsoft.Usage", "CA1806:DoNotIgnoreMethodResults",
-			MessageId = "Fenladex.Common.FileUtils.SafeNativeMethods.StrRetToBSTR(Fenladex.Common.FileUtils.SafeNativeMethods+STRRET@,System.IntPtr,System.String@)")]
+			MessageId = "ShellInterop.ShellNativeMethods.StrRetToBSTR(ShellInterop.ShellNativeMethods+StrRet@,System.IntPtr,System.String@)")]
 		private static String ToUnicodeFilePath(IntPtr hwnd) {
 			string retValue = string.Empty;
 			IntPtr parentPidl = IntPtr.Zero;
@@ -272,7 +271,7 @@ namespace Fenladex.Common.FileUtils {
 			return retValue;
 		}
 
-		[SuppressMessage("Microsoft.Usage", "CA1806:DoNotIgnoreMethodResults", MessageId = "Fenladex.Common.FileUtils.SafeNativeMethods.SHBindToParent(System.IntPtr,System.Guid,System.IntPtr@,System.IntPtr@)")]
+		[SuppressMessage("Microsoft.Usage", "CA1806:DoNotIgnoreMethodResults", MessageId = "ShellInterop.ShellNativeMethods.SHBindToParent(System.IntPtr,System.Guid,System.IntPtr@,System.IntPtr@)")]
 		private static void GetParentFolderAndPidl(IntPtr hwnd, ref IntPtr retPidl, ref IntPtr parentFolder, ref IntPtr retChildPidl) {
 			parentFolder = IntPtr.Zero;
 			retChildPidl = IntPtr.Zero;
