@@ -114,9 +114,9 @@ namespace CylaRo
         [SuppressMessage("Microsoft.Globalization", "CA1300:SpecifyMessageBoxOptions")]
         private void ResetCounts()
         {
-            Type4Count = Type5Count = Type1Count =
-     Type2Count = Type3Count = bopy6fuAy2 =
-     Type6Count = Type7Count = Type8Count = Type9Count = DataConnectionCount = 0;
+            StructuralCount = FormulaCount = SystemGeneratedFormulaCount =
+     SystemGeneratedFormulaWithErrorsCount = EnteredValueCount = CalculatedValueCount =
+     NamedItemCount = SystemGeneratedNamedItemCount = SystemGeneratedNamedItemWithErrorsCount = CodeModuleCount = DataConnectionCount = 0;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -124,17 +124,17 @@ namespace CylaRo
         {
             switch (rec.ItemType)
             {
-                case AuditItemType.ExcelNamedItem: Type6Count++; break;
-                case AuditItemType.ExcelSystemGeneratedFormulaWithErrors: Type2Count++; break;
-                case AuditItemType.ExcelEnteredValue: Type3Count++; break;
-                case AuditItemType.ExcelSystemGeneratedNamedItem: Type7Count++; break;
-                case AuditItemType.ExcelSystemGeneratedFormula: Type1Count++; break;
-                case AuditItemType.ExcelSystemGeneratedNamedItemWithErrors: Type8Count++; break;
-                case AuditItemType.ExcelStructural: Type4Count++; break;
-                case AuditItemType.ExcelFormula: Type5Count++; break;
-                case AuditItemType.ExcelCodeModule: Type9Count++; break;
+                case AuditItemType.ExcelNamedItem: NamedItemCount++; break;
+                case AuditItemType.ExcelSystemGeneratedFormulaWithErrors: SystemGeneratedFormulaWithErrorsCount++; break;
+                case AuditItemType.ExcelEnteredValue: EnteredValueCount++; break;
+                case AuditItemType.ExcelSystemGeneratedNamedItem: SystemGeneratedNamedItemCount++; break;
+                case AuditItemType.ExcelSystemGeneratedFormula: SystemGeneratedFormulaCount++; break;
+                case AuditItemType.ExcelSystemGeneratedNamedItemWithErrors: SystemGeneratedNamedItemWithErrorsCount++; break;
+                case AuditItemType.ExcelStructural: StructuralCount++; break;
+                case AuditItemType.ExcelFormula: FormulaCount++; break;
+                case AuditItemType.ExcelCodeModule: CodeModuleCount++; break;
                 case AuditItemType.ExcelDataConnection: DataConnectionCount++; break;
-                case AuditItemType.ExcelCalculatedValue: bopy6fuAy2++; break;
+                case AuditItemType.ExcelCalculatedValue: CalculatedValueCount++; break;
             }
         }
 
@@ -144,16 +144,16 @@ namespace CylaRo
             // Populate Stats
             StatsDataSet.Stats.Clear();
             var rowBuilder = StatsDataSet.Stats.Rows;
-            rowBuilder.Add(Convert.ToBoolean(OptionsGrid.Rows[4].Cells[0].Value, CultureInfo.InvariantCulture) ? Type4Count : 0,
-                Convert.ToBoolean(OptionsGrid.Rows[5].Cells[0].Value, CultureInfo.InvariantCulture) ? Type5Count : 0,
-                Convert.ToBoolean(OptionsGrid.Rows[6].Cells[0].Value, CultureInfo.InvariantCulture) ? Type1Count : 0,
-                Convert.ToBoolean(OptionsGrid.Rows[7].Cells[0].Value, CultureInfo.InvariantCulture) ? Type2Count : 0,
-                Convert.ToBoolean(OptionsGrid.Rows[8].Cells[0].Value, CultureInfo.InvariantCulture) ? Type3Count : 0,
-                Convert.ToBoolean(OptionsGrid.Rows[9].Cells[0].Value, CultureInfo.InvariantCulture) ? bopy6fuAy2 : 0,
-                Convert.ToBoolean(OptionsGrid.Rows[10].Cells[0].Value, CultureInfo.InvariantCulture) ? Type6Count : 0,
-                Convert.ToBoolean(OptionsGrid.Rows[11].Cells[0].Value, CultureInfo.InvariantCulture) ? Type7Count : 0,
-                Convert.ToBoolean(OptionsGrid.Rows[12].Cells[0].Value, CultureInfo.InvariantCulture) ? Type8Count : 0,
-                Convert.ToBoolean(OptionsGrid.Rows[13].Cells[0].Value, CultureInfo.InvariantCulture) ? Type9Count : 0,
+            rowBuilder.Add(Convert.ToBoolean(OptionsGrid.Rows[4].Cells[0].Value, CultureInfo.InvariantCulture) ? StructuralCount : 0,
+                Convert.ToBoolean(OptionsGrid.Rows[5].Cells[0].Value, CultureInfo.InvariantCulture) ? FormulaCount : 0,
+                Convert.ToBoolean(OptionsGrid.Rows[6].Cells[0].Value, CultureInfo.InvariantCulture) ? SystemGeneratedFormulaCount : 0,
+                Convert.ToBoolean(OptionsGrid.Rows[7].Cells[0].Value, CultureInfo.InvariantCulture) ? SystemGeneratedFormulaWithErrorsCount : 0,
+                Convert.ToBoolean(OptionsGrid.Rows[8].Cells[0].Value, CultureInfo.InvariantCulture) ? EnteredValueCount : 0,
+                Convert.ToBoolean(OptionsGrid.Rows[9].Cells[0].Value, CultureInfo.InvariantCulture) ? CalculatedValueCount : 0,
+                Convert.ToBoolean(OptionsGrid.Rows[10].Cells[0].Value, CultureInfo.InvariantCulture) ? NamedItemCount : 0,
+                Convert.ToBoolean(OptionsGrid.Rows[11].Cells[0].Value, CultureInfo.InvariantCulture) ? SystemGeneratedNamedItemCount : 0,
+                Convert.ToBoolean(OptionsGrid.Rows[12].Cells[0].Value, CultureInfo.InvariantCulture) ? SystemGeneratedNamedItemWithErrorsCount : 0,
+                Convert.ToBoolean(OptionsGrid.Rows[13].Cells[0].Value, CultureInfo.InvariantCulture) ? CodeModuleCount : 0,
                 Convert.ToBoolean(OptionsGrid.Rows[14].Cells[0].Value, CultureInfo.InvariantCulture) ? DataConnectionCount : 0);
         }
 

@@ -56,16 +56,16 @@ namespace CylaRo
 		private int activeRow;
 		private bool IncludeFormulas;
 
-		private int Type1Count;
-		private int Type2Count;
-		private int Type3Count;
-		private int Type4Count;
-		private int Type5Count;
-		private int Type6Count;
-		private int Type7Count;
-		private int Type8Count;
-		private int Type9Count;
-		private int bopy6fuAy2;
+		private int SystemGeneratedFormulaCount;
+		private int SystemGeneratedFormulaWithErrorsCount;
+		private int EnteredValueCount;
+		private int StructuralCount;
+		private int FormulaCount;
+		private int NamedItemCount;
+		private int SystemGeneratedNamedItemCount;
+		private int SystemGeneratedNamedItemWithErrorsCount;
+		private int CodeModuleCount;
+		private int CalculatedValueCount;
 		private int DataConnectionCount;
 
 		#endregion Fields
