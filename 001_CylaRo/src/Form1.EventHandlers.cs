@@ -40,7 +40,7 @@ namespace CylaRo
 		private void LoadLastComparison(object sender, EventArgs e)
 		{
 			LeftSheetLabel = string.Empty;
-			LeftFilePath = string.Empty;
+			RightSheetLabel = string.Empty;
 
 			File1Path = file1Name = Properties.Settings.Default.File1;
 			File2Path = file2Name = Properties.Settings.Default.File2;
@@ -86,7 +86,7 @@ namespace CylaRo
 			}
 
 			LeftSheetLabel = string.Empty;
-			LeftFilePath = string.Empty;
+			RightSheetLabel = string.Empty;
 
 			File1Path = file1Name = cf.File1;
 			File2Path = file2Name = cf.File2;

@@ -175,7 +175,7 @@ namespace CylaRo
 					rowCount++;
 					rowXml.Append("\t\t\t\t<Row>\r\n");
 					rowXml.Append("\t\t\t\t\t<Cell ss:StyleID=\"s27\"><Data ss:Type=\"String\">Report</Data></Cell>\r\n");
-					rowXml.Append("\t\t\t\t\t<Cell ss:StyleID=\"s27\"><Data ss:Type=\"String\">" + EscapeXmlText((!string.IsNullOrEmpty(LeftFilePath)) ? (LeftFilePath + ": " + File2Path) : File2Path) + "</Data></Cell>\r\n");
+					rowXml.Append("\t\t\t\t\t<Cell ss:StyleID=\"s27\"><Data ss:Type=\"String\">" + EscapeXmlText((!string.IsNullOrEmpty(RightSheetLabel)) ? (RightSheetLabel + ": " + File2Path) : File2Path) + "</Data></Cell>\r\n");
 					rowXml.Append("\t\t\t\t</Row>\r\n");
 					rowCount++;
 					rowXml.Append("\t\t\t\t<Row>\r\n");

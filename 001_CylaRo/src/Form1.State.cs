@@ -46,7 +46,7 @@ namespace CylaRo
 		private string file1Name;
 		private string file2Name;
 		private string LeftSheetLabel;
-		private string LeftFilePath;
+		private string RightSheetLabel;
 
 		private WorkbookComparison workbookComparison;
 		private readonly List<AuditRecord> SourceRecords = new List<AuditRecord>();

@@ -176,7 +176,7 @@ namespace CylaRo {
         [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         [global::System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes")]
         private bool LoadRightWorkbook() {
-            return this.LoadWorkbook(ref this.SecondWorkbook, this.File2Path, ref this.SecondSheetIndex, this.SecondTabBar, this.SecondGrid, this.LeftFilePath);
+            return this.LoadWorkbook(ref this.SecondWorkbook, this.File2Path, ref this.SecondSheetIndex, this.SecondTabBar, this.SecondGrid, this.RightSheetLabel);
         }
 
 #pragma warning disable 1587
@@ -629,7 +629,7 @@ namespace CylaRo {
              */
             if (dialog.Show(this.Handle)) {
                 string[] files = dialog.Files();
-                this.LeftFilePath = string.Empty;
+                this.RightSheetLabel = string.Empty;
                 this.File2Path = this.file2Name = files[0];
                 if (this.LoadRightWorkbook()) {
                     this.ConfigureGrid(
@@ -667,8 +667,8 @@ namespace CylaRo {
                 leftName = this.LeftSheetLabel;
             }
 
-            if (!string.IsNullOrEmpty(this.LeftFilePath)) {
-                rightName = this.LeftFilePath;
+            if (!string.IsNullOrEmpty(this.RightSheetLabel)) {
+                rightName = this.RightSheetLabel;
             }
 
             this.Text = CylaRo.Properties.Resources.Title + " - " + leftName + " -> " + rightName + " ";
@@ -711,8 +711,8 @@ namespace CylaRo {
                 leftName = this.LeftSheetLabel;
             }
 
-            if (!string.IsNullOrEmpty(this.LeftFilePath)) {
-                rightName = this.LeftFilePath;
+            if (!string.IsNullOrEmpty(this.RightSheetLabel)) {
+                rightName = this.RightSheetLabel;
             }
 
             this.statusLabel.Text = CylaRo.Properties.Resources.AboutToCompareStart + leftName + CylaRo.Properties.Resources.AboutToCompareMiddle + rightName + CylaRo.Properties.Resources.AboutToCompareEnd + this.auditRecords.Count.ToString(global::System.Globalization.CultureInfo.CurrentCulture);
