@@ -135,7 +135,7 @@ public class CylaRoJobsTests : IDisposable
         Assert.Equal(new Point(2, 3), Current(window, "SecondGrid"));
         Assert.Equal(new Point(2, 2), Current(window, "FirstGrid"));
 
-        Drive(() => Call(window, "OnRefreshClick", list, EventArgs.Empty));
+        Drive(() => Call(window, "OnDifferenceDoubleClick", list, EventArgs.Empty));
         string diff = Path.Combine(Path.GetTempPath(), "CylaRo-diff");
         Assert.Equal("=B3*2", File.ReadAllText(Path.Combine(diff, "Original.txt")));
         Assert.Equal("=B4*3", File.ReadAllText(Path.Combine(diff, "Modified.txt")));

@@ -518,7 +518,7 @@ namespace CylaRo
             this.FirstTabBar.TabIndex = 0;
             this.FirstTabBar.Text = "tabBarSplitterControl1";
             this.FirstTabBar.ThemesEnabled = false;
-            this.FirstTabBar.ActivePageChanged += new System.Windows.Forms.ControlEventHandler(this.OnFirstTabControlAdded);
+            this.FirstTabBar.ActivePageChanged += new System.Windows.Forms.ControlEventHandler(this.OnFirstActivePageChanged);
             // 
             // sourceCellExtendedNumbersPage
             // 
@@ -566,7 +566,7 @@ namespace CylaRo
             this.SecondTabBar.TabIndex = 0;
             this.SecondTabBar.Text = "tabBarSplitterControl3";
             this.SecondTabBar.ThemesEnabled = false;
-            this.SecondTabBar.ActivePageChanged += new System.Windows.Forms.ControlEventHandler(this.OnSecondTabControlAdded);
+            this.SecondTabBar.ActivePageChanged += new System.Windows.Forms.ControlEventHandler(this.OnSecondActivePageChanged);
             // 
             // sourceTabBarPage
             // 
@@ -655,7 +655,7 @@ namespace CylaRo
             this.OptionsGrid.TabIndex = 1;
             this.OptionsGrid.CellContentClick += new System.Windows.Forms.DataGridViewCellEventHandler(this.OnCellClickCommitEdit);
             this.OptionsGrid.CellEndEdit += new System.Windows.Forms.DataGridViewCellEventHandler(this.OnGridCellChanged);
-            this.OptionsGrid.CellValueChanged += new System.Windows.Forms.DataGridViewCellEventHandler(this.CalculationResultDataGridView_CellValueChanged);
+            this.OptionsGrid.CellValueChanged += new System.Windows.Forms.DataGridViewCellEventHandler(this.OnOptionsGridCellValueChanged);
             this.OptionsGrid.ColumnAdded += new System.Windows.Forms.DataGridViewColumnEventHandler(this.DisableColumnSort);
             this.OptionsGrid.MouseMove += new System.Windows.Forms.MouseEventHandler(this.FocusSelectionGrid);
             // 
@@ -714,7 +714,7 @@ namespace CylaRo
             this.DifferenceList.VirtualMode = true;
             this.DifferenceList.RetrieveVirtualItem += new System.Windows.Forms.RetrieveVirtualItemEventHandler(this.OnRetrieveRecordItem);
             this.DifferenceList.Click += new System.EventHandler(this.OnSelectedRecordChanged);
-            this.DifferenceList.DoubleClick += new System.EventHandler(this.OnRefreshClick);
+            this.DifferenceList.DoubleClick += new System.EventHandler(this.OnDifferenceDoubleClick);
             // 
             // _workbook
             // 

@@ -27,7 +27,7 @@ namespace CylaRo
 			}
 		}
 
-		private void OnRefreshClick(object sender, EventArgs e)
+		private void OnDifferenceDoubleClick(object sender, EventArgs e)
 		{
 			this.LaunchExternalDiff();
 		}

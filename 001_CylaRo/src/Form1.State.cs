@@ -392,7 +392,7 @@ namespace CylaRo
 		/// A ticked or cleared option row: the list, the counts and the cells of both grids follow it (not while
 		/// InitializeOptionRows adds the rows, before the grids exist).
 		/// </summary>
-		private void CalculationResultDataGridView_CellValueChanged(object sender, DataGridViewCellEventArgs e)
+		private void OnOptionsGridCellValueChanged(object sender, DataGridViewCellEventArgs e)
 		{
 			if (FirstGrid != null)
 			{
@@ -411,12 +411,12 @@ namespace CylaRo
 		/// <summary>
 		/// Show the worksheet of the chosen tab in the original grid; with the sync box ticked the modified side follows.
 		/// </summary>
-		private void OnFirstTabControlAdded(object sender, ControlEventArgs e)
+		private void OnFirstActivePageChanged(object sender, ControlEventArgs e)
 		{
 			ShowSheet(FirstTabBar, FirstGrid, ref FirstSheetIndex, SecondTabBar);
 		}
 
-		private void OnSecondTabControlAdded(object sender, ControlEventArgs e)
+		private void OnSecondActivePageChanged(object sender, ControlEventArgs e)
 		{
 			ShowSheet(SecondTabBar, SecondGrid, ref SecondSheetIndex, FirstTabBar);
 		}
