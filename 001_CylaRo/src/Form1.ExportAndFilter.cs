@@ -280,19 +280,19 @@ namespace CylaRo
 			auditRecords.Clear();
 			for (int i = 0; i < SourceRecords.Count; i++)
 			{
-				bool reportMode = Convert.ToBoolean(OptionsGrid.Rows[4].Cells[0].Value, CultureInfo.InvariantCulture);
-				bool tableFormat = Convert.ToBoolean(OptionsGrid.Rows[5].Cells[0].Value, CultureInfo.InvariantCulture);
-				bool protectionChanges = Convert.ToBoolean(OptionsGrid.Rows[6].Cells[0].Value, CultureInfo.InvariantCulture);
-				bool displayableChanges = Convert.ToBoolean(OptionsGrid.Rows[7].Cells[0].Value, CultureInfo.InvariantCulture);
-				bool otherChanges = Convert.ToBoolean(OptionsGrid.Rows[8].Cells[0].Value, CultureInfo.InvariantCulture);
-				bool printSettings = Convert.ToBoolean(OptionsGrid.Rows[9].Cells[0].Value, CultureInfo.InvariantCulture);
-				bool cellComments = Convert.ToBoolean(OptionsGrid.Rows[10].Cells[0].Value, CultureInfo.InvariantCulture);
-				bool cellFormatting = Convert.ToBoolean(OptionsGrid.Rows[11].Cells[0].Value, CultureInfo.InvariantCulture);
-				bool cellFormulas = Convert.ToBoolean(OptionsGrid.Rows[12].Cells[0].Value, CultureInfo.InvariantCulture);
-				bool cellHyperlinks = Convert.ToBoolean(OptionsGrid.Rows[13].Cells[0].Value, CultureInfo.InvariantCulture);
-				bool cellMerging = Convert.ToBoolean(OptionsGrid.Rows[14].Cells[0].Value, CultureInfo.InvariantCulture);
+				bool showStructural = Convert.ToBoolean(OptionsGrid.Rows[4].Cells[0].Value, CultureInfo.InvariantCulture);
+				bool showFormula = Convert.ToBoolean(OptionsGrid.Rows[5].Cells[0].Value, CultureInfo.InvariantCulture);
+				bool showSystemGeneratedFormula = Convert.ToBoolean(OptionsGrid.Rows[6].Cells[0].Value, CultureInfo.InvariantCulture);
+				bool showSystemGeneratedFormulaWithErrors = Convert.ToBoolean(OptionsGrid.Rows[7].Cells[0].Value, CultureInfo.InvariantCulture);
+				bool showEnteredValue = Convert.ToBoolean(OptionsGrid.Rows[8].Cells[0].Value, CultureInfo.InvariantCulture);
+				bool showCalculatedValue = Convert.ToBoolean(OptionsGrid.Rows[9].Cells[0].Value, CultureInfo.InvariantCulture);
+				bool showNamedItem = Convert.ToBoolean(OptionsGrid.Rows[10].Cells[0].Value, CultureInfo.InvariantCulture);
+				bool showSystemGeneratedNamedItem = Convert.ToBoolean(OptionsGrid.Rows[11].Cells[0].Value, CultureInfo.InvariantCulture);
+				bool showSystemGeneratedNamedItemWithErrors = Convert.ToBoolean(OptionsGrid.Rows[12].Cells[0].Value, CultureInfo.InvariantCulture);
+				bool showCodeModule = Convert.ToBoolean(OptionsGrid.Rows[13].Cells[0].Value, CultureInfo.InvariantCulture);
+				bool showDataConnection = Convert.ToBoolean(OptionsGrid.Rows[14].Cells[0].Value, CultureInfo.InvariantCulture);
 				AuditItemType itemType = SourceRecords[i].ItemType;
-				if (itemType == AuditItemType.None || (itemType == AuditItemType.ExcelStructural && reportMode) || (itemType == AuditItemType.ExcelFormula && tableFormat) || (itemType == AuditItemType.ExcelSystemGeneratedFormula && protectionChanges) || (itemType == AuditItemType.ExcelSystemGeneratedFormulaWithErrors && displayableChanges) || (itemType == AuditItemType.ExcelEnteredValue && otherChanges) || (itemType == AuditItemType.ExcelCalculatedValue && printSettings) || (itemType == AuditItemType.ExcelNamedItem && cellComments) || (itemType == AuditItemType.ExcelSystemGeneratedNamedItem && cellFormatting) || (itemType == AuditItemType.ExcelSystemGeneratedNamedItemWithErrors && cellFormulas) || (itemType == AuditItemType.ExcelCodeModule && cellHyperlinks) || (itemType == AuditItemType.ExcelDataConnection && cellMerging))
+				if (itemType == AuditItemType.None || (itemType == AuditItemType.ExcelStructural && showStructural) || (itemType == AuditItemType.ExcelFormula && showFormula) || (itemType == AuditItemType.ExcelSystemGeneratedFormula && showSystemGeneratedFormula) || (itemType == AuditItemType.ExcelSystemGeneratedFormulaWithErrors && showSystemGeneratedFormulaWithErrors) || (itemType == AuditItemType.ExcelEnteredValue && showEnteredValue) || (itemType == AuditItemType.ExcelCalculatedValue && showCalculatedValue) || (itemType == AuditItemType.ExcelNamedItem && showNamedItem) || (itemType == AuditItemType.ExcelSystemGeneratedNamedItem && showSystemGeneratedNamedItem) || (itemType == AuditItemType.ExcelSystemGeneratedNamedItemWithErrors && showSystemGeneratedNamedItemWithErrors) || (itemType == AuditItemType.ExcelCodeModule && showCodeModule) || (itemType == AuditItemType.ExcelDataConnection && showDataConnection))
 				{
 					auditRecords.Add(SourceRecords[i]);
 				}

@@ -11,10 +11,10 @@ namespace CylaRo
     public partial class Form1 : Form
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static AuditRecord CreateDataConnectionAudit(ChangeRecord e)
+        private static AuditRecord CreateDataConnectionAudit(ChangeRecord change)
         {
             AuditRecord auditRecord = null;
-            ChangeDataConnectionChanged recDC = e as ChangeDataConnectionChanged;
+            ChangeDataConnectionChanged recDC = change as ChangeDataConnectionChanged;
             if (recDC != null)
             {
                 if (string.CompareOrdinal(recDC.GetType().Name, typeof(ChangeDataConnectionChanged).Name) == 0)
@@ -63,15 +63,15 @@ namespace CylaRo
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static AuditRecord CreateRuleViolationAudit(ChangeRecord e)
+        private static AuditRecord CreateRuleViolationAudit(ChangeRecord change)
         {
             AuditRecord auditRecord = null;
-            ChangeRuleViolation recBlkCh = e as ChangeRuleViolation;
-            if (recBlkCh != null)
+            ChangeRuleViolation ruleViolation = change as ChangeRuleViolation;
+            if (ruleViolation != null)
             {
-                if (string.CompareOrdinal(recBlkCh.GetType().Name, typeof(ChangeRuleViolation).Name) == 0)
+                if (string.CompareOrdinal(ruleViolation.GetType().Name, typeof(ChangeRuleViolation).Name) == 0)
                 {
-                    auditRecord = new AuditRecord(AuditItemType.ExcelRule, recBlkCh.RuleText, 1, 1, string.Empty, string.Empty, string.Empty, Properties.Resources.RuleVioaltion);
+                    auditRecord = new AuditRecord(AuditItemType.ExcelRule, ruleViolation.RuleText, 1, 1, string.Empty, string.Empty, string.Empty, Properties.Resources.RuleVioaltion);
                 }
             }
 
@@ -79,10 +79,10 @@ namespace CylaRo
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static AuditRecord CreateExternalLinkAudit(ChangeRecord e)
+        private static AuditRecord CreateExternalLinkAudit(ChangeRecord change)
         {
             AuditRecord auditRecord = null;
-            ChangeExternalLinkChanged recExternalLinkChanged = e as ChangeExternalLinkChanged;
+            ChangeExternalLinkChanged recExternalLinkChanged = change as ChangeExternalLinkChanged;
             if (recExternalLinkChanged != null)
             {
                 if (string.CompareOrdinal(recExternalLinkChanged.GetType().Name, typeof(ChangeExternalLinkChanged).Name) == 0)
@@ -95,16 +95,16 @@ namespace CylaRo
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static string FirstNonEmptyName(string file1, string file2)
+        private static string FirstNonEmptyName(string first, string second)
         {
-            if (!string.IsNullOrEmpty(file1))
+            if (!string.IsNullOrEmpty(first))
             {
-                return file1;
+                return first;
             }
 
-            if (!string.IsNullOrEmpty(file2))
+            if (!string.IsNullOrEmpty(second))
             {
-                return file2;
+                return second;
             }
 
             return Properties.Resources.Workbook;
@@ -181,26 +181,26 @@ namespace CylaRo
         [SuppressMessage("Microsoft.Performance", "CA1804:RemoveUnusedLocals", MessageId = "bNamedItem")]
         private void CopyReportToClipboard()
         {
-            bool bGeneralChange = Convert.ToBoolean(OptionsGrid.Rows[4].Cells[0].Value, CultureInfo.InvariantCulture);
-            bool bDataConnection = Convert.ToBoolean(OptionsGrid.Rows[5].Cells[0].Value, CultureInfo.InvariantCulture);
-            bool bProperty = Convert.ToBoolean(OptionsGrid.Rows[6].Cells[0].Value, CultureInfo.InvariantCulture);
-            bool bRuleViolation = Convert.ToBoolean(OptionsGrid.Rows[7].Cells[0].Value, CultureInfo.InvariantCulture);
-            bool bCodeModules = Convert.ToBoolean(OptionsGrid.Rows[8].Cells[0].Value, CultureInfo.InvariantCulture);
+            bool bStructural = Convert.ToBoolean(OptionsGrid.Rows[4].Cells[0].Value, CultureInfo.InvariantCulture);
+            bool bFormula = Convert.ToBoolean(OptionsGrid.Rows[5].Cells[0].Value, CultureInfo.InvariantCulture);
+            bool bSysGenFormula = Convert.ToBoolean(OptionsGrid.Rows[6].Cells[0].Value, CultureInfo.InvariantCulture);
+            bool bSysGenFormulaWithErrors = Convert.ToBoolean(OptionsGrid.Rows[7].Cells[0].Value, CultureInfo.InvariantCulture);
+            bool bEnteredValue = Convert.ToBoolean(OptionsGrid.Rows[8].Cells[0].Value, CultureInfo.InvariantCulture);
             bool bCalculatedValue = Convert.ToBoolean(OptionsGrid.Rows[9].Cells[0].Value, CultureInfo.InvariantCulture);
-            bool bEnteredValue = Convert.ToBoolean(OptionsGrid.Rows[10].Cells[0].Value, CultureInfo.InvariantCulture);
-            bool bNamedItem = Convert.ToBoolean(OptionsGrid.Rows[11].Cells[0].Value, CultureInfo.InvariantCulture);
-            bool bStructural = Convert.ToBoolean(OptionsGrid.Rows[12].Cells[0].Value, CultureInfo.InvariantCulture);
-            bool bTrack = Convert.ToBoolean(OptionsGrid.Rows[13].Cells[0].Value, CultureInfo.InvariantCulture);
-            bool bChart = Convert.ToBoolean(OptionsGrid.Rows[14].Cells[0].Value, CultureInfo.InvariantCulture);
+            bool bNamedItem = Convert.ToBoolean(OptionsGrid.Rows[10].Cells[0].Value, CultureInfo.InvariantCulture);
+            bool bSysGenNamedItem = Convert.ToBoolean(OptionsGrid.Rows[11].Cells[0].Value, CultureInfo.InvariantCulture);
+            bool bSysGenNamedItemWithErrors = Convert.ToBoolean(OptionsGrid.Rows[12].Cells[0].Value, CultureInfo.InvariantCulture);
+            bool bCodeModules = Convert.ToBoolean(OptionsGrid.Rows[13].Cells[0].Value, CultureInfo.InvariantCulture);
+            bool bDataConnection = Convert.ToBoolean(OptionsGrid.Rows[14].Cells[0].Value, CultureInfo.InvariantCulture);
 
-            string s;
-            string newString;
-            string na;
-            string vOld;
-            string temp = " ";
-            string dd = string.Empty;
+            string line;
+            string name;
+            string newValue;
+            string oldValue;
+            string separator = " ";
+            string report = string.Empty;
 
-            dd = dd + ("Item" + temp + "Description" + temp + "Left Excel Value" + temp + "Right Excel Value" + "\r\n");
+            report = report + ("Item" + separator + "Description" + separator + "Left Excel Value" + separator + "Right Excel Value" + "\r\n");
 
             for (int i = 0; i < auditRecords.Count; i++)
             {
@@ -208,19 +208,19 @@ namespace CylaRo
                 int len = auditRecords[i].OldValue.Length;
                 if (len > 1023) { len = 1023; }
 
-                vOld = auditRecords[i].OldValue.Substring(0, len);
+                oldValue = auditRecords[i].OldValue.Substring(0, len);
                 len = auditRecords[i].NewValue.Length;
                 if (len > 1023) { len = 1023; }
 
-                na = auditRecords[i].NewValue.Substring(0, len);
-                newString = auditRecords[i].Name;
-                if (string.IsNullOrEmpty(newString)) { newString = "Workbook"; }
+                newValue = auditRecords[i].NewValue.Substring(0, len);
+                name = auditRecords[i].Name;
+                if (string.IsNullOrEmpty(name)) { name = "Workbook"; }
 
-                s = newString + temp + auditRecords[i].Item + temp + "Left Excel Value: " + vOld + " Right" + temp + "Excel Value: " + na + " Description:" + temp + auditRecords[i].Description;
-                dd += s + "\r\n";
+                line = name + separator + auditRecords[i].Item + separator + "Left Excel Value: " + oldValue + " Right" + separator + "Excel Value: " + newValue + " Description:" + separator + auditRecords[i].Description;
+                report += line + "\r\n";
             }
 
-            Clipboard.SetText(dd);
+            Clipboard.SetText(report);
         }
     }
 }
