@@ -196,14 +196,14 @@ namespace CylaRo {
              */
             tabBar.TabBarPages.Clear();
             for (int i = 0; i < details.Worksheets.Count; ++i) {
-                string SheetName = details.Worksheets[i].SheetName;
+                string sheetName = details.Worksheets[i].SheetName;
                 global::Syncfusion.Windows.Forms.TabBarPage page = new global::Syncfusion.Windows.Forms.TabBarPage();
-                page.Name = SheetName;
+                page.Name = sheetName;
                 page.Location = new global::System.Drawing.Point(0, 0);
-                page.Name = SheetName;
+                page.Name = sheetName;
                 page.SplitBars = global::Syncfusion.Windows.Forms.DynamicSplitBars.SplitBarHorizontal | global::Syncfusion.Windows.Forms.DynamicSplitBars.SplitBarVertical;
                 page.TabBackColor = global::System.Drawing.SystemColors.Control;
-                page.Text = SheetName;
+                page.Text = sheetName;
                 page.ThemesEnabled = false;
                 tabBar.TabBarPages.Add(page);
             }
@@ -453,7 +453,7 @@ namespace CylaRo {
         }
 
         /// <summary>
-        /// Get the number of columns of the worksheet shown in the grid associated with the original worksheet.
+        /// Get the number of rows of the worksheet shown in the grid associated with the original worksheet.
         /// </summary>
         /// <param name="sender">The grid that is raising this event.</param>
         /// <param name="e">Context for the count being requested.</param>
@@ -480,7 +480,7 @@ namespace CylaRo {
         }
 
         /// <summary>
-        /// Get the number of rows of the worksheet shown in the grid associated with the original worksheet.
+        /// Get the number of columns of the worksheet shown in the grid associated with the original worksheet.
         /// </summary>
         /// <param name="sender">The grid that is raising this event.</param>
         /// <param name="e">Context for the count being requested.</param>
@@ -513,7 +513,7 @@ namespace CylaRo {
         }
 
         /// <summary>
-        /// Get the number of columns of the worksheet shown in the grid associated with the modified worksheet.
+        /// Get the number of rows of the worksheet shown in the grid associated with the modified worksheet.
         /// </summary>
         /// <param name="sender">The grid that is raising this event.</param>
         /// <param name="e">Context for the count being requested.</param>
@@ -537,7 +537,7 @@ namespace CylaRo {
         }
 
         /// <summary>
-        /// Get the number of rows of the worksheet shown in the grid associated with the modified worksheet.
+        /// Get the number of columns of the worksheet shown in the grid associated with the modified worksheet.
         /// </summary>
         /// <param name="sender">The grid that is raising this event.</param>
         /// <param name="e">Context for the count being requested.</param>
