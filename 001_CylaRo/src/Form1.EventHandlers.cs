@@ -141,15 +141,13 @@ namespace CylaRo
 						activeColumn = p.X;
 						activeRow = p.Y;
 
-						int result = FindTabIndex(SecondTabBar, modifiedSheetName);
-						SecondTabBar.ActivePageIndex = result;
+						SecondTabBar.ActivePageIndex = FindTabIndex(SecondTabBar, modifiedSheetName);
 
 						SecondGrid.CurrentCell.Deactivate(true);
 						SecondGrid.CurrentCell.Activate(activeRow, activeColumn);
 						SecondGrid.CurrentCell.ScrollInView();
 
-						result = FindTabIndex(FirstTabBar, modifiedSheetName);
-						FirstTabBar.ActivePageIndex = result;
+						FirstTabBar.ActivePageIndex = FindTabIndex(FirstTabBar, modifiedSheetName);
 
 						// map the cell address back into the other workbook
 						p = workbookComparison.GetAdjustedAddressFromModified(modifiedSheetName, new Point(p.X - 1, p.Y - 1)) + new Size(1, 1);

@@ -74,7 +74,7 @@ namespace CylaRo
 							rowCount = 0;
 							startNewSheet = false;
 							rowXml.Append("<Worksheet ss:Name=\"Audit Trail\">\r\n");
-							rowXml.Append("\t\t\t\t<Names>\r\n" + "\t\t\t\t\t<NamedRange ss:Name=\"_FilterDatabase\" ss:RefersTo=\"=\'Audit Trail\'!R1C1:R1C" + Convert.ToInt32(columnCount - 1, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture) + "\" ss:Hidden=\"1\"/>\r\n");
+							rowXml.Append("\t\t\t\t<Names>\r\n" + "\t\t\t\t\t<NamedRange ss:Name=\"_FilterDatabase\" ss:RefersTo=\"=\'Audit Trail\'!R1C1:R1C" + (columnCount - 1).ToString(CultureInfo.InvariantCulture) + "\" ss:Hidden=\"1\"/>\r\n");
 							rowXml.Append("\t\t\t\t</Names>\r\n\t\t\t\t<Table>\r\n");
 							rowXml.Append("\t\t\t\t<Row ss:AutoFitHeight=\"1\">\r\n");
 							rowXml.Append("\t\t\t\t\t<Cell ss:StyleID=\"s26\"><Data ss:Type=\"String\">Name</Data></Cell>\r\n");
@@ -150,7 +150,7 @@ namespace CylaRo
 					rowCount = 0;
 					startNewSheet = false;
 					rowXml.Append("<Worksheet ss:Name=\"Excel Documents\">\r\n");
-					rowXml.Append("\t\t\t\t<Names>\r\n" + "\t\t\t\t\t<NamedRange ss:Name=\"_FilterDatabase\" ss:RefersTo=\"=\'Excel Documents\'!R1C1:R1C" + Convert.ToInt32(columnCount - 1, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture) + "\" ss:Hidden=\"1\"/>\r\n");
+					rowXml.Append("\t\t\t\t<Names>\r\n" + "\t\t\t\t\t<NamedRange ss:Name=\"_FilterDatabase\" ss:RefersTo=\"=\'Excel Documents\'!R1C1:R1C" + (columnCount - 1).ToString(CultureInfo.InvariantCulture) + "\" ss:Hidden=\"1\"/>\r\n");
 					rowXml.Append("\t\t\t\t</Names>\r\n\t\t\t\t<Table>\r\n");
 					rowXml.Append("\t\t\t\t<Row ss:AutoFitHeight=\"1\">\r\n");
 					rowXml.Append("\t\t\t\t\t<Cell ss:StyleID=\"s26\"><Data ss:Type=\"String\">Item</Data></Cell>\r\n");

@@ -143,8 +143,7 @@ namespace CylaRo
         {
             // Populate Stats
             StatsDataSet.Stats.Clear();
-            var rowBuilder = StatsDataSet.Stats.Rows;
-            rowBuilder.Add(Convert.ToBoolean(OptionsGrid.Rows[4].Cells[0].Value, CultureInfo.InvariantCulture) ? StructuralCount : 0,
+            StatsDataSet.Stats.Rows.Add(Convert.ToBoolean(OptionsGrid.Rows[4].Cells[0].Value, CultureInfo.InvariantCulture) ? StructuralCount : 0,
                 Convert.ToBoolean(OptionsGrid.Rows[5].Cells[0].Value, CultureInfo.InvariantCulture) ? FormulaCount : 0,
                 Convert.ToBoolean(OptionsGrid.Rows[6].Cells[0].Value, CultureInfo.InvariantCulture) ? SystemGeneratedFormulaCount : 0,
                 Convert.ToBoolean(OptionsGrid.Rows[7].Cells[0].Value, CultureInfo.InvariantCulture) ? SystemGeneratedFormulaWithErrorsCount : 0,

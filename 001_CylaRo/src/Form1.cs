@@ -20,10 +20,10 @@ namespace CylaRo {
             this.itemColors.Add(global::System.Drawing.Color.DarkOrange);
             this.itemColors.Add(global::System.Drawing.Color.Purple);
             this.itemColors.Add(global::System.Drawing.Color.Brown);
-            int row0 = this.OptionsGrid.Rows.Add(new object[2] { false, CylaRo.Properties.Resources.Formula });
-            int row1 = this.OptionsGrid.Rows.Add(new object[2] { false, CylaRo.Properties.Resources.FontStyle });
-            int row2 = this.OptionsGrid.Rows.Add(new object[2] { false, CylaRo.Properties.Resources.AllChanges });
-            int row3 = this.OptionsGrid.Rows.Add(new object[2] { true, CylaRo.Properties.Resources.AllAppChanges });
+            this.OptionsGrid.Rows.Add(new object[2] { false, CylaRo.Properties.Resources.Formula });
+            this.OptionsGrid.Rows.Add(new object[2] { false, CylaRo.Properties.Resources.FontStyle });
+            this.OptionsGrid.Rows.Add(new object[2] { false, CylaRo.Properties.Resources.AllChanges });
+            this.OptionsGrid.Rows.Add(new object[2] { true, CylaRo.Properties.Resources.AllAppChanges });
 
             int colorIndex = 0;
 
@@ -476,7 +476,7 @@ namespace CylaRo {
 
                 e.Count = rows;
             }
-            ((Syncfusion.ComponentModel.SyncfusionHandledEventArgs)e).Handled = true;
+            e.Handled = true;
         }
 
         /// <summary>
@@ -497,7 +497,7 @@ namespace CylaRo {
 
                 e.Count = columns;
             }
-            ((Syncfusion.ComponentModel.SyncfusionHandledEventArgs)e).Handled = true;
+            e.Handled = true;
         }
 
         /// <summary>
@@ -533,7 +533,7 @@ namespace CylaRo {
 
                 e.Count = rows;
             }
-            ((Syncfusion.ComponentModel.SyncfusionHandledEventArgs)e).Handled = true;
+            e.Handled = true;
         }
 
         /// <summary>
@@ -553,7 +553,7 @@ namespace CylaRo {
 
                 e.Count = columns;
             }
-            ((Syncfusion.ComponentModel.SyncfusionHandledEventArgs)e).Handled = true;
+            e.Handled = true;
         }
 
         /// <summary>
