@@ -201,7 +201,7 @@ namespace CylaRo {
                 page.Name = sheetName;
                 page.Location = new global::System.Drawing.Point(0, 0);
                 page.Name = sheetName;
-                page.SplitBars = global::Syncfusion.Windows.Forms.DynamicSplitBars.SplitBarHorizontal | global::Syncfusion.Windows.Forms.DynamicSplitBars.SplitBarVertical;
+                page.SplitBars = global::Syncfusion.Windows.Forms.DynamicSplitBars.Horizontal | global::Syncfusion.Windows.Forms.DynamicSplitBars.Vertical;
                 page.TabBackColor = global::System.Drawing.SystemColors.Control;
                 page.Text = sheetName;
                 page.ThemesEnabled = false;

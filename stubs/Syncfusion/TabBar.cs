@@ -10,9 +10,7 @@ namespace Syncfusion.Windows.Forms
     public enum DynamicSplitBars
     {
         Horizontal = 1,
-        Vertical = 2,
-        SplitBarHorizontal = Horizontal,
-        SplitBarVertical = Vertical
+        Vertical = 2
     }
 
     public enum InternalTabBarScrollBehavior
