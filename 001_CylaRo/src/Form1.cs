@@ -20,10 +20,10 @@ namespace CylaRo {
             this.itemColors.Add(global::System.Drawing.Color.DarkOrange);
             this.itemColors.Add(global::System.Drawing.Color.Purple);
             this.itemColors.Add(global::System.Drawing.Color.Brown);
-            int row0 = this.OptionsGrid.Rows.Add(new object[2] { false, CylaRo.Properties.Resources.Formula });
-            int row1 = this.OptionsGrid.Rows.Add(new object[2] { false, CylaRo.Properties.Resources.FontStyle });
-            int row2 = this.OptionsGrid.Rows.Add(new object[2] { false, CylaRo.Properties.Resources.AllChanges });
-            int row3 = this.OptionsGrid.Rows.Add(new object[2] { true, CylaRo.Properties.Resources.AllAppChanges });
+            this.OptionsGrid.Rows.Add(new object[2] { false, CylaRo.Properties.Resources.Formula });
+            this.OptionsGrid.Rows.Add(new object[2] { false, CylaRo.Properties.Resources.FontStyle });
+            this.OptionsGrid.Rows.Add(new object[2] { false, CylaRo.Properties.Resources.AllChanges });
+            this.OptionsGrid.Rows.Add(new object[2] { true, CylaRo.Properties.Resources.AllAppChanges });
 
             int colorIndex = 0;
 
@@ -176,7 +176,7 @@ namespace CylaRo {
         [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         [global::System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes")]
         private bool LoadRightWorkbook() {
-            return this.LoadWorkbook(ref this.SecondWorkbook, this.File2Path, ref this.SecondSheetIndex, this.SecondTabBar, this.SecondGrid, this.LeftFilePath);
+            return this.LoadWorkbook(ref this.SecondWorkbook, this.File2Path, ref this.SecondSheetIndex, this.SecondTabBar, this.SecondGrid, this.RightSheetLabel);
         }
 
 #pragma warning disable 1587
@@ -196,14 +196,14 @@ namespace CylaRo {
              */
             tabBar.TabBarPages.Clear();
             for (int i = 0; i < details.Worksheets.Count; ++i) {
-                string SheetName = details.Worksheets[i].SheetName;
+                string sheetName = details.Worksheets[i].SheetName;
                 global::Syncfusion.Windows.Forms.TabBarPage page = new global::Syncfusion.Windows.Forms.TabBarPage();
-                page.Name = SheetName;
+                page.Name = sheetName;
                 page.Location = new global::System.Drawing.Point(0, 0);
-                page.Name = SheetName;
-                page.SplitBars = global::Syncfusion.Windows.Forms.DynamicSplitBars.SplitBarHorizontal | global::Syncfusion.Windows.Forms.DynamicSplitBars.SplitBarVertical;
+                page.Name = sheetName;
+                page.SplitBars = global::Syncfusion.Windows.Forms.DynamicSplitBars.Horizontal | global::Syncfusion.Windows.Forms.DynamicSplitBars.Vertical;
                 page.TabBackColor = global::System.Drawing.SystemColors.Control;
-                page.Text = SheetName;
+                page.Text = sheetName;
                 page.ThemesEnabled = false;
                 tabBar.TabBarPages.Add(page);
             }
@@ -453,7 +453,7 @@ namespace CylaRo {
         }
 
         /// <summary>
-        /// Get the number of columns of the worksheet shown in the grid associated with the original worksheet.
+        /// Get the number of rows of the worksheet shown in the grid associated with the original worksheet.
         /// </summary>
         /// <param name="sender">The grid that is raising this event.</param>
         /// <param name="e">Context for the count being requested.</param>
@@ -476,11 +476,11 @@ namespace CylaRo {
 
                 e.Count = rows;
             }
-            ((Syncfusion.ComponentModel.SyncfusionHandledEventArgs)e).Handled = true;
+            e.Handled = true;
         }
 
         /// <summary>
-        /// Get the number of rows of the worksheet shown in the grid associated with the original worksheet.
+        /// Get the number of columns of the worksheet shown in the grid associated with the original worksheet.
         /// </summary>
         /// <param name="sender">The grid that is raising this event.</param>
         /// <param name="e">Context for the count being requested.</param>
@@ -497,7 +497,7 @@ namespace CylaRo {
 
                 e.Count = columns;
             }
-            ((Syncfusion.ComponentModel.SyncfusionHandledEventArgs)e).Handled = true;
+            e.Handled = true;
         }
 
         /// <summary>
@@ -513,7 +513,7 @@ namespace CylaRo {
         }
 
         /// <summary>
-        /// Get the number of columns of the worksheet shown in the grid associated with the modified worksheet.
+        /// Get the number of rows of the worksheet shown in the grid associated with the modified worksheet.
         /// </summary>
         /// <param name="sender">The grid that is raising this event.</param>
         /// <param name="e">Context for the count being requested.</param>
@@ -533,11 +533,11 @@ namespace CylaRo {
 
                 e.Count = rows;
             }
-            ((Syncfusion.ComponentModel.SyncfusionHandledEventArgs)e).Handled = true;
+            e.Handled = true;
         }
 
         /// <summary>
-        /// Get the number of rows of the worksheet shown in the grid associated with the modified worksheet.
+        /// Get the number of columns of the worksheet shown in the grid associated with the modified worksheet.
         /// </summary>
         /// <param name="sender">The grid that is raising this event.</param>
         /// <param name="e">Context for the count being requested.</param>
@@ -553,7 +553,7 @@ namespace CylaRo {
 
                 e.Count = columns;
             }
-            ((Syncfusion.ComponentModel.SyncfusionHandledEventArgs)e).Handled = true;
+            e.Handled = true;
         }
 
         /// <summary>
@@ -629,7 +629,7 @@ namespace CylaRo {
              */
             if (dialog.Show(this.Handle)) {
                 string[] files = dialog.Files();
-                this.LeftFilePath = string.Empty;
+                this.RightSheetLabel = string.Empty;
                 this.File2Path = this.file2Name = files[0];
                 if (this.LoadRightWorkbook()) {
                     this.ConfigureGrid(
@@ -667,8 +667,8 @@ namespace CylaRo {
                 leftName = this.LeftSheetLabel;
             }
 
-            if (!string.IsNullOrEmpty(this.LeftFilePath)) {
-                rightName = this.LeftFilePath;
+            if (!string.IsNullOrEmpty(this.RightSheetLabel)) {
+                rightName = this.RightSheetLabel;
             }
 
             this.Text = CylaRo.Properties.Resources.Title + " - " + leftName + " -> " + rightName + " ";
@@ -711,8 +711,8 @@ namespace CylaRo {
                 leftName = this.LeftSheetLabel;
             }
 
-            if (!string.IsNullOrEmpty(this.LeftFilePath)) {
-                rightName = this.LeftFilePath;
+            if (!string.IsNullOrEmpty(this.RightSheetLabel)) {
+                rightName = this.RightSheetLabel;
             }
 
             this.statusLabel.Text = CylaRo.Properties.Resources.AboutToCompareStart + leftName + CylaRo.Properties.Resources.AboutToCompareMiddle + rightName + CylaRo.Properties.Resources.AboutToCompareEnd + this.auditRecords.Count.ToString(global::System.Globalization.CultureInfo.CurrentCulture);

@@ -27,7 +27,7 @@ namespace CylaRo
 			}
 		}
 
-		private void OnRefreshClick(object sender, EventArgs e)
+		private void OnDifferenceDoubleClick(object sender, EventArgs e)
 		{
 			this.LaunchExternalDiff();
 		}
@@ -40,7 +40,7 @@ namespace CylaRo
 		private void LoadLastComparison(object sender, EventArgs e)
 		{
 			LeftSheetLabel = string.Empty;
-			LeftFilePath = string.Empty;
+			RightSheetLabel = string.Empty;
 
 			File1Path = file1Name = Properties.Settings.Default.File1;
 			File2Path = file2Name = Properties.Settings.Default.File2;
@@ -86,7 +86,7 @@ namespace CylaRo
 			}
 
 			LeftSheetLabel = string.Empty;
-			LeftFilePath = string.Empty;
+			RightSheetLabel = string.Empty;
 
 			File1Path = file1Name = cf.File1;
 			File2Path = file2Name = cf.File2;
@@ -141,15 +141,13 @@ namespace CylaRo
 						activeColumn = p.X;
 						activeRow = p.Y;
 
-						int result = FindTabIndex(SecondTabBar, modifiedSheetName);
-						SecondTabBar.ActivePageIndex = result;
+						SecondTabBar.ActivePageIndex = FindTabIndex(SecondTabBar, modifiedSheetName);
 
 						SecondGrid.CurrentCell.Deactivate(true);
 						SecondGrid.CurrentCell.Activate(activeRow, activeColumn);
 						SecondGrid.CurrentCell.ScrollInView();
 
-						result = FindTabIndex(FirstTabBar, modifiedSheetName);
-						FirstTabBar.ActivePageIndex = result;
+						FirstTabBar.ActivePageIndex = FindTabIndex(FirstTabBar, modifiedSheetName);
 
 						// map the cell address back into the other workbook
 						p = workbookComparison.GetAdjustedAddressFromModified(modifiedSheetName, new Point(p.X - 1, p.Y - 1)) + new Size(1, 1);

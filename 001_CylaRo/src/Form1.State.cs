@@ -46,7 +46,7 @@ namespace CylaRo
 		private string file1Name;
 		private string file2Name;
 		private string LeftSheetLabel;
-		private string LeftFilePath;
+		private string RightSheetLabel;
 
 		private WorkbookComparison workbookComparison;
 		private readonly List<AuditRecord> SourceRecords = new List<AuditRecord>();
@@ -56,16 +56,16 @@ namespace CylaRo
 		private int activeRow;
 		private bool IncludeFormulas;
 
-		private int Type1Count;
-		private int Type2Count;
-		private int Type3Count;
-		private int Type4Count;
-		private int Type5Count;
-		private int Type6Count;
-		private int Type7Count;
-		private int Type8Count;
-		private int Type9Count;
-		private int bopy6fuAy2;
+		private int SystemGeneratedFormulaCount;
+		private int SystemGeneratedFormulaWithErrorsCount;
+		private int EnteredValueCount;
+		private int StructuralCount;
+		private int FormulaCount;
+		private int NamedItemCount;
+		private int SystemGeneratedNamedItemCount;
+		private int SystemGeneratedNamedItemWithErrorsCount;
+		private int CodeModuleCount;
+		private int CalculatedValueCount;
 		private int DataConnectionCount;
 
 		#endregion Fields
@@ -392,7 +392,7 @@ namespace CylaRo
 		/// A ticked or cleared option row: the list, the counts and the cells of both grids follow it (not while
 		/// InitializeOptionRows adds the rows, before the grids exist).
 		/// </summary>
-		private void CalculationResultDataGridView_CellValueChanged(object sender, DataGridViewCellEventArgs e)
+		private void OnOptionsGridCellValueChanged(object sender, DataGridViewCellEventArgs e)
 		{
 			if (FirstGrid != null)
 			{
@@ -411,12 +411,12 @@ namespace CylaRo
 		/// <summary>
 		/// Show the worksheet of the chosen tab in the original grid; with the sync box ticked the modified side follows.
 		/// </summary>
-		private void OnFirstTabControlAdded(object sender, ControlEventArgs e)
+		private void OnFirstActivePageChanged(object sender, ControlEventArgs e)
 		{
 			ShowSheet(FirstTabBar, FirstGrid, ref FirstSheetIndex, SecondTabBar);
 		}
 
-		private void OnSecondTabControlAdded(object sender, ControlEventArgs e)
+		private void OnSecondActivePageChanged(object sender, ControlEventArgs e)
 		{
 			ShowSheet(SecondTabBar, SecondGrid, ref SecondSheetIndex, FirstTabBar);
 		}

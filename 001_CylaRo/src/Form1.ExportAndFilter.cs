@@ -74,7 +74,7 @@ namespace CylaRo
 							rowCount = 0;
 							startNewSheet = false;
 							rowXml.Append("<Worksheet ss:Name=\"Audit Trail\">\r\n");
-							rowXml.Append("\t\t\t\t<Names>\r\n" + "\t\t\t\t\t<NamedRange ss:Name=\"_FilterDatabase\" ss:RefersTo=\"=\'Audit Trail\'!R1C1:R1C" + Convert.ToInt32(columnCount - 1, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture) + "\" ss:Hidden=\"1\"/>\r\n");
+							rowXml.Append("\t\t\t\t<Names>\r\n" + "\t\t\t\t\t<NamedRange ss:Name=\"_FilterDatabase\" ss:RefersTo=\"=\'Audit Trail\'!R1C1:R1C" + (columnCount - 1).ToString(CultureInfo.InvariantCulture) + "\" ss:Hidden=\"1\"/>\r\n");
 							rowXml.Append("\t\t\t\t</Names>\r\n\t\t\t\t<Table>\r\n");
 							rowXml.Append("\t\t\t\t<Row ss:AutoFitHeight=\"1\">\r\n");
 							rowXml.Append("\t\t\t\t\t<Cell ss:StyleID=\"s26\"><Data ss:Type=\"String\">Name</Data></Cell>\r\n");
@@ -150,7 +150,7 @@ namespace CylaRo
 					rowCount = 0;
 					startNewSheet = false;
 					rowXml.Append("<Worksheet ss:Name=\"Excel Documents\">\r\n");
-					rowXml.Append("\t\t\t\t<Names>\r\n" + "\t\t\t\t\t<NamedRange ss:Name=\"_FilterDatabase\" ss:RefersTo=\"=\'Excel Documents\'!R1C1:R1C" + Convert.ToInt32(columnCount - 1, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture) + "\" ss:Hidden=\"1\"/>\r\n");
+					rowXml.Append("\t\t\t\t<Names>\r\n" + "\t\t\t\t\t<NamedRange ss:Name=\"_FilterDatabase\" ss:RefersTo=\"=\'Excel Documents\'!R1C1:R1C" + (columnCount - 1).ToString(CultureInfo.InvariantCulture) + "\" ss:Hidden=\"1\"/>\r\n");
 					rowXml.Append("\t\t\t\t</Names>\r\n\t\t\t\t<Table>\r\n");
 					rowXml.Append("\t\t\t\t<Row ss:AutoFitHeight=\"1\">\r\n");
 					rowXml.Append("\t\t\t\t\t<Cell ss:StyleID=\"s26\"><Data ss:Type=\"String\">Item</Data></Cell>\r\n");
@@ -175,7 +175,7 @@ namespace CylaRo
 					rowCount++;
 					rowXml.Append("\t\t\t\t<Row>\r\n");
 					rowXml.Append("\t\t\t\t\t<Cell ss:StyleID=\"s27\"><Data ss:Type=\"String\">Report</Data></Cell>\r\n");
-					rowXml.Append("\t\t\t\t\t<Cell ss:StyleID=\"s27\"><Data ss:Type=\"String\">" + EscapeXmlText((!string.IsNullOrEmpty(LeftFilePath)) ? (LeftFilePath + ": " + File2Path) : File2Path) + "</Data></Cell>\r\n");
+					rowXml.Append("\t\t\t\t\t<Cell ss:StyleID=\"s27\"><Data ss:Type=\"String\">" + EscapeXmlText((!string.IsNullOrEmpty(RightSheetLabel)) ? (RightSheetLabel + ": " + File2Path) : File2Path) + "</Data></Cell>\r\n");
 					rowXml.Append("\t\t\t\t</Row>\r\n");
 					rowCount++;
 					rowXml.Append("\t\t\t\t<Row>\r\n");
@@ -280,19 +280,19 @@ namespace CylaRo
 			auditRecords.Clear();
 			for (int i = 0; i < SourceRecords.Count; i++)
 			{
-				bool reportMode = Convert.ToBoolean(OptionsGrid.Rows[4].Cells[0].Value, CultureInfo.InvariantCulture);
-				bool tableFormat = Convert.ToBoolean(OptionsGrid.Rows[5].Cells[0].Value, CultureInfo.InvariantCulture);
-				bool protectionChanges = Convert.ToBoolean(OptionsGrid.Rows[6].Cells[0].Value, CultureInfo.InvariantCulture);
-				bool displayableChanges = Convert.ToBoolean(OptionsGrid.Rows[7].Cells[0].Value, CultureInfo.InvariantCulture);
-				bool otherChanges = Convert.ToBoolean(OptionsGrid.Rows[8].Cells[0].Value, CultureInfo.InvariantCulture);
-				bool printSettings = Convert.ToBoolean(OptionsGrid.Rows[9].Cells[0].Value, CultureInfo.InvariantCulture);
-				bool cellComments = Convert.ToBoolean(OptionsGrid.Rows[10].Cells[0].Value, CultureInfo.InvariantCulture);
-				bool cellFormatting = Convert.ToBoolean(OptionsGrid.Rows[11].Cells[0].Value, CultureInfo.InvariantCulture);
-				bool cellFormulas = Convert.ToBoolean(OptionsGrid.Rows[12].Cells[0].Value, CultureInfo.InvariantCulture);
-				bool cellHyperlinks = Convert.ToBoolean(OptionsGrid.Rows[13].Cells[0].Value, CultureInfo.InvariantCulture);
-				bool cellMerging = Convert.ToBoolean(OptionsGrid.Rows[14].Cells[0].Value, CultureInfo.InvariantCulture);
+				bool showStructural = Convert.ToBoolean(OptionsGrid.Rows[4].Cells[0].Value, CultureInfo.InvariantCulture);
+				bool showFormula = Convert.ToBoolean(OptionsGrid.Rows[5].Cells[0].Value, CultureInfo.InvariantCulture);
+				bool showSystemGeneratedFormula = Convert.ToBoolean(OptionsGrid.Rows[6].Cells[0].Value, CultureInfo.InvariantCulture);
+				bool showSystemGeneratedFormulaWithErrors = Convert.ToBoolean(OptionsGrid.Rows[7].Cells[0].Value, CultureInfo.InvariantCulture);
+				bool showEnteredValue = Convert.ToBoolean(OptionsGrid.Rows[8].Cells[0].Value, CultureInfo.InvariantCulture);
+				bool showCalculatedValue = Convert.ToBoolean(OptionsGrid.Rows[9].Cells[0].Value, CultureInfo.InvariantCulture);
+				bool showNamedItem = Convert.ToBoolean(OptionsGrid.Rows[10].Cells[0].Value, CultureInfo.InvariantCulture);
+				bool showSystemGeneratedNamedItem = Convert.ToBoolean(OptionsGrid.Rows[11].Cells[0].Value, CultureInfo.InvariantCulture);
+				bool showSystemGeneratedNamedItemWithErrors = Convert.ToBoolean(OptionsGrid.Rows[12].Cells[0].Value, CultureInfo.InvariantCulture);
+				bool showCodeModule = Convert.ToBoolean(OptionsGrid.Rows[13].Cells[0].Value, CultureInfo.InvariantCulture);
+				bool showDataConnection = Convert.ToBoolean(OptionsGrid.Rows[14].Cells[0].Value, CultureInfo.InvariantCulture);
 				AuditItemType itemType = SourceRecords[i].ItemType;
-				if (itemType == AuditItemType.None || (itemType == AuditItemType.ExcelStructural && reportMode) || (itemType == AuditItemType.ExcelFormula && tableFormat) || (itemType == AuditItemType.ExcelSystemGeneratedFormula && protectionChanges) || (itemType == AuditItemType.ExcelSystemGeneratedFormulaWithErrors && displayableChanges) || (itemType == AuditItemType.ExcelEnteredValue && otherChanges) || (itemType == AuditItemType.ExcelCalculatedValue && printSettings) || (itemType == AuditItemType.ExcelNamedItem && cellComments) || (itemType == AuditItemType.ExcelSystemGeneratedNamedItem && cellFormatting) || (itemType == AuditItemType.ExcelSystemGeneratedNamedItemWithErrors && cellFormulas) || (itemType == AuditItemType.ExcelCodeModule && cellHyperlinks) || (itemType == AuditItemType.ExcelDataConnection && cellMerging))
+				if (itemType == AuditItemType.None || (itemType == AuditItemType.ExcelStructural && showStructural) || (itemType == AuditItemType.ExcelFormula && showFormula) || (itemType == AuditItemType.ExcelSystemGeneratedFormula && showSystemGeneratedFormula) || (itemType == AuditItemType.ExcelSystemGeneratedFormulaWithErrors && showSystemGeneratedFormulaWithErrors) || (itemType == AuditItemType.ExcelEnteredValue && showEnteredValue) || (itemType == AuditItemType.ExcelCalculatedValue && showCalculatedValue) || (itemType == AuditItemType.ExcelNamedItem && showNamedItem) || (itemType == AuditItemType.ExcelSystemGeneratedNamedItem && showSystemGeneratedNamedItem) || (itemType == AuditItemType.ExcelSystemGeneratedNamedItemWithErrors && showSystemGeneratedNamedItemWithErrors) || (itemType == AuditItemType.ExcelCodeModule && showCodeModule) || (itemType == AuditItemType.ExcelDataConnection && showDataConnection))
 				{
 					auditRecords.Add(SourceRecords[i]);
 				}
