@@ -36,23 +36,23 @@ namespace ByteStreamUtilities
         /// <summary>
         /// Reads one byte from the stream.
         /// </summary>
-        internal static byte RB1JrlLsf(IStream stream)
+        internal static byte ReadByte(IStream stream)
         {
-            return BGFqUc136(stream, 1)[0];
+            return ReadBytes(stream, 1)[0];
         }
 
         /// <summary>
         /// Reads a little-endian 16 bit number from the stream.
         /// </summary>
-        internal static ushort t8gdX0Ka5(IStream stream)
+        internal static ushort ReadUInt16(IStream stream)
         {
-            return BitConverter.ToUInt16(BGFqUc136(stream, 2), 0);
+            return BitConverter.ToUInt16(ReadBytes(stream, 2), 0);
         }
 
         /// <summary>
         /// Reads the given number of bytes from the stream.
         /// </summary>
-        internal static byte[] BGFqUc136(IStream stream, uint count)
+        internal static byte[] ReadBytes(IStream stream, uint count)
         {
             byte[] buffer = new byte[count];
             stream.Read(buffer, (int)count, IntPtr.Zero);
@@ -62,7 +62,7 @@ namespace ByteStreamUtilities
         /// <summary>
         /// Returns the first array followed by the second.
         /// </summary>
-        internal static byte[] ch(byte[] first, byte[] second)
+        internal static byte[] Concat(byte[] first, byte[] second)
         {
             byte[] result = new byte[first.Length + second.Length];
             Buffer.BlockCopy(first, 0, result, 0, first.Length);
@@ -73,7 +73,7 @@ namespace ByteStreamUtilities
         /// <summary>
         /// Returns a copy of the array resized to the given length.
         /// </summary>
-        internal static byte[] iTMtipHyM(byte[] data, int length)
+        internal static byte[] Resize(byte[] data, int length)
         {
             Array.Resize(ref data, length);
             return data;

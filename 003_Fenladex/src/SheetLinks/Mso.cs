@@ -293,7 +293,7 @@ namespace Streams
             {
                 // Read directly from the system stream (it returns a byte).
                 result = ByteStreamUtilities.ByteStreamHelpers
-                    .RB1JrlLsf(this.stream);
+                    .ReadByte(this.stream);
 
                 // Update the internal position of the stream pointer
                 this.SetPosition(this.GetPosition() + 1);
@@ -323,7 +323,7 @@ namespace Streams
             {
                 // Read directly from the system stream (it returns 2 bytes).
                 result = ByteStreamUtilities.ByteStreamHelpers
-                    .t8gdX0Ka5(this.stream);
+                    .ReadUInt16(this.stream);
 
                 // Update the internal position of the stream pointer.
                 this.SetPosition(this.GetPosition() + 2);
@@ -361,7 +361,7 @@ namespace Streams
                 // Read directly from the system stream (it returns requested
                 // number of bytes).
                 result = ByteStreamUtilities.ByteStreamHelpers
-                    .BGFqUc136(this.stream, toFetch);
+                    .ReadBytes(this.stream, toFetch);
 
                 // Update the internal position of the stream pointer.
                 this.SetPosition(this.GetPosition() + toFetch);
@@ -384,7 +384,7 @@ namespace Streams
             {
                 // Append byte sequence to stream buffer
                 SetBuffer(ByteStreamUtilities.ByteStreamHelpers
-                    .ch(this.GetBuffer(), byteArray));
+                    .Concat(this.GetBuffer(), byteArray));
 
                 // Update record size
                 this.SetBufferedCount(this.GetBufferedCount() + (uint)byteArray.Length);
@@ -404,7 +404,7 @@ namespace Streams
                 // Extend stream to specified length
                 SetBuffer(
                     ByteStreamUtilities.ByteStreamHelpers
-                        .iTMtipHyM(this.GetBuffer(), (int)length));
+                        .Resize(this.GetBuffer(), (int)length));
             }
         }
     }

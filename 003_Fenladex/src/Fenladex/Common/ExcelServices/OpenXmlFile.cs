@@ -122,13 +122,13 @@ namespace Fenladex.Common.ExcelServices
             Func<XElement, string, int> number = (e, name) => int.Parse((string)e.Attribute(name), CultureInfo.InvariantCulture);
             using (HashAlgorithm hash = HashAlgorithm.Create((string)key.Attribute("hashAlgorithm")))
             {
-                byte[] hashed = hash.ComputeHash(ByteStreamHelpers.ch(bytes(key, "saltValue"), Encoding.Unicode.GetBytes(password)));
+                byte[] hashed = hash.ComputeHash(ByteStreamHelpers.Concat(bytes(key, "saltValue"), Encoding.Unicode.GetBytes(password)));
                 for (int i = 0; i < number(key, "spinCount"); i++)
                 {
-                    hashed = hash.ComputeHash(ByteStreamHelpers.ch(BitConverter.GetBytes(i), hashed));
+                    hashed = hash.ComputeHash(ByteStreamHelpers.Concat(BitConverter.GetBytes(i), hashed));
                 }
 
-                Func<byte[], byte[], byte[]> decryptWith = (block, value) => Aes(Fit(hash.ComputeHash(ByteStreamHelpers.ch(hashed, block)), number(key, "keyBits") / 8),
+                Func<byte[], byte[], byte[]> decryptWith = (block, value) => Aes(Fit(hash.ComputeHash(ByteStreamHelpers.Concat(hashed, block)), number(key, "keyBits") / 8),
                     Fit(bytes(key, "saltValue"), number(key, "blockSize")), value);
                 byte[] verifier = decryptWith(new byte[] { 0xfe, 0xa7, 0xd2, 0x76, 0x3b, 0x4b, 0x9e, 0x79 }, bytes(key, "encryptedVerifierHashInput"));
                 byte[] verifierHash = decryptWith(new byte[] { 0xd7, 0xaa, 0x0f, 0x6d, 0x30, 0x61, 0x34, 0x4e }, bytes(key, "encryptedVerifierHashValue"));
@@ -143,7 +143,7 @@ namespace Fenladex.Common.ExcelServices
                 MemoryStream result = new MemoryStream();
                 for (int segment = 0; 8 + (segment * 4096) < package.Length; segment++)
                 {
-                    byte[] iv = Fit(hash.ComputeHash(ByteStreamHelpers.ch(bytes(keyData, "saltValue"), BitConverter.GetBytes(segment))), number(keyData, "blockSize"));
+                    byte[] iv = Fit(hash.ComputeHash(ByteStreamHelpers.Concat(bytes(keyData, "saltValue"), BitConverter.GetBytes(segment))), number(keyData, "blockSize"));
                     byte[] part = package.Skip(8 + (segment * 4096)).Take(4096).ToArray();
                     byte[] plain = Aes(secret, iv, part.Take(part.Length - (part.Length % 16)).ToArray());
                     result.Write(plain, 0, plain.Length);
@@ -165,13 +165,13 @@ namespace Fenladex.Common.ExcelServices
             byte[] salt = info.Skip(verifierAt + 4).Take(16).ToArray();
             using (SHA1 sha = SHA1.Create())
             {
-                byte[] hashed = sha.ComputeHash(ByteStreamHelpers.ch(salt, Encoding.Unicode.GetBytes(password)));
+                byte[] hashed = sha.ComputeHash(ByteStreamHelpers.Concat(salt, Encoding.Unicode.GetBytes(password)));
                 for (int i = 0; i < 50000; i++)
                 {
-                    hashed = sha.ComputeHash(ByteStreamHelpers.ch(BitConverter.GetBytes(i), hashed));
+                    hashed = sha.ComputeHash(ByteStreamHelpers.Concat(BitConverter.GetBytes(i), hashed));
                 }
 
-                hashed = sha.ComputeHash(ByteStreamHelpers.ch(hashed, new byte[4]));
+                hashed = sha.ComputeHash(ByteStreamHelpers.Concat(hashed, new byte[4]));
                 byte[] inner = Enumerable.Repeat((byte)0x36, 64).ToArray();
                 byte[] outer = Enumerable.Repeat((byte)0x5c, 64).ToArray();
                 for (int i = 0; i < hashed.Length; i++)
@@ -180,7 +180,7 @@ namespace Fenladex.Common.ExcelServices
                     outer[i] ^= hashed[i];
                 }
 
-                byte[] key = ByteStreamHelpers.ch(sha.ComputeHash(inner), sha.ComputeHash(outer)).Take(keyBytes).ToArray();
+                byte[] key = ByteStreamHelpers.Concat(sha.ComputeHash(inner), sha.ComputeHash(outer)).Take(keyBytes).ToArray();
                 byte[] verifier = Aes(key, null, info.Skip(verifierAt + 20).Take(16).ToArray());
                 byte[] verifierHash = Aes(key, null, info.Skip(verifierAt + 40).Take(32).ToArray());
                 if (!sha.ComputeHash(verifier).SequenceEqual(verifierHash.Take(20)))
