@@ -47,7 +47,7 @@ namespace Fenladex.Common.ExcelServices
         /// </summary>
         /// <param name="other">The connection to compare with.</param>
         /// <returns>True if nothing but the name may differ.</returns>
-        internal bool yeScZgmKT(DataConnection other)
+        internal bool HasSameDefinition(DataConnection other)
         {
             return other != null
                 && string.Equals(ConnectionDescription, other.ConnectionDescription, StringComparison.Ordinal)

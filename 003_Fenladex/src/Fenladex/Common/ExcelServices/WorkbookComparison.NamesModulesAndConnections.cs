@@ -568,7 +568,7 @@ namespace Fenladex.Common.ExcelServices
                         continue;
                     }
 
-                    if (newConn.yeScZgmKT(oldConn))
+                    if (newConn.HasSameDefinition(oldConn))
                     {
                         break;
                     }
