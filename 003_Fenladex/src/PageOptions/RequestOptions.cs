@@ -76,7 +76,7 @@ namespace PageOptions
         {
             if (other == null)
             {
-                throw new ArgumentNullException(ResourceStrings.StringTable.gp(31568));
+                throw new ArgumentNullException(ResourceStrings.StringTable.GetString(31568));
             }
             Path = other.Path;
             Source = other.Source;

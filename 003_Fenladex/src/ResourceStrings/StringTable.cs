@@ -223,13 +223,5 @@ namespace ResourceStrings
                     throw new ArgumentOutOfRangeException("index", index.ToString(CultureInfo.InvariantCulture));
             }
         }
-
-        /// <summary>
-        /// Same as GetString.
-        /// </summary>
-        public static string gp(int index)
-        {
-            return GetString(index);
-        }
     }
 }

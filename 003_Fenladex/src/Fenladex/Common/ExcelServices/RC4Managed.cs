@@ -271,32 +271,32 @@ namespace Fenladex.Common.ExcelServices
             // Sanitize the inputs
             if (inputBuffer == null)
             {
-                throw new ArgumentNullException(ResourceStrings.StringTable.gp(33282));
+                throw new ArgumentNullException(ResourceStrings.StringTable.GetString(33282));
             }
 
             if (inputOffset < 0)
             {
-                throw new ArgumentOutOfRangeException(ResourceStrings.StringTable.gp(33308), ResourceStrings.StringTable.gp(33334));
+                throw new ArgumentOutOfRangeException(ResourceStrings.StringTable.GetString(33308), ResourceStrings.StringTable.GetString(33334));
             }
 
             if (inputCount < 0)
             {
-                throw new ArgumentOutOfRangeException(ResourceStrings.StringTable.gp(33362), ResourceStrings.StringTable.gp(33386));
+                throw new ArgumentOutOfRangeException(ResourceStrings.StringTable.GetString(33362), ResourceStrings.StringTable.GetString(33386));
             }
 
             if (inputCount > inputBuffer.Length)
             {
-                throw new ArgumentOutOfRangeException(ResourceStrings.StringTable.gp(33414), ResourceStrings.StringTable.gp(33438));
+                throw new ArgumentOutOfRangeException(ResourceStrings.StringTable.GetString(33414), ResourceStrings.StringTable.GetString(33438));
             }
 
             if (inputOffset > inputBuffer.Length - inputCount)
             {
-                throw new ArgumentOutOfRangeException(ResourceStrings.StringTable.gp(33508), ResourceStrings.StringTable.gp(33534));
+                throw new ArgumentOutOfRangeException(ResourceStrings.StringTable.GetString(33508), ResourceStrings.StringTable.GetString(33534));
             }
 
             if (outputBuffer.Length < inputCount + outputOffset)
             {
-                throw new ArgumentOutOfRangeException(ResourceStrings.StringTable.gp(33592), ResourceStrings.StringTable.gp(33620));
+                throw new ArgumentOutOfRangeException(ResourceStrings.StringTable.GetString(33592), ResourceStrings.StringTable.GetString(33620));
             }
 
             return OnTransformBlock(inputBuffer, inputOffset, inputCount, outputBuffer, outputOffset);
@@ -323,27 +323,27 @@ namespace Fenladex.Common.ExcelServices
             // Sanitize the inputs
             if (inputBuffer == null)
             {
-                throw new ArgumentNullException(ResourceStrings.StringTable.gp(33658));
+                throw new ArgumentNullException(ResourceStrings.StringTable.GetString(33658));
             }
 
             if (inputOffset < 0)
             {
-                throw new ArgumentOutOfRangeException(ResourceStrings.StringTable.gp(33684), ResourceStrings.StringTable.gp(33710));
+                throw new ArgumentOutOfRangeException(ResourceStrings.StringTable.GetString(33684), ResourceStrings.StringTable.GetString(33710));
             }
 
             if (inputCount < 0)
             {
-                throw new ArgumentOutOfRangeException(ResourceStrings.StringTable.gp(33738), ResourceStrings.StringTable.gp(33762));
+                throw new ArgumentOutOfRangeException(ResourceStrings.StringTable.GetString(33738), ResourceStrings.StringTable.GetString(33762));
             }
 
             if (inputCount > inputBuffer.Length)
             {
-                throw new ArgumentOutOfRangeException(ResourceStrings.StringTable.gp(33790), ResourceStrings.StringTable.gp(33814));
+                throw new ArgumentOutOfRangeException(ResourceStrings.StringTable.GetString(33790), ResourceStrings.StringTable.GetString(33814));
             }
 
             if (inputOffset > inputBuffer.Length - inputCount)
             {
-                throw new ArgumentOutOfRangeException(ResourceStrings.StringTable.gp(33884), ResourceStrings.StringTable.gp(33910));
+                throw new ArgumentOutOfRangeException(ResourceStrings.StringTable.GetString(33884), ResourceStrings.StringTable.GetString(33910));
             }
 
             // output will be the same size as input, as it's a stream cipher

@@ -496,13 +496,13 @@ namespace Fenladex.Common.ExcelServices
                 return;
             }
 
-            var keywordIndex = procedure.ProcedureText.IndexOf(ResourceStrings.StringTable.gp(51714), 0, nameIndex, StringComparison.OrdinalIgnoreCase);
+            var keywordIndex = procedure.ProcedureText.IndexOf(ResourceStrings.StringTable.GetString(51714), 0, nameIndex, StringComparison.OrdinalIgnoreCase);
             if (keywordIndex < 0)
             {
                 return;
             }
 
-            var secondKeywordIndex = procedure.ProcedureText.IndexOf(ResourceStrings.StringTable.gp(51734), keywordIndex, nameIndex - keywordIndex,
+            var secondKeywordIndex = procedure.ProcedureText.IndexOf(ResourceStrings.StringTable.GetString(51734), keywordIndex, nameIndex - keywordIndex,
                                                                StringComparison.OrdinalIgnoreCase);
             if (secondKeywordIndex >= 0)
             {
@@ -622,7 +622,7 @@ namespace Fenladex.Common.ExcelServices
                         continue;
                     }
                     strR1C1 = strR1C1.Trim();
-                    strR1C1 = strR1C1.TrimStart(ResourceStrings.StringTable.gp(51744).ToCharArray());
+                    strR1C1 = strR1C1.TrimStart(ResourceStrings.StringTable.GetString(51744).ToCharArray());
                     object result;
                     try
                     {

@@ -46,7 +46,7 @@ namespace Fenladex.Common.ExcelServices.Properties {
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         get
         {
-            return ResourceManager.GetString(ResourceStrings.StringTable.gp(48194), resourceCulture);
+            return ResourceManager.GetString(ResourceStrings.StringTable.GetString(48194), resourceCulture);
         }
     }
 
@@ -55,7 +55,7 @@ namespace Fenladex.Common.ExcelServices.Properties {
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         get
         {
-            return ResourceManager.GetString(ResourceStrings.StringTable.gp(48242), resourceCulture);
+            return ResourceManager.GetString(ResourceStrings.StringTable.GetString(48242), resourceCulture);
         }
     }
 
@@ -64,7 +64,7 @@ namespace Fenladex.Common.ExcelServices.Properties {
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         get
         {
-            return ResourceManager.GetString(ResourceStrings.StringTable.gp(48298), resourceCulture);
+            return ResourceManager.GetString(ResourceStrings.StringTable.GetString(48298), resourceCulture);
         }
     }
 
@@ -73,7 +73,7 @@ namespace Fenladex.Common.ExcelServices.Properties {
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         get
         {
-            return ResourceManager.GetString(ResourceStrings.StringTable.gp(48356), resourceCulture);
+            return ResourceManager.GetString(ResourceStrings.StringTable.GetString(48356), resourceCulture);
         }
     }
 
@@ -82,7 +82,7 @@ namespace Fenladex.Common.ExcelServices.Properties {
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         get
         {
-            return ResourceManager.GetString(ResourceStrings.StringTable.gp(48414), resourceCulture);
+            return ResourceManager.GetString(ResourceStrings.StringTable.GetString(48414), resourceCulture);
         }
     }
 
@@ -91,7 +91,7 @@ namespace Fenladex.Common.ExcelServices.Properties {
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         get
         {
-            return ResourceManager.GetString(ResourceStrings.StringTable.gp(48454), resourceCulture);
+            return ResourceManager.GetString(ResourceStrings.StringTable.GetString(48454), resourceCulture);
         }
     }
 
@@ -100,7 +100,7 @@ namespace Fenladex.Common.ExcelServices.Properties {
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         get
         {
-            return ResourceManager.GetString(ResourceStrings.StringTable.gp(48492), resourceCulture);
+            return ResourceManager.GetString(ResourceStrings.StringTable.GetString(48492), resourceCulture);
         }
     }
 
@@ -109,7 +109,7 @@ namespace Fenladex.Common.ExcelServices.Properties {
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         get
         {
-            return ResourceManager.GetString(ResourceStrings.StringTable.gp(48530), resourceCulture);
+            return ResourceManager.GetString(ResourceStrings.StringTable.GetString(48530), resourceCulture);
         }
     }
 
@@ -118,7 +118,7 @@ namespace Fenladex.Common.ExcelServices.Properties {
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         get
         {
-            return ResourceManager.GetString(ResourceStrings.StringTable.gp(48576), resourceCulture);
+            return ResourceManager.GetString(ResourceStrings.StringTable.GetString(48576), resourceCulture);
         }
     }
 
@@ -127,7 +127,7 @@ namespace Fenladex.Common.ExcelServices.Properties {
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         get
         {
-            return ResourceManager.GetString(ResourceStrings.StringTable.gp(48630), resourceCulture);
+            return ResourceManager.GetString(ResourceStrings.StringTable.GetString(48630), resourceCulture);
         }
     }
 
@@ -136,7 +136,7 @@ namespace Fenladex.Common.ExcelServices.Properties {
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         get
         {
-            return ResourceManager.GetString(ResourceStrings.StringTable.gp(48678), resourceCulture);
+            return ResourceManager.GetString(ResourceStrings.StringTable.GetString(48678), resourceCulture);
         }
     }
 
@@ -145,7 +145,7 @@ namespace Fenladex.Common.ExcelServices.Properties {
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         get
         {
-            return ResourceManager.GetString(ResourceStrings.StringTable.gp(48734), resourceCulture);
+            return ResourceManager.GetString(ResourceStrings.StringTable.GetString(48734), resourceCulture);
         }
     }
 
@@ -154,7 +154,7 @@ namespace Fenladex.Common.ExcelServices.Properties {
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         get
         {
-            return ResourceManager.GetString(ResourceStrings.StringTable.gp(48808), resourceCulture);
+            return ResourceManager.GetString(ResourceStrings.StringTable.GetString(48808), resourceCulture);
         }
     }
 
@@ -163,7 +163,7 @@ namespace Fenladex.Common.ExcelServices.Properties {
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         get
         {
-            return ResourceManager.GetString(ResourceStrings.StringTable.gp(48880), resourceCulture);
+            return ResourceManager.GetString(ResourceStrings.StringTable.GetString(48880), resourceCulture);
         }
     }
 
@@ -172,7 +172,7 @@ namespace Fenladex.Common.ExcelServices.Properties {
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         get
         {
-            return ResourceManager.GetString(ResourceStrings.StringTable.gp(48932), resourceCulture);
+            return ResourceManager.GetString(ResourceStrings.StringTable.GetString(48932), resourceCulture);
         }
     }
 
@@ -181,7 +181,7 @@ namespace Fenladex.Common.ExcelServices.Properties {
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         get
         {
-            return ResourceManager.GetString(ResourceStrings.StringTable.gp(48988), resourceCulture);
+            return ResourceManager.GetString(ResourceStrings.StringTable.GetString(48988), resourceCulture);
         }
     }
 
@@ -190,7 +190,7 @@ namespace Fenladex.Common.ExcelServices.Properties {
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         get
         {
-            return ResourceManager.GetString(ResourceStrings.StringTable.gp(49038), resourceCulture);
+            return ResourceManager.GetString(ResourceStrings.StringTable.GetString(49038), resourceCulture);
         }
     }
 
@@ -199,7 +199,7 @@ namespace Fenladex.Common.ExcelServices.Properties {
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         get
         {
-            return ResourceManager.GetString(ResourceStrings.StringTable.gp(49100), resourceCulture);
+            return ResourceManager.GetString(ResourceStrings.StringTable.GetString(49100), resourceCulture);
         }
     }
 
@@ -208,7 +208,7 @@ namespace Fenladex.Common.ExcelServices.Properties {
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         get
         {
-            return ResourceManager.GetString(ResourceStrings.StringTable.gp(49160), resourceCulture);
+            return ResourceManager.GetString(ResourceStrings.StringTable.GetString(49160), resourceCulture);
         }
     }
 
@@ -217,7 +217,7 @@ namespace Fenladex.Common.ExcelServices.Properties {
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         get
         {
-            return ResourceManager.GetString(ResourceStrings.StringTable.gp(49218), resourceCulture);
+            return ResourceManager.GetString(ResourceStrings.StringTable.GetString(49218), resourceCulture);
         }
     }
 
@@ -226,7 +226,7 @@ namespace Fenladex.Common.ExcelServices.Properties {
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         get
         {
-            return ResourceManager.GetString(ResourceStrings.StringTable.gp(49266), resourceCulture);
+            return ResourceManager.GetString(ResourceStrings.StringTable.GetString(49266), resourceCulture);
         }
     }
 
@@ -235,7 +235,7 @@ namespace Fenladex.Common.ExcelServices.Properties {
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         get
         {
-            return ResourceManager.GetString(ResourceStrings.StringTable.gp(49320), resourceCulture);
+            return ResourceManager.GetString(ResourceStrings.StringTable.GetString(49320), resourceCulture);
         }
     }
 
@@ -244,7 +244,7 @@ namespace Fenladex.Common.ExcelServices.Properties {
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         get
         {
-            return ResourceManager.GetString(ResourceStrings.StringTable.gp(49390), resourceCulture);
+            return ResourceManager.GetString(ResourceStrings.StringTable.GetString(49390), resourceCulture);
         }
     }
 
@@ -253,7 +253,7 @@ namespace Fenladex.Common.ExcelServices.Properties {
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         get
         {
-            return ResourceManager.GetString(ResourceStrings.StringTable.gp(49434), resourceCulture);
+            return ResourceManager.GetString(ResourceStrings.StringTable.GetString(49434), resourceCulture);
         }
     }
 
@@ -262,7 +262,7 @@ namespace Fenladex.Common.ExcelServices.Properties {
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         get
         {
-            return ResourceManager.GetString(ResourceStrings.StringTable.gp(49488), resourceCulture);
+            return ResourceManager.GetString(ResourceStrings.StringTable.GetString(49488), resourceCulture);
         }
     }
     internal static string CALCULATEDVALUEADDED
