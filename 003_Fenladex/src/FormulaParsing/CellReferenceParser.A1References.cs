@@ -69,26 +69,26 @@ namespace FormulaParsing
     /// <summary>Tells what a token between operators is</summary>
     /// <param name="token">The token text</param>
     /// <returns>Boolean, Number, Reference, SheetReferenceWithSpace (a quoted sheet name) or Name</returns>
-    private static FormulaTokenKind.PageLocator ClassifyReference(string token)
+    private static FormulaTokenKind ClassifyReference(string token)
     {
       if (string.Equals(token, "TRUE", StringComparison.OrdinalIgnoreCase) || string.Equals(token, "FALSE", StringComparison.OrdinalIgnoreCase))
       {
-        return FormulaTokenKind.PageLocator.Boolean;
+        return FormulaTokenKind.Boolean;
       }
 
       double number;
       if (double.TryParse(token, NumberStyles.Float, CultureInfo.InvariantCulture, out number))
       {
-        return FormulaTokenKind.PageLocator.Number;
+        return FormulaTokenKind.Number;
       }
 
       int sheetEnd = token.LastIndexOf('!');
       if (sheetEnd >= 0 && token.StartsWith("'", StringComparison.Ordinal))
       {
-        return FormulaTokenKind.PageLocator.SheetReferenceWithSpace;
+        return FormulaTokenKind.SheetReferenceWithSpace;
       }
 
-      return A1Reference.IsMatch(token.Substring(sheetEnd + 1)) ? FormulaTokenKind.PageLocator.Reference : FormulaTokenKind.PageLocator.Name;
+      return A1Reference.IsMatch(token.Substring(sheetEnd + 1)) ? FormulaTokenKind.Reference : FormulaTokenKind.Name;
     }
 
     /// <summary>Gets the folder of a workbook path, local or web</summary>

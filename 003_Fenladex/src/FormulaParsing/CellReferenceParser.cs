@@ -30,10 +30,10 @@ namespace FormulaParsing
     /// <param name="f">Formula</param>
     /// <returns>Array of tokens</returns>
     [MethodImpl(MethodImplOptions.NoInlining), SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity"), SuppressMessage("Microsoft.Maintainability", "CA1505:AvoidUnmaintainableCode")]
-    public static unsafe Collection<PageEntries.PageEntry> Tokenize(string f)
+    public static unsafe Collection<FormulaToken> Tokenize(string f)
     {
-      Collection<PageEntries.PageEntry> tokens = new Collection<PageEntries.PageEntry>();
-      Stack<FormulaTokenKind.PageLocator> functions = new Stack<FormulaTokenKind.PageLocator>();
+      Collection<FormulaToken> tokens = new Collection<FormulaToken>();
+      Stack<FormulaTokenKind> functions = new Stack<FormulaTokenKind>();
       f = f.TrimEnd(ResourceStrings.StringTable.GetString(5376).ToCharArray());
       TokenState state = TokenState.Normal;
       StringBuilder sb = new StringBuilder();
@@ -57,7 +57,7 @@ namespace FormulaParsing
                 {
                   sb.Append('"');
                   state = TokenState.Normal;
-                  tokens.Add(new PageEntries.PageEntry(sb.ToString(), FormulaTokenKind.PageLocator.Text, startPosition));
+                  tokens.Add(new FormulaToken(sb.ToString(), FormulaTokenKind.Text, startPosition));
                   sb.Length = 0;
                   startPosition = -1;
                 }
@@ -82,7 +82,7 @@ namespace FormulaParsing
                 {
                   sb.Append('\'');
                   state = TokenState.Normal;
-                  tokens.Add(new PageEntries.PageEntry(sb.ToString(), FormulaTokenKind.PageLocator.SheetReference, startPosition));
+                  tokens.Add(new FormulaToken(sb.ToString(), FormulaTokenKind.SheetReference, startPosition));
                   sb.Length = 0;
                   startPosition = -1;
                 }
@@ -130,7 +130,7 @@ namespace FormulaParsing
               }
 
               state = TokenState.Normal;
-              tokens.Add(new PageEntries.PageEntry(sb.ToString(), FormulaTokenKind.PageLocator.Error, startPosition));
+              tokens.Add(new FormulaToken(sb.ToString(), FormulaTokenKind.Error, startPosition));
               sb.Length = 0;
               startPosition = -1;
 
@@ -176,16 +176,16 @@ namespace FormulaParsing
                 {
                   sb.Append(*current);
                   state = TokenState.Normal;
-                  tokens.Add(new PageEntries.PageEntry(sb.ToString(), FormulaTokenKind.PageLocator.FunctionStart, startPosition));
-                  functions.Push(FormulaTokenKind.PageLocator.FunctionStart);
+                  tokens.Add(new FormulaToken(sb.ToString(), FormulaTokenKind.FunctionStart, startPosition));
+                  functions.Push(FormulaTokenKind.FunctionStart);
                   startPosition = -1;
                   sb.Length = 0;
                 }
                 else
                 {
                   state = TokenState.Normal;
-                  tokens.Add(new PageEntries.PageEntry(ResourceStrings.StringTable.GetString(5490), FormulaTokenKind.PageLocator.GroupStart, (int)(current - pStart)));
-                  functions.Push(FormulaTokenKind.PageLocator.GroupStart);
+                  tokens.Add(new FormulaToken(ResourceStrings.StringTable.GetString(5490), FormulaTokenKind.GroupStart, (int)(current - pStart)));
+                  functions.Push(FormulaTokenKind.GroupStart);
                   startPosition = -1;
                 }
               }
@@ -194,14 +194,14 @@ namespace FormulaParsing
                 if (tokens.Count > 0 || current + 1 >= end || current[1] != '=')
                 {
                   state = TokenState.Normal;
-                  tokens.Add(new PageEntries.PageEntry(ResourceStrings.StringTable.GetString(5496), FormulaTokenKind.PageLocator.GroupStart, (int)(current - pStart)));
-                  functions.Push(FormulaTokenKind.PageLocator.GroupStart);
+                  tokens.Add(new FormulaToken(ResourceStrings.StringTable.GetString(5496), FormulaTokenKind.GroupStart, (int)(current - pStart)));
+                  functions.Push(FormulaTokenKind.GroupStart);
                   startPosition = -1;
                 }
                 else
                 {
                   state = TokenState.Normal;
-                  tokens.Add(new PageEntries.PageEntry(ResourceStrings.StringTable.GetString(5502), FormulaTokenKind.PageLocator.ArrayFormulaStart, (int)(current - pStart)));
+                  tokens.Add(new FormulaToken(ResourceStrings.StringTable.GetString(5502), FormulaTokenKind.ArrayFormulaStart, (int)(current - pStart)));
                   current++;
                   startPosition = -1;
                   sb.Length = 0;
@@ -212,26 +212,26 @@ namespace FormulaParsing
                 state = TokenState.Normal;
                 if (sb.Length > 0)
                 {
-                  tokens.Add(new PageEntries.PageEntry(sb.ToString(), ClassifyReference(sb.ToString()), startPosition));
+                  tokens.Add(new FormulaToken(sb.ToString(), ClassifyReference(sb.ToString()), startPosition));
                   sb.Length = 0;
                 }
 
                 sb.Append(*current);
-                if (functions.Count > 0 && (functions.Peek() == FormulaTokenKind.PageLocator.FunctionStart || functions.Peek() == FormulaTokenKind.PageLocator.GroupStart))
+                if (functions.Count > 0 && (functions.Peek() == FormulaTokenKind.FunctionStart || functions.Peek() == FormulaTokenKind.GroupStart))
                 {
-                  FormulaTokenKind.PageLocator token = functions.Pop();
-                  if (token == FormulaTokenKind.PageLocator.FunctionStart)
+                  FormulaTokenKind token = functions.Pop();
+                  if (token == FormulaTokenKind.FunctionStart)
                   {
-                    tokens.Add(new PageEntries.PageEntry(sb.ToString(), FormulaTokenKind.PageLocator.FunctionEnd, (int)(current - pStart)));
+                    tokens.Add(new FormulaToken(sb.ToString(), FormulaTokenKind.FunctionEnd, (int)(current - pStart)));
                   }
                   else
                   {
-                    tokens.Add(new PageEntries.PageEntry(sb.ToString(), FormulaTokenKind.PageLocator.GroupEnd, (int)(current - pStart)));
+                    tokens.Add(new FormulaToken(sb.ToString(), FormulaTokenKind.GroupEnd, (int)(current - pStart)));
                   }
                 }
                 else
                 {
-                  tokens.Add(new PageEntries.PageEntry(sb.ToString(), FormulaTokenKind.PageLocator.UnmatchedClose, (int)(current - pStart)));
+                  tokens.Add(new FormulaToken(sb.ToString(), FormulaTokenKind.UnmatchedClose, (int)(current - pStart)));
                 }
 
                 startPosition = -1;
@@ -242,27 +242,27 @@ namespace FormulaParsing
                 if (sb.Length > 0)
                 {
                   state = TokenState.Normal;
-                  tokens.Add(new PageEntries.PageEntry(sb.ToString(), ClassifyReference(sb.ToString()), startPosition));
+                  tokens.Add(new FormulaToken(sb.ToString(), ClassifyReference(sb.ToString()), startPosition));
                   sb.Length = 0;
                 }
 
                 startPosition = (int)(current - pStart);
                 if (*current == ' ')
                 {
-                  if (tokens.Count > 0 && (tokens[tokens.Count - 1].Target == FormulaTokenKind.PageLocator.Reference || tokens[tokens.Count - 1].Target == FormulaTokenKind.PageLocator.Error || tokens[tokens.Count - 1].Target == FormulaTokenKind.PageLocator.Name))
+                  if (tokens.Count > 0 && (tokens[tokens.Count - 1].Kind == FormulaTokenKind.Reference || tokens[tokens.Count - 1].Kind == FormulaTokenKind.Error || tokens[tokens.Count - 1].Kind == FormulaTokenKind.Name))
                   {
-                    tokens.Add(new PageEntries.PageEntry(ResourceStrings.StringTable.GetString(5510), FormulaTokenKind.PageLocator.Operator, startPosition));
+                    tokens.Add(new FormulaToken(ResourceStrings.StringTable.GetString(5510), FormulaTokenKind.Operator, startPosition));
                   }
                 }
                 else if (*current == '=')
                 {
-                  if (tokens.Count > 0 && (tokens[tokens.Count - 1].Target == FormulaTokenKind.PageLocator.Reference || tokens[tokens.Count - 1].Target == FormulaTokenKind.PageLocator.Error || tokens[tokens.Count - 1].Target == FormulaTokenKind.PageLocator.Boolean || tokens[tokens.Count - 1].Target == FormulaTokenKind.PageLocator.Number || tokens[tokens.Count - 1].Target == FormulaTokenKind.PageLocator.Text || tokens[tokens.Count - 1].Target == FormulaTokenKind.PageLocator.Name))
+                  if (tokens.Count > 0 && (tokens[tokens.Count - 1].Kind == FormulaTokenKind.Reference || tokens[tokens.Count - 1].Kind == FormulaTokenKind.Error || tokens[tokens.Count - 1].Kind == FormulaTokenKind.Boolean || tokens[tokens.Count - 1].Kind == FormulaTokenKind.Number || tokens[tokens.Count - 1].Kind == FormulaTokenKind.Text || tokens[tokens.Count - 1].Kind == FormulaTokenKind.Name))
                   {
-                    tokens.Add(new PageEntries.PageEntry(ResourceStrings.StringTable.GetString(5516), FormulaTokenKind.PageLocator.Operator, startPosition));
+                    tokens.Add(new FormulaToken(ResourceStrings.StringTable.GetString(5516), FormulaTokenKind.Operator, startPosition));
                   }
                   else
                   {
-                    tokens.Add(new PageEntries.PageEntry(ResourceStrings.StringTable.GetString(5522), FormulaTokenKind.PageLocator.FormulaStart, startPosition));
+                    tokens.Add(new FormulaToken(ResourceStrings.StringTable.GetString(5522), FormulaTokenKind.FormulaStart, startPosition));
                   }
                 }
                 else if (*current == ',')
@@ -270,48 +270,48 @@ namespace FormulaParsing
                   if (
                     tokens.Count > 0 &&
                     functions.Count > 0 &&
-                    functions.Peek() == FormulaTokenKind.PageLocator.GroupStart)
+                    functions.Peek() == FormulaTokenKind.GroupStart)
                   {
                     if (
-                      tokens[tokens.Count - 1].Target == FormulaTokenKind.PageLocator.Reference ||
-                      tokens[tokens.Count - 1].Target == FormulaTokenKind.PageLocator.Error ||
-                      tokens[tokens.Count - 1].Target == FormulaTokenKind.PageLocator.Name)
+                      tokens[tokens.Count - 1].Kind == FormulaTokenKind.Reference ||
+                      tokens[tokens.Count - 1].Kind == FormulaTokenKind.Error ||
+                      tokens[tokens.Count - 1].Kind == FormulaTokenKind.Name)
                     {
-                      tokens.Add(new PageEntries.PageEntry(ResourceStrings.StringTable.GetString(5528), FormulaTokenKind.PageLocator.Operator, startPosition));
+                      tokens.Add(new FormulaToken(ResourceStrings.StringTable.GetString(5528), FormulaTokenKind.Operator, startPosition));
                     }
                     else
                     {
-                      tokens.Add(new PageEntries.PageEntry(ResourceStrings.StringTable.GetString(5534), FormulaTokenKind.PageLocator.Separator, startPosition));
+                      tokens.Add(new FormulaToken(ResourceStrings.StringTable.GetString(5534), FormulaTokenKind.Separator, startPosition));
                     }
                   }
                   else
                   {
-                    tokens.Add(new PageEntries.PageEntry(ResourceStrings.StringTable.GetString(5534), FormulaTokenKind.PageLocator.Separator, startPosition));
+                    tokens.Add(new FormulaToken(ResourceStrings.StringTable.GetString(5534), FormulaTokenKind.Separator, startPosition));
                   }
                 }
                 else if (*current == ';')
                 {
-                  tokens.Add(new PageEntries.PageEntry(ResourceStrings.StringTable.GetString(5540), FormulaTokenKind.PageLocator.Separator, startPosition));
+                  tokens.Add(new FormulaToken(ResourceStrings.StringTable.GetString(5540), FormulaTokenKind.Separator, startPosition));
                 }
                 else if (*current == '<' && current + 1 < end && current[1] == '>')
                 {
-                  tokens.Add(new PageEntries.PageEntry(ResourceStrings.StringTable.GetString(5546), FormulaTokenKind.PageLocator.Operator, startPosition));
+                  tokens.Add(new FormulaToken(ResourceStrings.StringTable.GetString(5546), FormulaTokenKind.Operator, startPosition));
                   current++;
                 }
                 else if (*current == '<' && current + 1 < end && current[1] == '=')
                 {
-                  tokens.Add(new PageEntries.PageEntry(ResourceStrings.StringTable.GetString(5554), FormulaTokenKind.PageLocator.Operator, startPosition));
+                  tokens.Add(new FormulaToken(ResourceStrings.StringTable.GetString(5554), FormulaTokenKind.Operator, startPosition));
                   current++;
                 }
                 else if (*current == '>' && current + 1 < end && current[1] == '=')
                 {
-                  tokens.Add(new PageEntries.PageEntry(ResourceStrings.StringTable.GetString(5562), FormulaTokenKind.PageLocator.Operator, startPosition));
+                  tokens.Add(new FormulaToken(ResourceStrings.StringTable.GetString(5562), FormulaTokenKind.Operator, startPosition));
                   current++;
                 }
                 else
                 {
                   sb.Append(*current);
-                  tokens.Add(new PageEntries.PageEntry(sb.ToString(), FormulaTokenKind.PageLocator.Operator, startPosition));
+                  tokens.Add(new FormulaToken(sb.ToString(), FormulaTokenKind.Operator, startPosition));
                 }
 
                 sb.Length = 0;
@@ -333,7 +333,7 @@ namespace FormulaParsing
 
         if (sb.Length > 0)
         {
-          tokens.Add(new PageEntries.PageEntry(sb.ToString(), ClassifyReference(sb.ToString()), startPosition));
+          tokens.Add(new FormulaToken(sb.ToString(), ClassifyReference(sb.ToString()), startPosition));
         }
       }
 

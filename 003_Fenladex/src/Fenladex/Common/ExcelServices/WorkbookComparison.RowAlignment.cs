@@ -10,7 +10,6 @@ using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Packaging;
 
 using FormulaParsing;
-using FormulaTokenKind;
 
 using Fenladex.Common.AuditItems;
 using Fenladex.Common.ExcelServices;
@@ -431,9 +430,9 @@ namespace Fenladex.Common.ExcelServices
                         var sheetRefs = CellReferenceParser.Tokenize(cellFormula);
                         for (var ii = sheetRefs.Count - 1; ii >= 0; ii--)
                         {
-                            if (sheetRefs[ii].Target == PageLocator.SheetReference || sheetRefs[ii].Target == PageLocator.SheetReferenceWithSpace)
+                            if (sheetRefs[ii].Kind == FormulaTokenKind.SheetReference || sheetRefs[ii].Kind == FormulaTokenKind.SheetReferenceWithSpace)
                             {
-                                cellFormula = cellFormula.Remove(sheetRefs[ii].Size, sheetRefs[ii].Key.Length);
+                                cellFormula = cellFormula.Remove(sheetRefs[ii].Position, sheetRefs[ii].Text.Length);
                             }
                         }
 
@@ -618,9 +617,9 @@ namespace Fenladex.Common.ExcelServices
                         var sheetRefs = CellReferenceParser.Tokenize(value);
                         for (var ii = sheetRefs.Count - 1; ii >= 0; ii--)
                         {
-                            if (sheetRefs[ii].Target == PageLocator.SheetReference || sheetRefs[ii].Target == PageLocator.SheetReferenceWithSpace)
+                            if (sheetRefs[ii].Kind == FormulaTokenKind.SheetReference || sheetRefs[ii].Kind == FormulaTokenKind.SheetReferenceWithSpace)
                             {
-                                value = value.Remove(sheetRefs[ii].Size, sheetRefs[ii].Key.Length);
+                                value = value.Remove(sheetRefs[ii].Position, sheetRefs[ii].Text.Length);
                             }
                         }
                         if (value.Length > 0)
@@ -675,9 +674,9 @@ namespace Fenladex.Common.ExcelServices
                             var sheetRefs = CellReferenceParser.Tokenize(value);
                             for (var ii = sheetRefs.Count - 1; ii >= 0; ii--)
                             {
-                                if (sheetRefs[ii].Target == PageLocator.SheetReference || sheetRefs[ii].Target == PageLocator.SheetReferenceWithSpace)
+                                if (sheetRefs[ii].Kind == FormulaTokenKind.SheetReference || sheetRefs[ii].Kind == FormulaTokenKind.SheetReferenceWithSpace)
                                 {
-                                    value = value.Remove(sheetRefs[ii].Size, sheetRefs[ii].Key.Length);
+                                    value = value.Remove(sheetRefs[ii].Position, sheetRefs[ii].Text.Length);
                                 }
                             }
 

@@ -1,9 +1,9 @@
-namespace FormulaTokenKind
+namespace FormulaParsing
 {
     /// <summary>
     /// The kind of a formula token found by CellReferenceParser.Tokenize.
     /// </summary>
-    internal enum PageLocator
+    internal enum FormulaTokenKind
     {
         Text,
         SheetReference,
