@@ -199,7 +199,7 @@ namespace Fenladex.Common.ExcelServices
                 return;
             }
 
-            var oldNames = new List<SheetLinks2.SheetLink>();
+            var oldNames = new List<SheetLinks.SheetLink>();
             foreach (DefinedName item in OriginalWorkbookObject.DefinedNames)
             {
                 var skip = false;
@@ -210,14 +210,14 @@ namespace Fenladex.Common.ExcelServices
 
                 if (!skip)
                 {
-                    oldNames.Add(new SheetLinks2.SheetLink(item.SheetName, item.RangeName, item.Definition));
+                    oldNames.Add(new SheetLinks.SheetLink(item.SheetName, item.RangeName, item.Definition));
                 }
             }
 
-            var newNames = new List<SheetLinks2.SheetLink>();
+            var newNames = new List<SheetLinks.SheetLink>();
             foreach (DefinedName item in ModifiedWorkbookObject.DefinedNames)
             {
-                newNames.Add(new SheetLinks2.SheetLink(item.SheetName, item.RangeName, item.Definition));
+                newNames.Add(new SheetLinks.SheetLink(item.SheetName, item.RangeName, item.Definition));
             }
             Dictionary<string, string> sheetSwapMap = new Dictionary<string, string>();
             Dictionary<string, string> sheetReverseSwapMap = new Dictionary<string, string>();

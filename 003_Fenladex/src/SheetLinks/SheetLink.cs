@@ -1,4 +1,4 @@
-namespace SheetLinks2
+namespace SheetLinks
 {
     /// <summary>
     /// A link from a location on a sheet to its target.
