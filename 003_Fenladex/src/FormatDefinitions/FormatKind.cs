@@ -1,0 +1,9 @@
+namespace FormatDefinitions
+{
+    /// <summary>
+    /// The number format of a cell style.
+    /// </summary>
+    internal enum FormatKind
+    {
+    }
+}
