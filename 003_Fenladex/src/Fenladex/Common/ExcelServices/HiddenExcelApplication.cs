@@ -72,7 +72,7 @@ namespace Fenladex.Common.ExcelServices
         /// </summary>
         public void SetPasswordList(Collection<string> passwordList)
         {
-            this.passwords = new Collection<string>(ApplicationOptionsFactory.ConvertToArray(passwordList));
+            this.passwords = new Collection<string>(CollectionExtensions.ConvertToArray(passwordList));
         }
 
         /// <summary>

@@ -91,7 +91,7 @@ namespace Fenladex.Common.ExcelServices
             {
                 if (this.hiddenExcelApp == null)
                 {
-                    this.hiddenExcelApp = new HiddenExcelApplication(ApplicationOptionsFactory.ConvertToArray(this.PasswordList));
+                    this.hiddenExcelApp = new HiddenExcelApplication(CollectionExtensions.ConvertToArray(this.PasswordList));
                 }
                 else
                 {
@@ -111,7 +111,7 @@ namespace Fenladex.Common.ExcelServices
             {
                 if (this.hiddenExcelApp == null)
                 {
-                    this.hiddenExcelApp = new HiddenExcelApplication(ApplicationOptionsFactory.ConvertToArray(this.PasswordList));
+                    this.hiddenExcelApp = new HiddenExcelApplication(CollectionExtensions.ConvertToArray(this.PasswordList));
                 }
                 else
                 {
@@ -142,7 +142,7 @@ namespace Fenladex.Common.ExcelServices
             {
                 if (this.hiddenExcelApp == null)
                 {
-                    this.hiddenExcelApp = new HiddenExcelApplication(ApplicationOptionsFactory.ConvertToArray(this.PasswordList));
+                    this.hiddenExcelApp = new HiddenExcelApplication(CollectionExtensions.ConvertToArray(this.PasswordList));
                 }
                 else
                 {
@@ -380,7 +380,7 @@ namespace Fenladex.Common.ExcelServices
         {
             if (this.hiddenExcelApp == null)
             {
-                this.hiddenExcelApp = new HiddenExcelApplication(ApplicationOptionsFactory.ConvertToArray(this.PasswordList));
+                this.hiddenExcelApp = new HiddenExcelApplication(CollectionExtensions.ConvertToArray(this.PasswordList));
             }
             else
             {
@@ -432,7 +432,7 @@ namespace Fenladex.Common.ExcelServices
         {
             if (this.hiddenExcelApp == null)
             {
-                this.hiddenExcelApp = new HiddenExcelApplication(ApplicationOptionsFactory.ConvertToArray(this.PasswordList));
+                this.hiddenExcelApp = new HiddenExcelApplication(CollectionExtensions.ConvertToArray(this.PasswordList));
             }
             else
             {

@@ -5,7 +5,7 @@ using System.Linq;
 ///<summary>
 /// Contains extension methods for collections.
 ///</summary>
-static class ApplicationOptionsFactory
+static class CollectionExtensions
 {
     ///<summary>
     /// Converts from the Collection&lt;string&gt; to a ReadOnlyCollection&lt;string&gt;.
