@@ -204,7 +204,7 @@ namespace Fenladex.Common.ExcelServices
       }
 
       [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-      private void CompareSheets2(ChangeRecordInfo e)
+      private void AlignSheets(ChangeRecordInfo e)
       {
          var originalWorksheets = this.OriginalWorkbookObject.Worksheets;
 

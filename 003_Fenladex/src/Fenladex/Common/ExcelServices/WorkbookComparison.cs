@@ -527,7 +527,7 @@ namespace Fenladex.Common.ExcelServices
 
                     this.CompareSheetStructure(listChanges);
 
-                    this.CompareSheets2(listChanges);
+                    this.AlignSheets(listChanges);
 
                     this.CompareSheets(listChanges);
 
