@@ -21,7 +21,7 @@ namespace Fenladex.Common.ExcelServices
         private bool _visibility;
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Reliability", "CA2006:UseSafeHandleToEncapsulateNativeResources")]
         private IntPtr _autoHook;
-        private int _token;
+        private int _threadId;
         private List<IntPtr> _existingWindows;
         List<string> _windowTitles;
 
@@ -86,11 +86,11 @@ namespace Fenladex.Common.ExcelServices
 
             if (_mainWindow != IntPtr.Zero)
             {
-                uint newTID;
-                newTID = 0;
-                _token = (int)NativeMethods.GetWindowThreadProcessId(_mainWindow, out newTID);
+                uint processId;
+                processId = 0;
+                _threadId = (int)NativeMethods.GetWindowThreadProcessId(_mainWindow, out processId);
                 NativeMethods.WindowsCallback gatherCallback = new NativeMethods.WindowsCallback(GatherIgoreList);
-                NativeMethods.EnumThreadWindows(_token, gatherCallback, IntPtr.Zero);
+                NativeMethods.EnumThreadWindows(_threadId, gatherCallback, IntPtr.Zero);
 
                 this._backgroundWorker = new BackgroundWorker();
                 this._backgroundWorker.WorkerSupportsCancellation = true;
@@ -153,7 +153,7 @@ namespace Fenladex.Common.ExcelServices
             BackgroundWorker w = sender as BackgroundWorker;
             while (!w.CancellationPending)
             {
-                NativeMethods.EnumThreadWindows(_token, new NativeMethods.WindowsCallback(EnumerateWindows), IntPtr.Zero);
+                NativeMethods.EnumThreadWindows(_threadId, new NativeMethods.WindowsCallback(EnumerateWindows), IntPtr.Zero);
                 Thread.Sleep(250);
              }
         }
