@@ -199,7 +199,7 @@ namespace Fenladex.Common.ExcelServices
                 return;
             }
 
-            var oldNames = new List<SheetLinks2.SheetLink>();
+            var oldNames = new List<SheetLinks.SheetLink>();
             foreach (DefinedName item in OriginalWorkbookObject.DefinedNames)
             {
                 var skip = false;
@@ -210,14 +210,14 @@ namespace Fenladex.Common.ExcelServices
 
                 if (!skip)
                 {
-                    oldNames.Add(new SheetLinks2.SheetLink(item.SheetName, item.RangeName, item.Definition));
+                    oldNames.Add(new SheetLinks.SheetLink(item.SheetName, item.RangeName, item.Definition));
                 }
             }
 
-            var newNames = new List<SheetLinks2.SheetLink>();
+            var newNames = new List<SheetLinks.SheetLink>();
             foreach (DefinedName item in ModifiedWorkbookObject.DefinedNames)
             {
-                newNames.Add(new SheetLinks2.SheetLink(item.SheetName, item.RangeName, item.Definition));
+                newNames.Add(new SheetLinks.SheetLink(item.SheetName, item.RangeName, item.Definition));
             }
             Dictionary<string, string> sheetSwapMap = new Dictionary<string, string>();
             Dictionary<string, string> sheetReverseSwapMap = new Dictionary<string, string>();
@@ -496,13 +496,13 @@ namespace Fenladex.Common.ExcelServices
                 return;
             }
 
-            var keywordIndex = procedure.ProcedureText.IndexOf(ResourceStrings.StringTable.gp(51714), 0, nameIndex, StringComparison.OrdinalIgnoreCase);
+            var keywordIndex = procedure.ProcedureText.IndexOf(ResourceStrings.StringTable.GetString(51714), 0, nameIndex, StringComparison.OrdinalIgnoreCase);
             if (keywordIndex < 0)
             {
                 return;
             }
 
-            var secondKeywordIndex = procedure.ProcedureText.IndexOf(ResourceStrings.StringTable.gp(51734), keywordIndex, nameIndex - keywordIndex,
+            var secondKeywordIndex = procedure.ProcedureText.IndexOf(ResourceStrings.StringTable.GetString(51734), keywordIndex, nameIndex - keywordIndex,
                                                                StringComparison.OrdinalIgnoreCase);
             if (secondKeywordIndex >= 0)
             {
@@ -568,7 +568,7 @@ namespace Fenladex.Common.ExcelServices
                         continue;
                     }
 
-                    if (newConn.yeScZgmKT(oldConn))
+                    if (newConn.HasSameDefinition(oldConn))
                     {
                         break;
                     }
@@ -622,7 +622,7 @@ namespace Fenladex.Common.ExcelServices
                         continue;
                     }
                     strR1C1 = strR1C1.Trim();
-                    strR1C1 = strR1C1.TrimStart(ResourceStrings.StringTable.gp(51744).ToCharArray());
+                    strR1C1 = strR1C1.TrimStart(ResourceStrings.StringTable.GetString(51744).ToCharArray());
                     object result;
                     try
                     {

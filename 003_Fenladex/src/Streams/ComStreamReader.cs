@@ -1,71 +1,4 @@
-using System;
 using System.Diagnostics.CodeAnalysis;
-using System.Drawing;
-using System.Linq;
-
-namespace SheetLinks
-{
-    /// <summary>
-    /// Describes a link to a sheet of a workbook.
-    /// </summary>
-    internal class LinkInfo
-    {
-        private string sheetName;
-
-        private string workbookPath;
-
-        private uint index;
-
-        /// <summary>
-        /// Gets or sets the sheet name.
-        /// </summary>
-        [SuppressMessage("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
-        public string SheetName
-        {
-            get
-            {
-                return this.sheetName;
-            }
-
-            set
-            {
-                this.sheetName = value;
-            }
-        }
-
-        /// <summary>
-        /// Gets the workbook path.
-        /// </summary>
-        public string GetWorkbookPath()
-        {
-            return this.workbookPath;
-        }
-
-        /// <summary>
-        /// Sets the workbook path.
-        /// </summary>
-        public void SetWorkbookPath(string value)
-        {
-            this.workbookPath = value;
-        }
-
-        /// <summary>
-        /// Gets the index.
-        /// </summary>
-        public uint GetIndex()
-        {
-            return this.index;
-        }
-
-        /// <summary>
-        /// Sets the index.
-        /// </summary>
-        public void SetIndex(uint value)
-        {
-            this.index = value;
-        }
-    }
-}
 
 namespace Streams
 {
@@ -293,7 +226,7 @@ namespace Streams
             {
                 // Read directly from the system stream (it returns a byte).
                 result = ByteStreamUtilities.ByteStreamHelpers
-                    .RB1JrlLsf(this.stream);
+                    .ReadByte(this.stream);
 
                 // Update the internal position of the stream pointer
                 this.SetPosition(this.GetPosition() + 1);
@@ -323,7 +256,7 @@ namespace Streams
             {
                 // Read directly from the system stream (it returns 2 bytes).
                 result = ByteStreamUtilities.ByteStreamHelpers
-                    .t8gdX0Ka5(this.stream);
+                    .ReadUInt16(this.stream);
 
                 // Update the internal position of the stream pointer.
                 this.SetPosition(this.GetPosition() + 2);
@@ -361,7 +294,7 @@ namespace Streams
                 // Read directly from the system stream (it returns requested
                 // number of bytes).
                 result = ByteStreamUtilities.ByteStreamHelpers
-                    .BGFqUc136(this.stream, toFetch);
+                    .ReadBytes(this.stream, toFetch);
 
                 // Update the internal position of the stream pointer.
                 this.SetPosition(this.GetPosition() + toFetch);
@@ -384,7 +317,7 @@ namespace Streams
             {
                 // Append byte sequence to stream buffer
                 SetBuffer(ByteStreamUtilities.ByteStreamHelpers
-                    .ch(this.GetBuffer(), byteArray));
+                    .Concat(this.GetBuffer(), byteArray));
 
                 // Update record size
                 this.SetBufferedCount(this.GetBufferedCount() + (uint)byteArray.Length);
@@ -404,168 +337,8 @@ namespace Streams
                 // Extend stream to specified length
                 SetBuffer(
                     ByteStreamUtilities.ByteStreamHelpers
-                        .iTMtipHyM(this.GetBuffer(), (int)length));
+                        .Resize(this.GetBuffer(), (int)length));
             }
-        }
-    }
-}
-
-namespace RegionGeometry
-{
-    internal struct ShapeBounds
-    {
-        /// <summary>
-        /// Bounding rectangle.
-        /// </summary>
-        public Rectangle Bounds;
-
-        /// <summary>
-        /// Label text.
-        /// </summary>
-        public string Label;
-    }
-}
-
-namespace CellFormatting
-{
-    internal struct CellStyle
-    {
-        /// <summary>
-        /// Format kind.
-        /// </summary>
-        public FormatDefinitions.FormatKind Format;
-
-        /// <summary>
-        /// Border style.
-        /// </summary>
-        public BorderDefinitions.BorderKind BorderStyle;
-
-        /// <summary>
-        /// Line width.
-        /// </summary>
-        public double LineWidth;
-
-        /// <summary>
-        /// BackColor.
-        /// </summary>
-        public Color BackColor;
-
-        /// <summary>
-        /// Font name.
-        /// </summary>
-        public string FontName;
-
-        /// <summary>
-        /// Flag indicating whether the text is bold.
-        /// </summary>
-        public bool IsBold;
-
-        /// <summary>
-        /// Flag indicating whether the text is italic.
-        /// </summary>
-        public bool IsItalic;
-
-        /// <summary>
-        /// Indent.
-        /// </summary>
-        public int Indent;
-
-        /// <summary>
-        /// Rotation.
-        /// </summary>
-        public int Rotation;
-
-        /// <summary>
-        /// Flag indicating whether the text is wrapped.
-        /// </summary>
-        public bool IsWrapped;
-
-        /// <summary>
-        /// Additional state value.
-        /// </summary>
-        public int State;
-        
-        /// <summary>
-        /// Underline style.
-        /// </summary>
-        public UnderlineDefinitions.UnderlineKind UnderlineStyle;
-
-        public CellStyle(FormatDefinitions.FormatKind format)
-        {
-            this.Format = format;
-            this.BorderStyle = BorderDefinitions.BorderKind.Unspecified;
-            this.LineWidth = 0.0d;
-            this.BackColor = Color.Empty;
-            this.FontName = string.Empty;
-            this.IsBold = false;
-            this.IsItalic = false;
-            this.Indent = 0;
-            this.Rotation = 0;
-            this.IsWrapped = false;
-            this.State = 0;
-            this.UnderlineStyle = UnderlineDefinitions.UnderlineKind.None;
-        }
-    }
-}
-
-namespace NamedOptions
-{
-    /// <summary>
-    /// Represents a labelled flag.
-    /// </summary>
-    internal class NamedFlag
-    {
-        /// <summary>
-        /// Label of the flag.
-        /// </summary>
-        private string label;
-        
-        /// <summary>
-        /// true if the flag is enabled.
-        /// </summary>
-        private bool enabled;
-
-        /// <summary>
-        /// Initializes a new instance of the <see cref="NamedFlag"/> class.
-        /// </summary>
-        /// <param name="name">Label of the flag.</param>
-        /// <param name="isEnabled">True if the flag is enabled.</param>
-        public NamedFlag(string name, bool isEnabled)
-        {
-            this.SetLabel(name);
-            this.SetEnabled(isEnabled);
-        }
-
-        /// <summary>
-        /// Gets the label.
-        /// </summary>
-        public string GetLabel()
-        {
-            return label;
-        }
-
-        /// <summary>
-        /// Sets the label.
-        /// </summary>
-        public void SetLabel(string value)
-        {
-            label = value;
-        }
-
-        /// <summary>
-        /// Gets whether the flag is enabled.
-        /// </summary>
-        public bool IsEnabled()
-        {
-            return enabled;
-        }
-
-        /// <summary>
-        /// Sets whether the flag is enabled.
-        /// </summary>
-        public void SetEnabled(bool value)
-        {
-            enabled = value;
         }
     }
 }
