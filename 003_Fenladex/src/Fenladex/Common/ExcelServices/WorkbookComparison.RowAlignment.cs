@@ -254,8 +254,8 @@ namespace Fenladex.Common.ExcelServices
         {
             int originalSheetRow = 0, originalSheetCol = 0;
             int modifiedSheetRow = 0, modifiedSheetCol = 0, tempCol = 0, tempRow = 0;
-            ModifiedWorkbookObject.GetSheetSize(modifiedSheet.SheetName, ref modifiedSheetRow, ref modifiedSheetCol, ref tempCol, ref tempRow);
-            OriginalWorkbookObject.GetSheetSize(originalSheet.SheetName, ref originalSheetRow, ref originalSheetCol, ref tempCol, ref tempRow);
+            ModifiedWorkbookObject.GetSheetSize(modifiedSheet.SheetName, ref modifiedSheetRow, ref modifiedSheetCol, ref tempRow, ref tempCol);
+            OriginalWorkbookObject.GetSheetSize(originalSheet.SheetName, ref originalSheetRow, ref originalSheetCol, ref tempRow, ref tempCol);
 
             #region to remove methodIntransparencyComplexity
 
@@ -301,14 +301,14 @@ namespace Fenladex.Common.ExcelServices
         {
             int modifiedSheetRow = 0, modifiedSheetCol = 0, originalSheetRow = 0, originalSheetCol = 0;
             int modifiedTempCol = 0, modifiedTempRow = 0, originalTempCol = 0, originalTempRow = 0;
-            ModifiedWorkbookObject.GetSheetSize(modifiedSheet.SheetName, ref modifiedSheetRow, ref modifiedSheetCol, ref modifiedTempCol, ref modifiedTempRow);
-            OriginalWorkbookObject.GetSheetSize(originalSheet.SheetName, ref originalSheetRow, ref originalSheetCol, ref originalTempCol, ref originalTempRow);
+            ModifiedWorkbookObject.GetSheetSize(modifiedSheet.SheetName, ref modifiedSheetRow, ref modifiedSheetCol, ref modifiedTempRow, ref modifiedTempCol);
+            OriginalWorkbookObject.GetSheetSize(originalSheet.SheetName, ref originalSheetRow, ref originalSheetCol, ref originalTempRow, ref originalTempCol);
 
             var mappedRows = rowMappings[modifiedSheet.GetSheetId()];
             var mappedColumns = columnMappings[modifiedSheet.GetSheetId()];
             var rowmap = mappedRows;
 
-            if (mappedRows.Length < modifiedTempCol)
+            if (mappedRows.Length < modifiedTempRow)
             {
                 var map = new Dictionary<int, int>();
                 var max = mappedRows.Max();
@@ -330,17 +330,17 @@ namespace Fenladex.Common.ExcelServices
                     }
                 }
 
-                rowmap = new int[modifiedTempCol];
+                rowmap = new int[modifiedTempRow];
                 Array.Copy(mappedRows, rowmap, mappedRows.Length);
 
-                for (int i = mappedRows.Length; i < modifiedTempCol; i++)
+                for (int i = mappedRows.Length; i < modifiedTempRow; i++)
                 {
                     do
                     {
                         max++;
-                    } while (map.ContainsKey(max) && max < originalTempCol);
+                    } while (map.ContainsKey(max) && max < originalTempRow);
 
-                    if (max < originalTempCol)
+                    if (max < originalTempRow)
                         rowmap[i] = max;
                     else
                         rowmap[i] = -1;
@@ -359,15 +359,15 @@ namespace Fenladex.Common.ExcelServices
                 if (startElementWhichisNotNegativeOneFromEnd >= 0)
                 {
                     val = rowmap[startElementWhichisNotNegativeOneFromEnd];
-                    for (int i = startElementWhichisNotNegativeOneFromEnd + 1; i < originalTempCol && i < rowmap.Length; i++)
+                    for (int i = startElementWhichisNotNegativeOneFromEnd + 1; i < originalTempRow && i < rowmap.Length; i++)
                     {
                         rowmap[i] = ++val;
                     }
                 }
             }
 
-            var origMap = new int[originalTempCol];
-            for (int i = 0; i < originalTempCol; i++)
+            var origMap = new int[originalTempRow];
+            for (int i = 0; i < originalTempRow; i++)
             {
                 origMap[i] = i;
             }
@@ -411,7 +411,7 @@ namespace Fenladex.Common.ExcelServices
         private static int GetStartMap(OpenXmlDetails wrkbk, string originalSheet, List<int> columnsToSearchInOrigianl)
         {
             int origOrgSheetRow = 0, origOrgSheetCol = 0, tempCol = 0, tempRow = 0;
-            wrkbk.GetSheetSize(originalSheet, ref origOrgSheetRow, ref origOrgSheetCol, ref tempCol, ref tempRow);
+            wrkbk.GetSheetSize(originalSheet, ref origOrgSheetRow, ref origOrgSheetCol, ref tempRow, ref tempCol);
 
             int maximumDistinctRows = -1;
             int maximumDistinctColIndex = -1;
@@ -466,8 +466,8 @@ namespace Fenladex.Common.ExcelServices
         {
             int modifiedSheetRow = 0, modifiedSheetCol = 0, originalSheetCol = 0;
             int originalSheetRow = 0, tempCol = 0, tempRow = 0;
-            ModifiedWorkbookObject.GetSheetSize(modifiedSheet.SheetName, ref modifiedSheetRow, ref modifiedSheetCol, ref tempCol, ref tempRow);
-            OriginalWorkbookObject.GetSheetSize(originalSheet.SheetName, ref originalSheetRow, ref originalSheetCol, ref tempCol, ref tempRow);
+            ModifiedWorkbookObject.GetSheetSize(modifiedSheet.SheetName, ref modifiedSheetRow, ref modifiedSheetCol, ref tempRow, ref tempCol);
+            OriginalWorkbookObject.GetSheetSize(originalSheet.SheetName, ref originalSheetRow, ref originalSheetCol, ref tempRow, ref tempCol);
 
             #region to remove methodIntransparencyComplexity
 

@@ -952,14 +952,14 @@ namespace Fenladex.Common.ExcelServices
 
             if (this.OriginalWorkbookObject.GetSheetSize(
                 sheetName,
-                ref columnCount,
                 ref rowCount,
-                ref cStart,
-                ref rStart))
+                ref columnCount,
+                ref rStart,
+                ref cStart))
             {
-                for (int cIndex = 0; cIndex < rowCount; cIndex++)
+                for (int cIndex = 0; cIndex < columnCount; cIndex++)
                 {
-                    for (int rIndex = 0; rIndex < columnCount; rIndex++)
+                    for (int rIndex = 0; rIndex < rowCount; rIndex++)
                     {
                         CellDataType cType = CellDataType.None;
                         string formula =
@@ -1033,14 +1033,14 @@ namespace Fenladex.Common.ExcelServices
 
             if (this.ModifiedWorkbookObject.GetSheetSize(
                 sheetName,
-                ref columnCount,
                 ref rowCount,
-                ref cStart,
-                ref rStart))
+                ref columnCount,
+                ref rStart,
+                ref cStart))
             {
-                for (int cIndex = 0; cIndex < rowCount; cIndex++)
+                for (int cIndex = 0; cIndex < columnCount; cIndex++)
                 {
-                    for (int rIndex = 0; rIndex < columnCount; rIndex++)
+                    for (int rIndex = 0; rIndex < rowCount; rIndex++)
                     {
                         CellDataType cType = CellDataType.None;
                         string formula =
