@@ -8,8 +8,8 @@ namespace RemoteFileTransfer
         internal const string PUT = "PUT";
         internal const string GET = "GET";
         internal const string MethodWriteTextFile = PUT;
-        internal const string TextEncoding = "text/plain; charset=utf-8";
-        internal const string AcceptEncoding = "text/plain, */*";
+        internal const string TextContentType = "text/plain; charset=utf-8";
+        internal const string AcceptedContentTypes = "text/plain, */*";
         internal const string PCTraceUserAgent = "PCTrace WebDAV Client";
         internal const string ClientVersionHeader = "X-Client-Version";
         internal const string ClientVersion = "1.0";

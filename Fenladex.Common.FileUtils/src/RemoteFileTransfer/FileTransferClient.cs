@@ -130,8 +130,8 @@ namespace RemoteFileTransfer
                 HttpWebRequest req = (HttpWebRequest)WebRequest.Create(url);
 
                 req.UseDefaultCredentials = true;
-                req.ContentType = Constants.TextEncoding;
-                req.Accept = Constants.AcceptEncoding;
+                req.ContentType = Constants.TextContentType;
+                req.Accept = Constants.AcceptedContentTypes;
                 req.UserAgent = Constants.PCTraceUserAgent;
                 req.Headers.Add(Constants.ClientVersionHeader, Constants.ClientVersion);
 

@@ -8,6 +8,6 @@ namespace Fenladex.Common.FileUtils
         internal const string Delete = "DELETE";
         internal const string Rmcol = "RMCOL";
         internal const string Mkcol = "MKCOL";
-        internal const string DoPropFind = "PROPFIND";
+        internal const string PropFind = "PROPFIND";
     }
 }

@@ -808,7 +808,7 @@ namespace Fenladex.Common.FileUtils
                                     <D:prop><D:resourcetype/>
                                     </D:prop></D:propfind>";
 
-                httpWebRequest.Method = Doc2000Method.DoPropFind;
+                httpWebRequest.Method = Doc2000Method.PropFind;
                 httpWebRequest.ContentType = "text/xml";
                 httpWebRequest.ContentLength = xmlInput.Length;
                 httpWebRequest.Headers.Add("Depth", "0");
@@ -963,7 +963,7 @@ namespace Fenladex.Common.FileUtils
 	                                    </prop>
                                     </propfind>";
 
-                httpWebRequest.Method = Doc2000Method.DoPropFind;
+                httpWebRequest.Method = Doc2000Method.PropFind;
                 httpWebRequest.ContentType = "text/xml";
                 httpWebRequest.ContentLength = xmlInput.Length;
 
@@ -1087,7 +1087,7 @@ namespace Fenladex.Common.FileUtils
 					                <D:prop><D:resourcetype/><D:displayname/>
 					                </D:prop></D:propfind>";
 
-                httpWebRequest.Method = Doc2000Method.DoPropFind;
+                httpWebRequest.Method = Doc2000Method.PropFind;
                 httpWebRequest.ContentType = "text/xml";
                 httpWebRequest.ContentLength = xmlInput.Length;
                 httpWebRequest.Headers.Add("Allow-Rename", "t");
