@@ -89,9 +89,9 @@ namespace Fenladex.Common.FileUtils {
 			sb.Length = MAX_FILE;
 			ofn.FileBuffer = Marshal.StringToHGlobalUni(sb.ToString());
 			ofn.MaxFile = 65534;
-			StringBuilder dir = new StringBuilder(MAX_FILE);
-			dir.Length = MAX_FILE;
-			ofn.FileTitleBuffer = Marshal.StringToHGlobalUni(dir.ToString());
+			StringBuilder titleBuffer = new StringBuilder(MAX_FILE);
+			titleBuffer.Length = MAX_FILE;
+			ofn.FileTitleBuffer = Marshal.StringToHGlobalUni(titleBuffer.ToString());
 			ofn.MaxFileTitle = 65534;
 			ofn.OwnerWindow = ownerWindowHandle;
 			if (dialogTitle.Length > 0) {
@@ -125,8 +125,8 @@ namespace Fenladex.Common.FileUtils {
 					folderPath += slash;
 				}
 				if (allowMultiSelect) {
-					string strTemp = Marshal.PtrToStringUni(ofn.FileBuffer, MAX_FILE);
-					string[] values = strTemp.Split(new Char[] { '\0' });
+					string fileBuffer = Marshal.PtrToStringUni(ofn.FileBuffer, MAX_FILE);
+					string[] values = fileBuffer.Split(new Char[] { '\0' });
 					foreach (string s in values) {
 						if (s.Length > 0) {
 							int lastIndex = s.LastIndexOf('\\');
@@ -160,8 +160,7 @@ namespace Fenladex.Common.FileUtils {
 				else {
 					if (fileNames.Count > 1) {
 						try {
-							bool exists = File.Exists(fileNames[0]);
-							if (!exists) {
+							if (!File.Exists(fileNames[0])) {
 								fileNames.RemoveAt(0);
 							}
 						}

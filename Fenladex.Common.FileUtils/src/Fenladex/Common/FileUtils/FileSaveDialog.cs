@@ -93,10 +93,10 @@ namespace Fenladex.Common.FileUtils {
 			ofn.FileBuffer = Marshal.StringToHGlobalUni(sb.ToString());
 			ofn.MaxFile = 65534;
 
-			StringBuilder dir = new StringBuilder(MAX_FILE);
-			dir.Length = MAX_FILE;
+			StringBuilder titleBuffer = new StringBuilder(MAX_FILE);
+			titleBuffer.Length = MAX_FILE;
 
-			ofn.FileTitleBuffer = Marshal.StringToHGlobalUni(dir.ToString());
+			ofn.FileTitleBuffer = Marshal.StringToHGlobalUni(titleBuffer.ToString());
 			ofn.MaxFileTitle = 65534;
 			ofn.OwnerWindow = ownerWindowHandle;
 

@@ -81,9 +81,9 @@ namespace Fenladex.Common.FileUtils
                     StringSplitOptions.None);
 
                 StringBuilder sb = new StringBuilder("");
-                foreach(string tmp in filters)
+                foreach(string filterLine in filters)
                 {
-                    string[] sepFilter = tmp.Split(new string[] { "|" }, StringSplitOptions.None);
+                    string[] sepFilter = filterLine.Split(new string[] { "|" }, StringSplitOptions.None);
 
                     foreach(string filter in sepFilter)
                     {
@@ -202,9 +202,9 @@ namespace Fenladex.Common.FileUtils
                     StringSplitOptions.None);
 
                 StringBuilder sb = new StringBuilder("");
-                foreach(string tmp in filters)
+                foreach(string filterLine in filters)
                 {
-                    string[] sepFilter = tmp.Split(new string[] { "|" }, StringSplitOptions.None);
+                    string[] sepFilter = filterLine.Split(new string[] { "|" }, StringSplitOptions.None);
 
                     foreach(string filter in sepFilter)
                     {

@@ -217,7 +217,7 @@ namespace Fenladex.Common.FileUtils
 
             bool deleteTempFile = false;
             string sourceFileName = destinationPath;
-            string tempFileName = "";
+            string tempDirName = "";
 
             if (sourceIsHttp)
             {
@@ -225,8 +225,8 @@ namespace Fenladex.Common.FileUtils
                 {
                     deleteTempFile = true;
                     sourceFileName = Path.GetTempPath() + Guid.NewGuid().ToString() + GetPathSeparator(Path.GetTempPath());
-                    tempFileName = sourceFileName;
-                    Directory.CreateDirectory(tempFileName);
+                    tempDirName = sourceFileName;
+                    Directory.CreateDirectory(tempDirName);
 
                     int pos = sourcePath.LastIndexOf(@"/", StringComparison.OrdinalIgnoreCase);
                     sourceFileName += sourcePath.Substring(pos + 1);
@@ -310,7 +310,7 @@ namespace Fenladex.Common.FileUtils
                     if (deleteTempFile)
                     {
                         File.Delete(sourceFileName);
-                        Directory.Delete(tempFileName);
+                        Directory.Delete(tempDirName);
                     }
                 }
             }
