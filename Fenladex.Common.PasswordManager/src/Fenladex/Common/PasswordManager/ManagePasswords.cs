@@ -30,7 +30,7 @@ namespace Fenladex.Common.PasswordManager
             }
         }
 
-        static string passContol = "FenladexManage.cs";
+        static string expectedPassCode = "FenladexManage.cs";
 
         private bool isOnlineChecked = false;
 
@@ -97,26 +97,22 @@ namespace Fenladex.Common.PasswordManager
         public Collection<string> GetAllPasswords(string passCode)
         {
             Collection<string> passwords = new Collection<string>();
-            if (string.Compare(passCode, passContol, StringComparison.OrdinalIgnoreCase) == 0)
+            if (string.Compare(passCode, expectedPassCode, StringComparison.OrdinalIgnoreCase) == 0)
             {
                 string sourceLocation = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData)
                     + @"\Prodiance\Password Storage";
                 string oldPwdPathFile = sourceLocation + @"\PasswordPath.txt";
-                string globalPath;
                 if (File.Exists(oldPwdPathFile))
                 {
-                    globalPath = File.ReadAllText(oldPwdPathFile);
-                    Properties.Settings.Default.GlobalPasswordPath = globalPath;
+                    Properties.Settings.Default.GlobalPasswordPath = File.ReadAllText(oldPwdPathFile);
                     Properties.Settings.Default.Save();
                     try { File.Delete(oldPwdPathFile); }
                     catch (IOException) { }
                 }
                 string oldPasswordFile = sourceLocation + @"\Password.txt";
-                string data;
                 if (File.Exists(oldPasswordFile))
                 {
-                    data = File.ReadAllText(oldPasswordFile);
-                    Properties.Settings.Default.PasswordData = data;
+                    Properties.Settings.Default.PasswordData = File.ReadAllText(oldPasswordFile);
                     Properties.Settings.Default.Save();
                     try { File.Delete(oldPasswordFile); }
                     catch (IOException) { }
@@ -160,7 +156,7 @@ namespace Fenladex.Common.PasswordManager
         public Collection<string> GetFileGlobalPasswords(string passCode, string filePath)
         {
             Collection<string> passwords = new Collection<string>();
-            if (string.Compare(passCode, passContol, StringComparison.OrdinalIgnoreCase) == 0)
+            if (string.Compare(passCode, expectedPassCode, StringComparison.OrdinalIgnoreCase) == 0)
             {
                 ServerSetting settings = ServerConfiguration;
                 if (isOnlineChecked == false && settings.Enabled && settings.Server != null)
@@ -189,24 +185,24 @@ namespace Fenladex.Common.PasswordManager
 
         internal static Collection<PasswordClass> LoadPasswords(bool local)
         {
-            string lines = string.Empty;
+            string encryptedData = string.Empty;
             if (local)
             {
-                lines = Properties.Settings.Default.PasswordData;
+                encryptedData = Properties.Settings.Default.PasswordData;
             }
             else if (
                 !string.IsNullOrEmpty(Properties.Settings.Default.GlobalPasswordPath) &&
                 File.Exists(Path.Combine(Properties.Settings.Default.GlobalPasswordPath, @"GlobalPasswords.txt")))
             {
-                lines = File.ReadAllText(Path.Combine(Properties.Settings.Default.GlobalPasswordPath, @"GlobalPasswords.txt"));
+                encryptedData = File.ReadAllText(Path.Combine(Properties.Settings.Default.GlobalPasswordPath, @"GlobalPasswords.txt"));
             }
 
             Collection<PasswordClass> passwordList = new Collection<PasswordClass>();
-            if (!string.IsNullOrEmpty(lines))
+            if (!string.IsNullOrEmpty(encryptedData))
             {
                 try
                 {
-                    string passStr = PasswordCipher.DecryptWithPassword(lines, passwordListKey);
+                    string passStr = PasswordCipher.DecryptWithPassword(encryptedData, passwordListKey);
                     string[] passwordArr = passStr.Split('\n');
                     for (int i = 0; i < passwordArr.Length; i++)
                     {
