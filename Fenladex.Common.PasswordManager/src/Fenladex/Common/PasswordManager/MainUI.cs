@@ -296,15 +296,15 @@ namespace Fenladex.Common.PasswordManager
         }
 
         /// <summary>
-        /// Sets the web service controls.
+        /// Enables or disables the buttons that change the password lists.
         /// </summary>
-        /// <param name="controlsFlag">if set to <c>true</c> [controls flag].</param>
-        private void SetWebserviceControls(bool controlsFlag)
+        /// <param name="enabled">if set to <c>true</c> the buttons are enabled.</param>
+        private void EnableListButtons(bool enabled)
         {
-            this.btnImport.Enabled = controlsFlag;
-            this.btnModify.Enabled = controlsFlag;
-            this.btnRemove.Enabled = controlsFlag;
-            this.btnAdd.Enabled = controlsFlag;
+            this.btnImport.Enabled = enabled;
+            this.btnModify.Enabled = enabled;
+            this.btnRemove.Enabled = enabled;
+            this.btnAdd.Enabled = enabled;
         }
 
         /// <summary>Handles the web service tab.</summary>
@@ -312,7 +312,7 @@ namespace Fenladex.Common.PasswordManager
         /// <param name="e">The event arguments.</param>
         private void OnWebserviceTabSelected(object sender, TabControlEventArgs e)
         {
-            this.SetWebserviceControls(this.tabControl.SelectedTab != this.tabPageWebService);
+            this.EnableListButtons(this.tabControl.SelectedTab != this.tabPageWebService);
         }
 
         /// <summary>
