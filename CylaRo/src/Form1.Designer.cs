@@ -654,7 +654,7 @@ namespace CylaRo
             this.OptionsGrid.Size = new System.Drawing.Size(181, 157);
             this.OptionsGrid.TabIndex = 1;
             this.OptionsGrid.CellContentClick += new System.Windows.Forms.DataGridViewCellEventHandler(this.OnCellClickCommitEdit);
-            this.OptionsGrid.CellEndEdit += new System.Windows.Forms.DataGridViewCellEventHandler(this.OnGridCellChanged);
+            this.OptionsGrid.CellEndEdit += new System.Windows.Forms.DataGridViewCellEventHandler(this.OnOptionsGridCellEndEdit);
             this.OptionsGrid.CellValueChanged += new System.Windows.Forms.DataGridViewCellEventHandler(this.OnOptionsGridCellValueChanged);
             this.OptionsGrid.ColumnAdded += new System.Windows.Forms.DataGridViewColumnEventHandler(this.DisableColumnSort);
             this.OptionsGrid.MouseMove += new System.Windows.Forms.MouseEventHandler(this.FocusSelectionGrid);

@@ -383,7 +383,7 @@ namespace CylaRo
 			SecondGrid.Focus();
 		}
 
-		private void OnGridCellChanged(object sender, DataGridViewCellEventArgs e)
+		private void OnOptionsGridCellEndEdit(object sender, DataGridViewCellEventArgs e)
 		{
 			OptionsGrid.InvalidateRow(e.RowIndex);
 		}
