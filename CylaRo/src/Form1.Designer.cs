@@ -374,7 +374,7 @@ namespace CylaRo
             saveFileToolStripButton.Name = "saveFileToolStripButton";
             saveFileToolStripButton.Size = new System.Drawing.Size(110, 22);
             saveFileToolStripButton.Text = "Save message file";
-            saveFileToolStripButton.Click += new System.EventHandler(this.OnSecondSourceSelected);
+            saveFileToolStripButton.Click += new System.EventHandler(this.FocusSecondGrid);
             // 
             // printToolStripButton
             // 
@@ -383,7 +383,7 @@ namespace CylaRo
             printToolStripButton.Name = "printToolStripButton";
             printToolStripButton.Size = new System.Drawing.Size(76, 22);
             printToolStripButton.Text = "Print PDF";
-            printToolStripButton.Click += new System.EventHandler(this.OnFirstSourceSelected);
+            printToolStripButton.Click += new System.EventHandler(this.FocusFirstGrid);
             // 
             // toolStripSeparator3
             // 

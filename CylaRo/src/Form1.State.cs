@@ -373,12 +373,12 @@ namespace CylaRo
 			UpdateStatusBar();
 		}
 
-		private void OnFirstSourceSelected(object sender, EventArgs e)
+		private void FocusFirstGrid(object sender, EventArgs e)
 		{
 			FirstGrid.Focus();
 		}
 
-		private void OnSecondSourceSelected(object sender, EventArgs e)
+		private void FocusSecondGrid(object sender, EventArgs e)
 		{
 			SecondGrid.Focus();
 		}
