@@ -224,7 +224,7 @@ namespace CylaRo
             _clearAllResultToolStripMenuItem.Name = "_clearAllResultToolStripMenuItem";
             _clearAllResultToolStripMenuItem.Size = new System.Drawing.Size(212, 22);
             _clearAllResultToolStripMenuItem.Text = "Clear results and selections";
-            _clearAllResultToolStripMenuItem.Click += new System.EventHandler(this.OnResetClick);
+            _clearAllResultToolStripMenuItem.Click += new System.EventHandler(this.OnCopyReportClick);
             // 
             // toolStripMenuItem6
             // 
@@ -457,7 +457,7 @@ namespace CylaRo
             _clearAllResultContextMenuItem.Name = "_clearAllResultContextMenuItem";
             _clearAllResultContextMenuItem.Size = new System.Drawing.Size(227, 22);
             _clearAllResultContextMenuItem.Text = "Clear results and selections";
-            _clearAllResultContextMenuItem.Click += new System.EventHandler(this.OnResetClick);
+            _clearAllResultContextMenuItem.Click += new System.EventHandler(this.OnCopyReportClick);
             // 
             // openFileDialog1
             // 

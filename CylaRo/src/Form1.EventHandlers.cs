@@ -69,7 +69,7 @@ namespace CylaRo
 			}
 		}
 
-		private void OnResetClick(object sender, EventArgs e)
+		private void OnCopyReportClick(object sender, EventArgs e)
 		{
 			this.CopyReportToClipboard();
 		}
