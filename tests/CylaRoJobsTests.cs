@@ -223,7 +223,7 @@ public class CylaRoJobsTests : IDisposable
         Assert.Equal("Fenladex Spreadsheet Compare - v1.xlsx -> v2.xlsx ", window.Text);
         Assert.Empty(Records(window, "auditRecords"));
 
-        ((ToolStrip)window.Controls.Find("toolStrip1", true).Single()).Items["clearToolStripButton"].PerformClick();
+        ((ToolStrip)window.Controls.Find("toolStrip1", true).Single()).Items["splitViewToolStripButton"].PerformClick();
         Assert.Equal(4, Records(window, "auditRecords").Count);
     }
 

@@ -70,7 +70,7 @@ namespace CylaRo
             saveFileToolStripButton = new System.Windows.Forms.ToolStripButton();
             printToolStripButton = new System.Windows.Forms.ToolStripButton();
             toolStripSeparator3 = new System.Windows.Forms.ToolStripSeparator();
-            clearToolStripButton = new System.Windows.Forms.ToolStripButton();
+            splitViewToolStripButton = new System.Windows.Forms.ToolStripButton();
             helpToolStripButton = new System.Windows.Forms.ToolStripButton();
             toolStripSeparator2 = new System.Windows.Forms.ToolStripSeparator();
             SyncTabsCheckBox = new Syncfusion.Windows.Forms.Tools.ToolStripCheckBox();
@@ -324,7 +324,7 @@ namespace CylaRo
             saveFileToolStripButton,
             printToolStripButton,
             toolStripSeparator3,
-            clearToolStripButton,
+            splitViewToolStripButton,
             helpToolStripButton,
             toolStripSeparator2,
             SyncTabsCheckBox});
@@ -390,14 +390,14 @@ namespace CylaRo
             toolStripSeparator3.Name = "toolStripSeparator3";
             toolStripSeparator3.Size = new System.Drawing.Size(6, 25);
             // 
-            // clearToolStripButton
+            // splitViewToolStripButton
             // 
-            clearToolStripButton.Image = ((System.Drawing.Image)(global::CylaRo.Properties.Resources.window_split_hor));
-            clearToolStripButton.ImageTransparentColor = System.Drawing.Color.Magenta;
-            clearToolStripButton.Name = "clearToolStripButton";
-            clearToolStripButton.Size = new System.Drawing.Size(171, 22);
-            clearToolStripButton.Text = "Split kept/excluded viewing";
-            clearToolStripButton.Click += new System.EventHandler(this.OnCompareClick);
+            splitViewToolStripButton.Image = ((System.Drawing.Image)(global::CylaRo.Properties.Resources.window_split_hor));
+            splitViewToolStripButton.ImageTransparentColor = System.Drawing.Color.Magenta;
+            splitViewToolStripButton.Name = "splitViewToolStripButton";
+            splitViewToolStripButton.Size = new System.Drawing.Size(171, 22);
+            splitViewToolStripButton.Text = "Split kept/excluded viewing";
+            splitViewToolStripButton.Click += new System.EventHandler(this.OnCompareClick);
             // 
             // helpToolStripButton
             // 
@@ -997,7 +997,7 @@ namespace CylaRo
         private System.Windows.Forms.ToolStripButton saveFileToolStripButton;
         private System.Windows.Forms.ToolStripButton printToolStripButton;
         private System.Windows.Forms.ToolStripSeparator toolStripSeparator3;
-        private System.Windows.Forms.ToolStripButton clearToolStripButton;
+        private System.Windows.Forms.ToolStripButton splitViewToolStripButton;
         private System.Windows.Forms.ToolStripButton helpToolStripButton;
         private System.Windows.Forms.ToolStripSeparator toolStripSeparator2;
         private Syncfusion.Windows.Forms.Tools.ToolStripCheckBox SyncTabsCheckBox;
