@@ -70,7 +70,7 @@ namespace CylaRo
             saveFileToolStripButton = new System.Windows.Forms.ToolStripButton();
             printToolStripButton = new System.Windows.Forms.ToolStripButton();
             toolStripSeparator3 = new System.Windows.Forms.ToolStripSeparator();
-            clearToolStripButton = new System.Windows.Forms.ToolStripButton();
+            splitViewToolStripButton = new System.Windows.Forms.ToolStripButton();
             helpToolStripButton = new System.Windows.Forms.ToolStripButton();
             toolStripSeparator2 = new System.Windows.Forms.ToolStripSeparator();
             SyncTabsCheckBox = new Syncfusion.Windows.Forms.Tools.ToolStripCheckBox();
@@ -224,7 +224,7 @@ namespace CylaRo
             _clearAllResultToolStripMenuItem.Name = "_clearAllResultToolStripMenuItem";
             _clearAllResultToolStripMenuItem.Size = new System.Drawing.Size(212, 22);
             _clearAllResultToolStripMenuItem.Text = "Clear results and selections";
-            _clearAllResultToolStripMenuItem.Click += new System.EventHandler(this.OnResetClick);
+            _clearAllResultToolStripMenuItem.Click += new System.EventHandler(this.OnCopyReportClick);
             // 
             // toolStripMenuItem6
             // 
@@ -324,7 +324,7 @@ namespace CylaRo
             saveFileToolStripButton,
             printToolStripButton,
             toolStripSeparator3,
-            clearToolStripButton,
+            splitViewToolStripButton,
             helpToolStripButton,
             toolStripSeparator2,
             SyncTabsCheckBox});
@@ -374,7 +374,7 @@ namespace CylaRo
             saveFileToolStripButton.Name = "saveFileToolStripButton";
             saveFileToolStripButton.Size = new System.Drawing.Size(110, 22);
             saveFileToolStripButton.Text = "Save message file";
-            saveFileToolStripButton.Click += new System.EventHandler(this.OnSecondSourceSelected);
+            saveFileToolStripButton.Click += new System.EventHandler(this.FocusSecondGrid);
             // 
             // printToolStripButton
             // 
@@ -383,21 +383,21 @@ namespace CylaRo
             printToolStripButton.Name = "printToolStripButton";
             printToolStripButton.Size = new System.Drawing.Size(76, 22);
             printToolStripButton.Text = "Print PDF";
-            printToolStripButton.Click += new System.EventHandler(this.OnFirstSourceSelected);
+            printToolStripButton.Click += new System.EventHandler(this.FocusFirstGrid);
             // 
             // toolStripSeparator3
             // 
             toolStripSeparator3.Name = "toolStripSeparator3";
             toolStripSeparator3.Size = new System.Drawing.Size(6, 25);
             // 
-            // clearToolStripButton
+            // splitViewToolStripButton
             // 
-            clearToolStripButton.Image = ((System.Drawing.Image)(global::CylaRo.Properties.Resources.window_split_hor));
-            clearToolStripButton.ImageTransparentColor = System.Drawing.Color.Magenta;
-            clearToolStripButton.Name = "clearToolStripButton";
-            clearToolStripButton.Size = new System.Drawing.Size(171, 22);
-            clearToolStripButton.Text = "Split kept/excluded viewing";
-            clearToolStripButton.Click += new System.EventHandler(this.OnCompareClick);
+            splitViewToolStripButton.Image = ((System.Drawing.Image)(global::CylaRo.Properties.Resources.window_split_hor));
+            splitViewToolStripButton.ImageTransparentColor = System.Drawing.Color.Magenta;
+            splitViewToolStripButton.Name = "splitViewToolStripButton";
+            splitViewToolStripButton.Size = new System.Drawing.Size(171, 22);
+            splitViewToolStripButton.Text = "Split kept/excluded viewing";
+            splitViewToolStripButton.Click += new System.EventHandler(this.OnCompareClick);
             // 
             // helpToolStripButton
             // 
@@ -457,7 +457,7 @@ namespace CylaRo
             _clearAllResultContextMenuItem.Name = "_clearAllResultContextMenuItem";
             _clearAllResultContextMenuItem.Size = new System.Drawing.Size(227, 22);
             _clearAllResultContextMenuItem.Text = "Clear results and selections";
-            _clearAllResultContextMenuItem.Click += new System.EventHandler(this.OnResetClick);
+            _clearAllResultContextMenuItem.Click += new System.EventHandler(this.OnCopyReportClick);
             // 
             // openFileDialog1
             // 
@@ -654,7 +654,7 @@ namespace CylaRo
             this.OptionsGrid.Size = new System.Drawing.Size(181, 157);
             this.OptionsGrid.TabIndex = 1;
             this.OptionsGrid.CellContentClick += new System.Windows.Forms.DataGridViewCellEventHandler(this.OnCellClickCommitEdit);
-            this.OptionsGrid.CellEndEdit += new System.Windows.Forms.DataGridViewCellEventHandler(this.OnGridCellChanged);
+            this.OptionsGrid.CellEndEdit += new System.Windows.Forms.DataGridViewCellEventHandler(this.OnOptionsGridCellEndEdit);
             this.OptionsGrid.CellValueChanged += new System.Windows.Forms.DataGridViewCellEventHandler(this.OnOptionsGridCellValueChanged);
             this.OptionsGrid.ColumnAdded += new System.Windows.Forms.DataGridViewColumnEventHandler(this.DisableColumnSort);
             this.OptionsGrid.MouseMove += new System.Windows.Forms.MouseEventHandler(this.FocusSelectionGrid);
@@ -997,7 +997,7 @@ namespace CylaRo
         private System.Windows.Forms.ToolStripButton saveFileToolStripButton;
         private System.Windows.Forms.ToolStripButton printToolStripButton;
         private System.Windows.Forms.ToolStripSeparator toolStripSeparator3;
-        private System.Windows.Forms.ToolStripButton clearToolStripButton;
+        private System.Windows.Forms.ToolStripButton splitViewToolStripButton;
         private System.Windows.Forms.ToolStripButton helpToolStripButton;
         private System.Windows.Forms.ToolStripSeparator toolStripSeparator2;
         private Syncfusion.Windows.Forms.Tools.ToolStripCheckBox SyncTabsCheckBox;

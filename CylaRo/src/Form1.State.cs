@@ -373,17 +373,17 @@ namespace CylaRo
 			UpdateStatusBar();
 		}
 
-		private void OnFirstSourceSelected(object sender, EventArgs e)
+		private void FocusFirstGrid(object sender, EventArgs e)
 		{
 			FirstGrid.Focus();
 		}
 
-		private void OnSecondSourceSelected(object sender, EventArgs e)
+		private void FocusSecondGrid(object sender, EventArgs e)
 		{
 			SecondGrid.Focus();
 		}
 
-		private void OnGridCellChanged(object sender, DataGridViewCellEventArgs e)
+		private void OnOptionsGridCellEndEdit(object sender, DataGridViewCellEventArgs e)
 		{
 			OptionsGrid.InvalidateRow(e.RowIndex);
 		}
