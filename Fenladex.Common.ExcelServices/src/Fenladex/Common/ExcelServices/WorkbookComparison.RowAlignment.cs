@@ -23,13 +23,13 @@ namespace Fenladex.Common.ExcelServices
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
         [SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity")]
-        private int[] AlignRows(Worksheet originalSheet, Worksheet modifiedSheet, int originalCheckBeginFrom, int originalLength, int originalVacantColumnEnd, int modifiedVacantColumnEnd, int originalVacantColumnStart, int modifiedVacantColumnStart, int rangeStartRowIndex)
+        private int[] AlignColumns(Worksheet originalSheet, Worksheet modifiedSheet, int originalColumnCount, int modifiedColumnCount, int originalRowCount, int modifiedRowCount, int originalFirstRow, int modifiedFirstRow, int rowCount)
         {
-            int[] arrOriginalColumn = ComputeRowHashes(OriginalWorkbookObject, originalSheet.SheetName, 0, originalCheckBeginFrom, originalVacantColumnStart, rangeStartRowIndex);
-            int[] arrModifiedColumn = ComputeRowHashes(ModifiedWorkbookObject, modifiedSheet.SheetName, 0, originalLength, modifiedVacantColumnStart, rangeStartRowIndex);
+            int[] arrOriginalColumn = ComputeRowHashes(OriginalWorkbookObject, originalSheet.SheetName, 0, originalColumnCount, originalFirstRow, rowCount);
+            int[] arrModifiedColumn = ComputeRowHashes(ModifiedWorkbookObject, modifiedSheet.SheetName, 0, modifiedColumnCount, modifiedFirstRow, rowCount);
 
-            int originalCount = originalCheckBeginFrom;
-            int modifiedCount = originalLength;
+            int originalCount = originalColumnCount;
+            int modifiedCount = modifiedColumnCount;
 
             var commonItems = arrOriginalColumn.Intersect(arrModifiedColumn);
             var hashOriginal = commonItems.ToDictionary(x => x);
@@ -154,13 +154,13 @@ namespace Fenladex.Common.ExcelServices
                             List<int[]> list1 = new List<int[]>();
                             for (int j = preItemVaccumStart; j <= postItemVaccumEnd; j++)
                             {
-                                list1.Add(ComputeColumnHashes(OriginalWorkbookObject, originalSheet.SheetName, originalVacantColumnStart, Math.Min(originalVacantColumnEnd - originalVacantColumnStart - 1, 100), new List<int> { j }, 1, null));
+                                list1.Add(ComputeColumnHashes(OriginalWorkbookObject, originalSheet.SheetName, originalFirstRow, Math.Min(originalRowCount - originalFirstRow - 1, 100), new List<int> { j }, 1, null));
                             }
 
                             List<int[]> list2 = new List<int[]>();
                             for (int j = unknownRowsStart; j <= unknownRowsEnd; j++)
                             {
-                                list2.Add(ComputeColumnHashes(ModifiedWorkbookObject, modifiedSheet.SheetName, modifiedVacantColumnStart, Math.Min(modifiedVacantColumnEnd - modifiedVacantColumnStart - 1, 100), new List<int> { j }, 1, null));
+                                list2.Add(ComputeColumnHashes(ModifiedWorkbookObject, modifiedSheet.SheetName, modifiedFirstRow, Math.Min(modifiedRowCount - modifiedFirstRow - 1, 100), new List<int> { j }, 1, null));
                             }
 
                             int idxWithMaximumCommonSentences = -1;
@@ -215,7 +215,7 @@ namespace Fenladex.Common.ExcelServices
             var imap = original.OrderByDescending(x => x);
             var imap1 = modified.OrderByDescending(x => x);
 
-            int countOfDiff = 0;
+            int similarity = 0;
 
             int j = 0;
 
@@ -225,7 +225,7 @@ namespace Fenladex.Common.ExcelServices
                 {
                     if (imap.ElementAt(i) == imap1.ElementAt(j))
                     {
-                        countOfDiff++;
+                        similarity++;
                         j++;
                         break;
                     }
@@ -244,9 +244,9 @@ namespace Fenladex.Common.ExcelServices
                 }
             }
 
-            countOfDiff += imap1.Intersect(imap).Count();
+            similarity += imap1.Intersect(imap).Count();
 
-            return countOfDiff;
+            return similarity;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -274,7 +274,7 @@ namespace Fenladex.Common.ExcelServices
             #endregion to remove methodIntransparencyComplexity
 
             var columnsToSearch = columnMappings[modifiedSheet.GetSheetId()].Select((x, index) => new { X = x, Index = index }).Where(x => x.X >= 0).Select(x => x.Index).ToList();
-            var startColumn = GetStartMap(ModifiedWorkbookObject, modifiedSheet.SheetName, columnsToSearch);
+            var startColumn = FindMostVariedColumn(ModifiedWorkbookObject, modifiedSheet.SheetName, columnsToSearch);
 
             var rowMap = AlignSheetRows(originalSheet, modifiedSheet, startColumn);
             rowMappings[modifiedSheet.GetSheetId()] = rowMap;
@@ -372,19 +372,19 @@ namespace Fenladex.Common.ExcelServices
                 origMap[i] = i;
             }
 
-            var x = origMap.Except(rowmap).ToArray();
+            var deletedRows = origMap.Except(rowmap).ToArray();
 
             int j1 = 0;
 
-            while (j1 < x.Length)
+            while (j1 < deletedRows.Length)
             {
                 var runStart = j1;
-                var current = x[j1];
-                while (++j1 < x.Length && x[j1] == current + 1)
+                var current = deletedRows[j1];
+                while (++j1 < deletedRows.Length && deletedRows[j1] == current + 1)
                 {
-                    current = x[j1];
+                    current = deletedRows[j1];
                 }
-                RecordDeletedRows(changeRecordInfo, modifiedSheet.SheetName, x[runStart] + 1, x[j1 - 1] + 1);
+                RecordDeletedRows(changeRecordInfo, modifiedSheet.SheetName, deletedRows[runStart] + 1, deletedRows[j1 - 1] + 1);
             }
 
             var j = 0;
@@ -408,23 +408,23 @@ namespace Fenladex.Common.ExcelServices
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static int GetStartMap(OpenXmlDetails wrkbk, string originalSheet, List<int> columnsToSearchInOrigianl)
+        private static int FindMostVariedColumn(OpenXmlDetails wrkbk, string sheetName, List<int> columnsToSearch)
         {
-            int origOrgSheetRow = 0, origOrgSheetCol = 0, tempCol = 0, tempRow = 0;
-            wrkbk.GetSheetSize(originalSheet, ref origOrgSheetRow, ref origOrgSheetCol, ref tempRow, ref tempCol);
+            int sheetRows = 0, sheetColumns = 0, tempCol = 0, tempRow = 0;
+            wrkbk.GetSheetSize(sheetName, ref sheetRows, ref sheetColumns, ref tempRow, ref tempCol);
 
             int maximumDistinctRows = -1;
             int maximumDistinctColIndex = -1;
-            int[] arr = new int[origOrgSheetRow];
+            int[] arr = new int[sheetRows];
 
             DateTime startTime = DateTime.Now;
-            foreach (var i in columnsToSearchInOrigianl)
+            foreach (var i in columnsToSearch)
             {
                 if (DateTime.Now.Subtract(startTime).TotalSeconds > 30) break;
-                for (var j = 0; j < origOrgSheetRow; j++)
+                for (var j = 0; j < sheetRows; j++)
                 {
                     var value = 0;
-                    var cellFormula = wrkbk.GetCellFormula(originalSheet, j, i);
+                    var cellFormula = wrkbk.GetCellFormula(sheetName, j, i);
                     if (cellFormula.Length > 0)
                     {
                         var sheetRefs = CellReferenceParser.Tokenize(cellFormula);
@@ -441,7 +441,7 @@ namespace Fenladex.Common.ExcelServices
                     }
                     else
                     {
-                        var rawCellValue = wrkbk.GetRawCellValue(originalSheet, j, i);
+                        var rawCellValue = wrkbk.GetRawCellValue(sheetName, j, i);
                         if (rawCellValue.Length > 0)
                             value = rawCellValue.GetHashCode();
                     }
@@ -580,14 +580,14 @@ namespace Fenladex.Common.ExcelServices
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static int[] CreateFallbackRowMap(int arg, int modifiedSheetCol)
+        private static int[] CreateFallbackRowMap(int originalRowCount, int modifiedRowCount)
         {
-            var retVal = new int[modifiedSheetCol];
-            for (var k = 0; k < Math.Min(modifiedSheetCol, arg); k++)
+            var retVal = new int[modifiedRowCount];
+            for (var k = 0; k < Math.Min(modifiedRowCount, originalRowCount); k++)
             {
                 retVal[k] = k;
             }
-            for (var k = Math.Min(modifiedSheetCol, arg); k < modifiedSheetCol; k++)
+            for (var k = Math.Min(modifiedRowCount, originalRowCount); k < modifiedRowCount; k++)
             {
                 retVal[k] = -1;
             }
@@ -596,19 +596,19 @@ namespace Fenladex.Common.ExcelServices
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static int[] ComputeRowHashes(OpenXmlDetails wrkbk, string sheetName, int fromRow, int length, int colIndex, int rowIndex)
+        private static int[] ComputeRowHashes(OpenXmlDetails wrkbk, string sheetName, int firstColumn, int columnCount, int firstRow, int rowCount)
         {
-            if (length < 0)
-                length = 0;
+            if (columnCount < 0)
+                columnCount = 0;
 
-            if (rowIndex < 00)
-                rowIndex = 0;
+            if (rowCount < 00)
+                rowCount = 0;
 
-            int[] outputArr = new int[length];
-            for (int i = fromRow; i < fromRow + length; i++)
+            int[] outputArr = new int[columnCount];
+            for (int i = firstColumn; i < firstColumn + columnCount; i++)
             {
                 long val = 0;
-                for (int j = colIndex; j < colIndex + rowIndex; j++)
+                for (int j = firstRow; j < firstRow + rowCount; j++)
                 {
                     long val1 = 0;
                     var value = wrkbk.GetCellFormula(sheetName, j, i);
@@ -637,16 +637,16 @@ namespace Fenladex.Common.ExcelServices
                     val &= 0xFFFFFFFFFFFFFF;
                 }
                 var result = (int)(val & 0xffffffffL);
-                outputArr[i - fromRow] = result;
+                outputArr[i - firstColumn] = result;
             }
             return outputArr;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static int[] ComputeColumnHashes(OpenXmlDetails wrkbk, string sheetName, int fromRow, int length, List<int> columnIndexes, int rowIndex, int[] hashArr)
+        private static int[] ComputeColumnHashes(OpenXmlDetails wrkbk, string sheetName, int fromRow, int length, List<int> columnIndexes, int columnCount, int[] hashArr)
         {
-            if (rowIndex < 00)
-                rowIndex = 0;
+            if (columnCount < 00)
+                columnCount = 0;
 
             if (length < 0)
                 length = 0;
@@ -662,7 +662,7 @@ namespace Fenladex.Common.ExcelServices
                         val = hashArr[i - fromRow];
                 }
 
-                for (int j = 0; j < rowIndex; j++)
+                for (int j = 0; j < columnCount; j++)
                 {
                     var cell = columnIndexes[j];
                     long val1 = 0;

@@ -146,10 +146,10 @@ namespace Fenladex.Common.ExcelServices
                     }
                     else if (((endMissingSeqIndex - startMissingSeqIndex) > (nextModifiedMappedIndex - prevModifiedMappedIndex)) && (endMissingSeqIndex - startMissingSeqIndex) >= 0 && (nextModifiedMappedIndex - prevModifiedMappedIndex) >= 0)
                     {
-                        var modifiedStringIndex = new List<int[]>();
+                        var originalRowHashes = new List<int[]>();
                         for (var i = prevModifiedMappedIndex; i <= nextModifiedMappedIndex; ++i)
                         {
-                            modifiedStringIndex.Add(ComputeRowHashes(OriginalWorkbookObject, originalWorksheet.SheetName,
+                            originalRowHashes.Add(ComputeRowHashes(OriginalWorkbookObject, originalWorksheet.SheetName,
                                                   originalColumnIndexes[0],
                                                   Math.Min(
                                                           originalLastCol -
@@ -157,10 +157,10 @@ namespace Fenladex.Common.ExcelServices
                                                           100), i, 1)
                             );
                         }
-                        var originalStringIndex = new List<int[]>();
+                        var modifiedRowHashes = new List<int[]>();
                         for (var i = startMissingSeqIndex; i <= endMissingSeqIndex; ++i)
                         {
-                            originalStringIndex.Add(ComputeRowHashes(ModifiedWorkbookObject, modifiedWorksheet.SheetName,
+                            modifiedRowHashes.Add(ComputeRowHashes(ModifiedWorkbookObject, modifiedWorksheet.SheetName,
                                                   modifiedColumnIndexes[0],
                                                   Math.Min(
                                                           modifiedLastCol - modifiedColumnIndexes[0] -
@@ -169,19 +169,19 @@ namespace Fenladex.Common.ExcelServices
                         }
                         var maxIndexOfMatchingSubSequence = -1;
                         var countOfMaxMatchingSequence = -1;
-                        for (var i = 0; i < (originalStringIndex.Count - (modifiedStringIndex.Count - 1)); ++i)
+                        for (var i = 0; i < (modifiedRowHashes.Count - (originalRowHashes.Count - 1)); ++i)
                         {
                             int countOfCurrentSequence;
                             var countOfMatchingSeq = 0;
-                            for (var j = 0; j < modifiedStringIndex.Count; ++j)
+                            for (var j = 0; j < originalRowHashes.Count; ++j)
                             {
                                 int startSeqIndex1 = 0, startSeqIndex2 = 0;
                                 // probability that two indexes will match if they overlap completely is virtually zero
                                 // to make things simpler, let's just send in the whole length of the index string as the length of the subsequence
                                 countOfCurrentSequence = FindLongestMatchingRun(
-                                                            originalStringIndex[i + j], modifiedStringIndex[j], 0,
-                                                            originalStringIndex[i + j].Length, 0,
-                                                            modifiedStringIndex[j].Length, ref startSeqIndex1, ref startSeqIndex2);
+                                                            modifiedRowHashes[i + j], originalRowHashes[j], 0,
+                                                            modifiedRowHashes[i + j].Length, 0,
+                                                            originalRowHashes[j].Length, ref startSeqIndex1, ref startSeqIndex2);
                                 countOfMatchingSeq += countOfCurrentSequence;
                             }
                             if (countOfMatchingSeq > countOfMaxMatchingSequence)
@@ -192,7 +192,7 @@ namespace Fenladex.Common.ExcelServices
                         }
 
                         var counter = 0;
-                        for (var i = maxIndexOfMatchingSubSequence; i < maxIndexOfMatchingSubSequence + modifiedStringIndex.Count; ++i)
+                        for (var i = maxIndexOfMatchingSubSequence; i < maxIndexOfMatchingSubSequence + originalRowHashes.Count; ++i)
                         {
                             if (!indexMappingDictionary.ContainsKey((prevModifiedMappedIndex + counter)))
                             {
@@ -457,9 +457,9 @@ namespace Fenladex.Common.ExcelServices
         {
             changes.GetRecordList().Add(new ChangeColumnRangeAdded(sheetName, beginIndex, endIndex));
             var indices = new List<int>();
-            for (var rowIndex = beginIndex - 1; rowIndex <= endIndex - 1; ++rowIndex)
+            for (var columnIndex = beginIndex - 1; columnIndex <= endIndex - 1; ++columnIndex)
             {
-                indices.Add(rowIndex);
+                indices.Add(columnIndex);
             }
             if (!addedColumnIndexes.ContainsKey(sheetName))
             {
@@ -491,9 +491,9 @@ namespace Fenladex.Common.ExcelServices
         {
             changes.GetRecordList().Add(new ChangeColumnRangeDeleted(sheetName, beginIndex, endIndex));
             var indices = new List<int>();
-            for (var rowIndex = beginIndex - 1; rowIndex <= endIndex - 1; ++rowIndex)
+            for (var columnIndex = beginIndex - 1; columnIndex <= endIndex - 1; ++columnIndex)
             {
-                indices.Add(rowIndex);
+                indices.Add(columnIndex);
             }
             if (!deletedColumnIndexes.ContainsKey(sheetName))
             {

@@ -152,15 +152,15 @@ namespace Fenladex.Common.ExcelServices
 
             if (value >= 0)
             {
-               var tagA = this.OriginalWorkbookObject.Worksheets[value].GetSheetId();
+               var originalSheetId = this.OriginalWorkbookObject.Worksheets[value].GetSheetId();
 
-               var tagB = key;
+               var modifiedSheetId = key;
 
                for (var i = 0; i < this.ModifiedWorkbookObject.Worksheets.Count; i++)
                {
-                  if (this.ModifiedWorkbookObject.Worksheets[i].GetSheetId() == tagB)
+                  if (this.ModifiedWorkbookObject.Worksheets[i].GetSheetId() == modifiedSheetId)
                   {
-                     this.originalToModifiedSheetIndex[tagA] = i;
+                     this.originalToModifiedSheetIndex[originalSheetId] = i;
                      break;
                   }
                }
@@ -267,9 +267,9 @@ namespace Fenladex.Common.ExcelServices
                                  .Replace("HE_DC15_3131 - RD__A386_LeanAI", "A004\\-D00\\-C130004");
             if (regexText.Length > 0)
             {
-               var enabledRange = new Regex("^\\z|(" + regexText + ")", RegexOptions.IgnoreCase | RegexOptions.CultureInvariant);
+               var disabledPattern = new Regex("^\\z|(" + regexText + ")", RegexOptions.IgnoreCase | RegexOptions.CultureInvariant);
 
-               if (enabledRange.IsMatch(modi.SheetName))
+               if (disabledPattern.IsMatch(modi.SheetName))
                {
                   disabled = true;
 
@@ -294,23 +294,23 @@ namespace Fenladex.Common.ExcelServices
 
          if (disabled)
          {
-            var newIndexes = new int[Math.Max(modiSheetHeight, origSheetHeight)];
+            var rowIndexes = new int[Math.Max(modiSheetHeight, origSheetHeight)];
 
-            for (var i = 0; i < newIndexes.Length; i++)
+            for (var i = 0; i < rowIndexes.Length; i++)
             {
-               newIndexes[i] = i;
+               rowIndexes[i] = i;
             }
 
-            this.rowMappings[modi.GetSheetId()] = newIndexes;
+            this.rowMappings[modi.GetSheetId()] = rowIndexes;
 
-            var newIndexesTwo = new int[Math.Max(modiSheetWidth, origSheetWidth)];
+            var columnIndexes = new int[Math.Max(modiSheetWidth, origSheetWidth)];
 
-            for (var i = 0; i < newIndexesTwo.Length; i++)
+            for (var i = 0; i < columnIndexes.Length; i++)
             {
-               newIndexesTwo[i] = i;
+               columnIndexes[i] = i;
             }
 
-            this.columnMappings[modi.GetSheetId()] = newIndexesTwo;
+            this.columnMappings[modi.GetSheetId()] = columnIndexes;
 
             return;
          }
@@ -372,7 +372,7 @@ namespace Fenladex.Common.ExcelServices
 
          this.MapSheetRows(orig, modi);
 
-         this.AlignRows(e, orig, modi);
+         this.ReportColumnChanges(e, orig, modi);
 
          this.ReportRowChanges(e, orig, modi);
       }
@@ -514,7 +514,7 @@ namespace Fenladex.Common.ExcelServices
       }
 
       [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-      private void AlignRows(ChangeRecordInfo e, Worksheet orig, Worksheet modi)
+      private void ReportColumnChanges(ChangeRecordInfo e, Worksheet orig, Worksheet modi)
       {
          int modiSheetHeight = 0;
 
@@ -652,13 +652,13 @@ namespace Fenladex.Common.ExcelServices
       }
 
       [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-      private static int[] GetRowHashes(OpenXmlDetails openXmlInfo, string worksheetName, int startRow, ref int rowEmpty)
+      private static int[] GetRowHashes(OpenXmlDetails openXmlInfo, string worksheetName, int startRow, ref int foundRow)
       {
          int worksheetHeight = 0, worksheetWidth = 0, limitOne = 0, limitTwo = 0;
 
          openXmlInfo.GetSheetSize(worksheetName, ref worksheetHeight, ref worksheetWidth, ref limitOne, ref limitTwo);
 
-         rowEmpty = startRow;
+         foundRow = startRow;
 
          var colCount = worksheetWidth;
 
@@ -685,7 +685,7 @@ namespace Fenladex.Common.ExcelServices
 
             if (empty == false)
             {
-               rowEmpty = r;
+               foundRow = r;
 
                break;
             }
@@ -797,10 +797,10 @@ namespace Fenladex.Common.ExcelServices
 
          if (maxMatches > 0)
          {
-            return this.AlignRows(orig, modi, worksheetWidth, worksheetWidthModified, worksheetHeight, worksheetHeightModified, prevIdx, nextIdx, bestOffset);
+            return this.AlignColumns(orig, modi, worksheetWidth, worksheetWidthModified, worksheetHeight, worksheetHeightModified, prevIdx, nextIdx, bestOffset);
          }
 
-         var allModified = this.AlignRows(orig, modi, worksheetWidth, worksheetWidthModified, worksheetHeight, worksheetHeightModified, 0, 0, 1);
+         var allModified = this.AlignColumns(orig, modi, worksheetWidth, worksheetWidthModified, worksheetHeight, worksheetHeightModified, 0, 0, 1);
 
          var wasNegative = false;
 
