@@ -570,16 +570,16 @@ namespace Fenladex.Common.ExcelServices
         [MethodImpl(MethodImplOptions.NoInlining)]
         public ChangeRecordInfo GenerateAlerts()
         {
-            Collection<AuditExceptionItem> ex = new Collection<AuditExceptionItem>();
+            Collection<AuditExceptionItem> savedExceptions = new Collection<AuditExceptionItem>();
             foreach (AuditExceptionItem item in this.AuditExceptions)
             {
-                ex.Add(new AuditExceptionItem(item));
+                savedExceptions.Add(new AuditExceptionItem(item));
             }
 
-            Collection<KeyItem> kId = new Collection<KeyItem>();
+            Collection<KeyItem> savedKeyItems = new Collection<KeyItem>();
             foreach (KeyItem item in this.KeyItems)
             {
-                kId.Add(new KeyItem(item));
+                savedKeyItems.Add(new KeyItem(item));
             }
 
             this.KeyItems.Clear();
@@ -601,8 +601,8 @@ namespace Fenladex.Common.ExcelServices
             }
             finally
             {
-                this.AuditExceptions = ex;
-                this.KeyItems = kId;
+                this.AuditExceptions = savedExceptions;
+                this.KeyItems = savedKeyItems;
             }
         }
 
@@ -621,7 +621,7 @@ namespace Fenladex.Common.ExcelServices
             Point address)
         {
             Point newAddress = new Point(-1, -1);
-            string origName = string.Empty;
+            string originalSheetId = string.Empty;
 
             foreach (Worksheet ws in this.OriginalWorkbookObject.Worksheets)
             {
@@ -629,51 +629,51 @@ namespace Fenladex.Common.ExcelServices
                     sheetName,
                     StringComparison.OrdinalIgnoreCase))
                 {
-                    origName = ws.GetSheetId();
+                    originalSheetId = ws.GetSheetId();
                     break;
                 }
             }
 
-            if (origName.Length > 0)
+            if (originalSheetId.Length > 0)
             {
                 if (address.Y >= 0)
                 {
-                    if (!this.originalRowMap.ContainsKey(origName) || this.originalRowMap[origName].Length == 0)
+                    if (!this.originalRowMap.ContainsKey(originalSheetId) || this.originalRowMap[originalSheetId].Length == 0)
                     {
                         newAddress.Y = address.Y;
                     }
-                    else if (address.Y < this.originalRowMap[origName].Length)
+                    else if (address.Y < this.originalRowMap[originalSheetId].Length)
                     {
                         newAddress.Y =
-                            this.originalRowMap[origName][address.Y];
+                            this.originalRowMap[originalSheetId][address.Y];
                     }
                     else
                     {
                         newAddress.Y = address.Y
-                            - this.originalRowMap[origName].Length
+                            - this.originalRowMap[originalSheetId].Length
                                 + 1
-                                + this.originalRowMap[origName][
-                                this.originalRowMap[origName].Length - 1];
+                                + this.originalRowMap[originalSheetId][
+                                this.originalRowMap[originalSheetId].Length - 1];
                     }
                 }
 
                 if (address.X >= 0)
                 {
-                    if (!this.originalColumnMap.ContainsKey(origName) || this.originalColumnMap[origName].Length == 0)
+                    if (!this.originalColumnMap.ContainsKey(originalSheetId) || this.originalColumnMap[originalSheetId].Length == 0)
                     {
                         newAddress.X = address.X;
                     }
-                    else if (address.X < this.originalColumnMap[origName].Length)
+                    else if (address.X < this.originalColumnMap[originalSheetId].Length)
                     {
-                        newAddress.X = this.originalColumnMap[origName][address.X];
+                        newAddress.X = this.originalColumnMap[originalSheetId][address.X];
                     }
                     else
                     {
                         newAddress.X = address.X
-                            - this.originalColumnMap[origName].Length
+                            - this.originalColumnMap[originalSheetId].Length
                             + 1
-                            + this.originalColumnMap[origName][
-                            this.originalColumnMap[origName].Length - 1];
+                            + this.originalColumnMap[originalSheetId][
+                            this.originalColumnMap[originalSheetId].Length - 1];
                     }
                 }
             }
@@ -694,7 +694,7 @@ namespace Fenladex.Common.ExcelServices
             Point address)
         {
             Point newAddress = new Point(-1, -1);
-            string modifiedName = string.Empty;
+            string modifiedSheetId = string.Empty;
 
             foreach (Worksheet ws in this.ModifiedWorkbookObject.Worksheets)
             {
@@ -702,51 +702,51 @@ namespace Fenladex.Common.ExcelServices
                     sheetName,
                     StringComparison.OrdinalIgnoreCase))
                 {
-                    modifiedName = ws.GetSheetId();
+                    modifiedSheetId = ws.GetSheetId();
                     break;
                 }
             }
 
-            if (modifiedName.Length > 0)
+            if (modifiedSheetId.Length > 0)
             {
                 if (address.Y >= 0)
                 {
-                    if (!this.rowMappings.ContainsKey(modifiedName) || this.rowMappings[modifiedName].Length == 0)
+                    if (!this.rowMappings.ContainsKey(modifiedSheetId) || this.rowMappings[modifiedSheetId].Length == 0)
                     {
                         newAddress.Y = address.Y;
                     }
-                    else if (address.Y < this.rowMappings[modifiedName].Length)
+                    else if (address.Y < this.rowMappings[modifiedSheetId].Length)
                     {
                         newAddress.Y =
-                            this.rowMappings[modifiedName][address.Y];
+                            this.rowMappings[modifiedSheetId][address.Y];
                     }
                     else
                     {
                         newAddress.Y = address.Y
-                            - this.rowMappings[modifiedName].Length
+                            - this.rowMappings[modifiedSheetId].Length
                                 + 1
-                            + this.rowMappings[modifiedName][
-                                this.rowMappings[modifiedName].Length - 1];
+                            + this.rowMappings[modifiedSheetId][
+                                this.rowMappings[modifiedSheetId].Length - 1];
                     }
                 }
 
                 if (address.X >= 0)
                 {
-                    if (!this.columnMappings.ContainsKey(modifiedName) || this.columnMappings[modifiedName].Length == 0)
+                    if (!this.columnMappings.ContainsKey(modifiedSheetId) || this.columnMappings[modifiedSheetId].Length == 0)
                     {
                         newAddress.X = address.X;
                     }
-                    else if (address.X < this.columnMappings[modifiedName].Length)
+                    else if (address.X < this.columnMappings[modifiedSheetId].Length)
                     {
                         newAddress.X =
-                            this.columnMappings[modifiedName][address.X];
+                            this.columnMappings[modifiedSheetId][address.X];
                     }
                     else
                     {
                         newAddress.X = address.X
-                            - this.columnMappings[modifiedName].Length + 1
-                            + this.columnMappings[modifiedName][
-                            this.columnMappings[modifiedName].Length - 1];
+                            - this.columnMappings[modifiedSheetId].Length + 1
+                            + this.columnMappings[modifiedSheetId][
+                            this.columnMappings[modifiedSheetId].Length - 1];
                     }
                 }
             }
@@ -833,15 +833,15 @@ namespace Fenladex.Common.ExcelServices
 
             // Now report moved sheets, start by picking the sheets that
             // still exist in both versions.
-            List<int> texistedSheetIndexInOriginal = new List<int>();
-            List<int> texistedSheetIndexInModified = new List<int>();
+            List<int> sheetsInOriginalOrder = new List<int>();
+            List<int> sheetsInModifiedOrder = new List<int>();
             for (indexOrig = 0; indexOrig < listOrigSheets.Count; indexOrig++)
             {
                 int index =
                     this.originalToModifiedSheetIndex[listOrigSheets[indexOrig].GetSheetId()];
                 if (index >= 0)
                 {
-                    texistedSheetIndexInOriginal.Add(indexOrig);
+                    sheetsInOriginalOrder.Add(indexOrig);
                 }
             }
 
@@ -850,19 +850,19 @@ namespace Fenladex.Common.ExcelServices
                 int originalIndex = this.sheetIndexMap[listModSheets[indexMod].GetSheetId()];
                 if (originalIndex >= 0)
                 {
-                    texistedSheetIndexInModified.Add(originalIndex);
+                    sheetsInModifiedOrder.Add(originalIndex);
                 }
             }
 
             // Compute the shift position of each sheet that exists in both versions.
-            List<int> temp = new List<int>();
-            for (int i = 0; i < texistedSheetIndexInModified.Count; i++)
+            List<int> shifts = new List<int>();
+            for (int i = 0; i < sheetsInModifiedOrder.Count; i++)
             {
-                for (int j = 0; j < texistedSheetIndexInOriginal.Count; j++)
+                for (int j = 0; j < sheetsInOriginalOrder.Count; j++)
                 {
-                    if (texistedSheetIndexInModified[i] == texistedSheetIndexInOriginal[j])
+                    if (sheetsInModifiedOrder[i] == sheetsInOriginalOrder[j])
                     {
-                        temp.Add(j - i); // use the shift position to identify the sheets
+                        shifts.Add(j - i); // use the shift position to identify the sheets
                         break;
                     }
                 }
@@ -877,28 +877,28 @@ namespace Fenladex.Common.ExcelServices
             {
                 if (max != int.MinValue)
                 {
-                    for (int i = 0; i < texistedSheetIndexInOriginal.Count; i++)
+                    for (int i = 0; i < sheetsInOriginalOrder.Count; i++)
                     {
-                        if (texistedSheetIndexInModified[maxindex] == texistedSheetIndexInOriginal[i])
+                        if (sheetsInModifiedOrder[maxindex] == sheetsInOriginalOrder[i])
                         {
                             // add changes and adjust shift position
                             changes.GetRecordList().Add(new ChangeSheetMoved(
-                                listOrigSheets[texistedSheetIndexInOriginal[i]].SheetName,
+                                listOrigSheets[sheetsInOriginalOrder[i]].SheetName,
                                 i + 1,
                                 maxindex + 1));
-                            temp[maxindex] = 0;
+                            shifts[maxindex] = 0;
 
                             // adjust
                             int amount = System.Math.Abs(max);
                             if (max > 0)
                             {
                                 for (int j = maxindex + 1;
-                                    j < temp.Count && amount > 0;
+                                    j < shifts.Count && amount > 0;
                                     j++)
                                 {
-                                    if (temp[j] != 0)
+                                    if (shifts[j] != 0)
                                     {
-                                        temp[j]++;
+                                        shifts[j]++;
                                         amount--;
                                     }
                                 }
@@ -909,9 +909,9 @@ namespace Fenladex.Common.ExcelServices
                                     j >= 0 && amount > 0;
                                     j--)
                                 {
-                                    if (temp[j] != 0)
+                                    if (shifts[j] != 0)
                                     {
-                                        temp[j]--;
+                                        shifts[j]--;
                                         amount--;
                                     }
                                 }
@@ -925,11 +925,11 @@ namespace Fenladex.Common.ExcelServices
                 // find out the max value
                 max = 0;
                 maxindex = 0;
-                for (int i = 0; i < temp.Count; i++)
+                for (int i = 0; i < shifts.Count; i++)
                 {
-                    if (System.Math.Abs(temp[i]) > System.Math.Abs(max))
+                    if (System.Math.Abs(shifts[i]) > System.Math.Abs(max))
                     {
-                        max = temp[i];
+                        max = shifts[i];
                         maxindex = i;
                     }
                 }
@@ -947,15 +947,15 @@ namespace Fenladex.Common.ExcelServices
         {
             int columnCount = 0;
             int rowCount = 0;
-            int cStart = 0;
-            int rStart = 0;
+            int lastColumns = 0;
+            int lastRows = 0;
 
             if (this.OriginalWorkbookObject.GetSheetSize(
                 sheetName,
                 ref rowCount,
                 ref columnCount,
-                ref rStart,
-                ref cStart))
+                ref lastRows,
+                ref lastColumns))
             {
                 for (int cIndex = 0; cIndex < columnCount; cIndex++)
                 {
@@ -969,7 +969,7 @@ namespace Fenladex.Common.ExcelServices
 
                         if ((formula.Length > 0) || (value.Length > 0))
                         {
-                            string newValue =
+                            string displayValue =
                                 this.OriginalWorkbookObject.GetCellValue(sheetName, rIndex, cIndex, ref cType);
 
                             if (formula.Length > 0)
@@ -992,7 +992,7 @@ namespace Fenladex.Common.ExcelServices
                                     string.Empty,
                                     cType.ToString(),
                                     Resources.DATATYPEDELETED,
-                                    newValue,
+                                    displayValue,
                                     string.Empty,
                                     this.OriginalWorkbookObject.Date1904));
                             }
@@ -1007,7 +1007,7 @@ namespace Fenladex.Common.ExcelServices
                                     string.Empty,
                                     cType.ToString(),
                                     Resources.DATATYPEDELETED,
-                                    newValue,
+                                    displayValue,
                                     string.Empty,
                                     this.OriginalWorkbookObject.Date1904));
                             }
@@ -1028,15 +1028,15 @@ namespace Fenladex.Common.ExcelServices
         {
             int columnCount = 0;
             int rowCount = 0;
-            int cStart = 0;
-            int rStart = 0;
+            int lastColumns = 0;
+            int lastRows = 0;
 
             if (this.ModifiedWorkbookObject.GetSheetSize(
                 sheetName,
                 ref rowCount,
                 ref columnCount,
-                ref rStart,
-                ref cStart))
+                ref lastRows,
+                ref lastColumns))
             {
                 for (int cIndex = 0; cIndex < columnCount; cIndex++)
                 {
@@ -1050,7 +1050,7 @@ namespace Fenladex.Common.ExcelServices
 
                         if ((formula.Length > 0) || (value.Length > 0))
                         {
-                            string newValue =
+                            string displayValue =
                                 this.ModifiedWorkbookObject.GetCellValue(sheetName, rIndex, cIndex, ref cType);
 
                             if (formula.Length > 0)
@@ -1072,7 +1072,7 @@ namespace Fenladex.Common.ExcelServices
                                     Resources.ENTEREDVALUEADDED,
                                     cType.ToString(),
                                     string.Empty,
-                                    newValue,
+                                    displayValue,
                                     this.ModifiedWorkbookObject.Date1904));
                             }
 
@@ -1086,7 +1086,7 @@ namespace Fenladex.Common.ExcelServices
                                     Resources.CALCULATEDVALUEADDED,
                                     cType.ToString(),
                                     string.Empty,
-                                    newValue,
+                                    displayValue,
                                     this.ModifiedWorkbookObject.Date1904));
                             }
                         }
