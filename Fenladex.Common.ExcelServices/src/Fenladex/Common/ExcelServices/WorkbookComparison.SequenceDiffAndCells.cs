@@ -541,14 +541,14 @@ namespace Fenladex.Common.ExcelServices
             var modifiedSheedLastCol = 0;
             var modifiedSheedLastRow = 0;
 
-            var deletedSheedLastCol = 0;
-            var deletedSheedLastRow = 0;
+            var originalSheetLastCol = 0;
+            var originalSheetLastRow = 0;
 
-            var startRow = 0;
-            var startCol = 0;
+            var lastRows = 0;
+            var lastColumns = 0;
 
-            ModifiedWorkbookObject.GetSheetSize(modifiedSheet.SheetName, ref modifiedSheedLastRow, ref modifiedSheedLastCol, ref startRow, ref startCol);
-            OriginalWorkbookObject.GetSheetSize(originalSheet.SheetName, ref deletedSheedLastRow, ref deletedSheedLastCol, ref startRow, ref startCol);
+            ModifiedWorkbookObject.GetSheetSize(modifiedSheet.SheetName, ref modifiedSheedLastRow, ref modifiedSheedLastCol, ref lastRows, ref lastColumns);
+            OriginalWorkbookObject.GetSheetSize(originalSheet.SheetName, ref originalSheetLastRow, ref originalSheetLastCol, ref lastRows, ref lastColumns);
 
             var sheetRanges = GetAuditRegionScans(AuditItemType.GeneralFormula, modifiedSheet, modifiedSheedLastRow, modifiedSheedLastCol);
             var rangeNames = BuildPivotRegions(modifiedSheet);
@@ -564,7 +564,7 @@ namespace Fenladex.Common.ExcelServices
                         if (deletedColumnIndexes.ContainsKey(modifiedSheet.SheetName) && deletedColumnIndexes[modifiedSheet.SheetName].Contains(modifiedColumn))
                         {
                             // examine entire column
-                            for (var originalRow = 0; originalRow < deletedSheedLastRow; ++originalRow)
+                            for (var originalRow = 0; originalRow < originalSheetLastRow; ++originalRow)
                             {
                                 var modifiedFormula = OriginalWorkbookObject.GetCellFormula(originalSheet.SheetName, originalRow, modifiedColumn);
                                 var point = new Point(modifiedColumn, originalRow);
@@ -583,7 +583,7 @@ namespace Fenladex.Common.ExcelServices
                         if (deletedRowIndexes.ContainsKey(modifiedSheet.SheetName) && deletedRowIndexes[modifiedSheet.SheetName].Contains(modifiedRow))
                         {
                             // examine entire row
-                            for (var originalColumn = 0; originalColumn < deletedSheedLastCol; ++originalColumn)
+                            for (var originalColumn = 0; originalColumn < originalSheetLastCol; ++originalColumn)
                             {
                                 var modifiedFormula = OriginalWorkbookObject.GetCellFormula(originalSheet.SheetName, modifiedRow, originalColumn);
                                 var point = new Point(originalColumn, modifiedRow);
@@ -613,7 +613,7 @@ namespace Fenladex.Common.ExcelServices
                         }
                         var originalFormula = "";
                         if (originalRowIndex >= 0 && originalColIndex >= 0
-                            && originalRowIndex < deletedSheedLastRow && originalColIndex < deletedSheedLastCol)
+                            && originalRowIndex < originalSheetLastRow && originalColIndex < originalSheetLastCol)
                         {
                             originalFormula = OriginalWorkbookObject.GetCellFormula(originalSheet.SheetName, originalRowIndex, originalColIndex);
                         }
@@ -655,14 +655,14 @@ namespace Fenladex.Common.ExcelServices
             var modifiedSheedLastCol = 0;
             var modifiedSheedLastRow = 0;
 
-            var deletedSheedLastCol = 0;
-            var deletedSheedLastRow = 0;
+            var originalSheetLastCol = 0;
+            var originalSheetLastRow = 0;
 
-            var startRow = 0;
-            var startCol = 0;
+            var lastRows = 0;
+            var lastColumns = 0;
 
-            ModifiedWorkbookObject.GetSheetSize(modifiedSheet.SheetName, ref modifiedSheedLastRow, ref modifiedSheedLastCol, ref startRow, ref startCol);
-            OriginalWorkbookObject.GetSheetSize(originalSheet.SheetName, ref deletedSheedLastRow, ref deletedSheedLastCol, ref startRow, ref startCol);
+            ModifiedWorkbookObject.GetSheetSize(modifiedSheet.SheetName, ref modifiedSheedLastRow, ref modifiedSheedLastCol, ref lastRows, ref lastColumns);
+            OriginalWorkbookObject.GetSheetSize(originalSheet.SheetName, ref originalSheetLastRow, ref originalSheetLastCol, ref lastRows, ref lastColumns);
 
             var sheetRanges = GetAuditRegionScans(AuditItemType.GeneralConstants, modifiedSheet, modifiedSheedLastRow, modifiedSheedLastCol);
             var rangeNames = BuildPivotRegions(modifiedSheet);
@@ -679,7 +679,7 @@ namespace Fenladex.Common.ExcelServices
                         if (deletedColumnIndexes.ContainsKey(modifiedSheet.SheetName) && deletedColumnIndexes[modifiedSheet.SheetName].Contains(modifiedColumn))
                         {
                             // examine entire column
-                            for (var originalRow = 0; originalRow < deletedSheedLastRow; ++originalRow)
+                            for (var originalRow = 0; originalRow < originalSheetLastRow; ++originalRow)
                             {
                                 var modifiedDataType = CellDataType.None;
                                 var modifiedFormula = OriginalWorkbookObject.GetCellFormula(originalSheet.SheetName, originalRow, modifiedColumn);
@@ -701,7 +701,7 @@ namespace Fenladex.Common.ExcelServices
                         if (deletedRowIndexes.ContainsKey(modifiedSheet.SheetName) && deletedRowIndexes[modifiedSheet.SheetName].Contains(modifiedRow))
                         {
                             // examine entire row
-                            for (var originalColumn = 0; originalColumn < deletedSheedLastCol; ++originalColumn)
+                            for (var originalColumn = 0; originalColumn < originalSheetLastCol; ++originalColumn)
                             {
                                 var modifiedDataType = CellDataType.None;
                                 var modifiedFormula = OriginalWorkbookObject.GetCellFormula(originalSheet.SheetName, modifiedRow, originalColumn);
@@ -739,7 +739,7 @@ namespace Fenladex.Common.ExcelServices
                                 var modifiedValue = ModifiedWorkbookObject.GetRawCellValue(modifiedSheet.SheetName, modifiedRow, modifiedColumn);
                                 var originalValue = "";
                                 if (originalRowIndex >= 0 && originalColIndex >= 0
-                                    && originalRowIndex < deletedSheedLastRow && originalColIndex < deletedSheedLastCol)
+                                    && originalRowIndex < originalSheetLastRow && originalColIndex < originalSheetLastCol)
                                 {
                                     originalValue = OriginalWorkbookObject.GetRawCellValue(originalSheet.SheetName, originalRowIndex, originalColIndex);
                                 }                                
@@ -763,7 +763,7 @@ namespace Fenladex.Common.ExcelServices
                                             var originalDataType = CellDataType.None;
                                             var originalFormattedValue = "";
                                             if (originalRowIndex >= 0 && originalColIndex >= 0
-                                                && originalRowIndex < deletedSheedLastRow && originalColIndex < deletedSheedLastCol)
+                                                && originalRowIndex < originalSheetLastRow && originalColIndex < originalSheetLastCol)
                                             {
                                                 originalFormattedValue = OriginalWorkbookObject.GetCellValue(originalSheet.SheetName, originalRowIndex, originalColIndex, ref originalDataType);
                                             }
