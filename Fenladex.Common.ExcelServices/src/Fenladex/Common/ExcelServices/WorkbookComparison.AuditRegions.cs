@@ -405,10 +405,10 @@ namespace Fenladex.Common.ExcelServices
         /// </summary>
         /// <param name="sheetName">The sheet name to check in.</param>
         /// <returns>True if there's reference to a key item in the sheet.</returns>
-        private bool IsSheetExcluded(string sheetName)
+        private bool IsSheetAudited(string sheetName)
         {
             if ((this.ForcedSheets.ContainsKey(sheetName) && this.ForcedSheets[sheetName])
-                || (this.IgnoredSheets.ContainsKey(sheetName) && this.IgnoredSheets[sheetName])
+                || (this.AuditedSheets.ContainsKey(sheetName) && this.AuditedSheets[sheetName])
                 || this.ContainsKeyItems(sheetName))
             {
                 return true;

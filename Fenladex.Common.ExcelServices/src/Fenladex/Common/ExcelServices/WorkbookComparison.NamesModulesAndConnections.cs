@@ -728,11 +728,11 @@ namespace Fenladex.Common.ExcelServices
                                     AuditItemType.GeneralValue
                                 };
 
-            this.IgnoredSheets = new Dictionary<string, bool>();
+            this.AuditedSheets = new Dictionary<string, bool>();
 
             foreach (Worksheet sheet in this.ModifiedWorkbookObject.Worksheets)
             {
-                this.IgnoredSheets.Add(sheet.SheetName, false);
+                this.AuditedSheets.Add(sheet.SheetName, false);
             }
 
             foreach (var type in relevantTypes)
@@ -746,7 +746,7 @@ namespace Fenladex.Common.ExcelServices
                         {
                             if (!rs.IsEmpty)
                             {
-                                this.IgnoredSheets[map.Key] = true;
+                                this.AuditedSheets[map.Key] = true;
                                 break;
                             }
                         }
@@ -758,7 +758,7 @@ namespace Fenladex.Common.ExcelServices
             this.ForcedSheets = new Dictionary<string, bool>();
             foreach (Worksheet sheet in this.ModifiedWorkbookObject.Worksheets)
             {
-                this.ForcedSheets.Add(sheet.SheetName, this.IgnoredSheets[sheet.SheetName]);
+                this.ForcedSheets.Add(sheet.SheetName, this.AuditedSheets[sheet.SheetName]);
             }
             foreach (var type in relevantTypes)
             {

@@ -517,7 +517,7 @@ namespace Fenladex.Common.ExcelServices
                     var originalSheet = originalWorkbookSheets[sheetIndex];
                     if (!excludedSheetIds.Contains(modifiedSheet.GetSheetId()))
                     {
-                        if (IgnoredSheets.ContainsKey(modifiedSheet.SheetName) && IgnoredSheets[modifiedSheet.SheetName])
+                        if (AuditedSheets.ContainsKey(modifiedSheet.SheetName) && AuditedSheets[modifiedSheet.SheetName])
                         {
                             CompareFormulas(changes, originalSheet, modifiedSheet);                            
                             CompareCellValues(changes, originalSheet, modifiedSheet);

@@ -184,7 +184,7 @@ namespace Fenladex.Common.ExcelServices
             {
                var modified = this.ModifiedWorkbookObject.Worksheets[j];
 
-               if (this.IsSheetExcluded(modified.SheetName))
+               if (this.IsSheetAudited(modified.SheetName))
                {
                   var origCode = this.OriginalWorkbookObject.GetSheetHashCode(worksheet.SheetName);
 

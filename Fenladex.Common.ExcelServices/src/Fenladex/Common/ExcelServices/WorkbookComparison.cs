@@ -64,7 +64,7 @@ namespace Fenladex.Common.ExcelServices
 
         private Dictionary<AuditItemType, List<ChangeDetails.RegionChange>> ChangesByType;
 
-        private Dictionary<string, bool> IgnoredSheets;
+        private Dictionary<string, bool> AuditedSheets;
 
         private Dictionary<string, bool> ForcedSheets;
 
@@ -111,7 +111,7 @@ namespace Fenladex.Common.ExcelServices
             this.ChangesByType =
                 new Dictionary<AuditItemType, List<ChangeDetails.RegionChange>>();
             this.ForcedSheets = new Dictionary<string, bool>();
-            this.IgnoredSheets = new Dictionary<string, bool>();
+            this.AuditedSheets = new Dictionary<string, bool>();
 
             this.excelApplication = excelApp;
 
