@@ -283,7 +283,7 @@ namespace Fenladex.Common.ExcelServices
 
 					// Declares information for the output worksheet cells.
 					CellDataType modDataType = CellDataType.None;
-					string modFormula = this.ModifiedWorkbookObject.GetRawCellValue(outputWorksheet.SheetName, row, col);
+					string modElement = this.ModifiedWorkbookObject.GetRawCellValue(outputWorksheet.SheetName, row, col);
 					string modValue = this.ModifiedWorkbookObject.GetCellValue(outputWorksheet.SheetName, row, col, ref modDataType);
 
 					// Declares information for the input worksheet cells.
@@ -298,7 +298,7 @@ namespace Fenladex.Common.ExcelServices
 
 					// Stores the information.
 					Point location = new Point(col, row);
-					e.GetRecordList().Add(new KeyItemAlwaysValue(outputWorksheet.SheetName, OpenXmlDetails.PointToA1Ref(location), origElement, modFormula, origDataType.ToString(), modDataType.ToString(), origValue, modValue, this.ModifiedWorkbookObject.Date1904, aux));
+					e.GetRecordList().Add(new KeyItemAlwaysValue(outputWorksheet.SheetName, OpenXmlDetails.PointToA1Ref(location), origElement, modElement, origDataType.ToString(), modDataType.ToString(), origValue, modValue, this.ModifiedWorkbookObject.Date1904, aux));
 				}
 			}
 		}
@@ -342,7 +342,7 @@ namespace Fenladex.Common.ExcelServices
 					}
 
 					CellDataType modDataType = CellDataType.None;
-					string modFormula = this.ModifiedWorkbookObject.GetRawCellValue(outputWorksheet.SheetName, row, col);
+					string modElement = this.ModifiedWorkbookObject.GetRawCellValue(outputWorksheet.SheetName, row, col);
 					string modValue = this.ModifiedWorkbookObject.GetCellValue(outputWorksheet.SheetName, row, col, ref modDataType);
 					string origValue = string.Empty;
 					if (origRow >= 0 && origCol >= 0 && origRow < origRows && origCol < origCols)
@@ -350,10 +350,10 @@ namespace Fenladex.Common.ExcelServices
 						origValue = this.OriginalWorkbookObject.GetRawCellValue(inputWorksheet.SheetName, origRow, origCol);
 					}
 
-					if (modFormula.Equals(origValue, StringComparison.OrdinalIgnoreCase))
+					if (modElement.Equals(origValue, StringComparison.OrdinalIgnoreCase))
 					{
 						Point location = new Point(col, row);
-						e.GetRecordList().Add(new KeyItemNoChangeValue(outputWorksheet.SheetName, OpenXmlDetails.PointToA1Ref(location), modFormula, modDataType.ToString(), modValue, this.ModifiedWorkbookObject.Date1904, aux));
+						e.GetRecordList().Add(new KeyItemNoChangeValue(outputWorksheet.SheetName, OpenXmlDetails.PointToA1Ref(location), modElement, modDataType.ToString(), modValue, this.ModifiedWorkbookObject.Date1904, aux));
 					}
 				}
 			}
@@ -400,7 +400,7 @@ namespace Fenladex.Common.ExcelServices
 
 					// Declares information for the output worksheet cells.
 					CellDataType modDataType = CellDataType.None;
-					string modFormula = this.ModifiedWorkbookObject.GetRawCellValue(outputWorksheet.SheetName, row, col);
+					string modElement = this.ModifiedWorkbookObject.GetRawCellValue(outputWorksheet.SheetName, row, col);
 					string modValue = this.ModifiedWorkbookObject.GetCellValue(outputWorksheet.SheetName, row, col, ref modDataType);
 
 					// Declares information for the input worksheet cells.
@@ -421,14 +421,14 @@ namespace Fenladex.Common.ExcelServices
 						if (threshold.Contains(ResourceStrings.StringTable.GetString(51618)))
 						{
 							double dvThreshold = ByteStreamUtilities.ByteStreamHelpers.ToDouble(threshold.Replace(ResourceStrings.StringTable.GetString(51624), string.Empty));
-							double differenceValue = Math.Abs(ByteStreamUtilities.ByteStreamHelpers.ToDouble(modFormula) - ByteStreamUtilities.ByteStreamHelpers.ToDouble(origElement));
+							double differenceValue = Math.Abs(ByteStreamUtilities.ByteStreamHelpers.ToDouble(modElement) - ByteStreamUtilities.ByteStreamHelpers.ToDouble(origElement));
 							double percentDiff = (differenceValue / Math.Abs(ByteStreamUtilities.ByteStreamHelpers.ToDouble(origElement))) * 100;
 							if (percentDiff > dvThreshold) violated = true;
 						}
 						else
 						{
 							double dvThreshold = ByteStreamUtilities.ByteStreamHelpers.ToDouble(threshold);
-							if ((ByteStreamUtilities.ByteStreamHelpers.ToDouble(modFormula) > (ByteStreamUtilities.ByteStreamHelpers.ToDouble(origElement) + dvThreshold)) || (ByteStreamUtilities.ByteStreamHelpers.ToDouble(modFormula) < (ByteStreamUtilities.ByteStreamHelpers.ToDouble(origElement) - dvThreshold)))
+							if ((ByteStreamUtilities.ByteStreamHelpers.ToDouble(modElement) > (ByteStreamUtilities.ByteStreamHelpers.ToDouble(origElement) + dvThreshold)) || (ByteStreamUtilities.ByteStreamHelpers.ToDouble(modElement) < (ByteStreamUtilities.ByteStreamHelpers.ToDouble(origElement) - dvThreshold)))
 							{
 								violated = true;
 							}
@@ -438,7 +438,7 @@ namespace Fenladex.Common.ExcelServices
 						if (violated)
 						{
 							Point location = new Point(col, row);
-							e.GetRecordList().Add(new KeyItemThresholdValue(threshold, outputWorksheet.SheetName, OpenXmlDetails.PointToA1Ref(location), origElement, modFormula, origDataType.ToString(), modDataType.ToString(), origValue, modValue, this.ModifiedWorkbookObject.Date1904, aux));
+							e.GetRecordList().Add(new KeyItemThresholdValue(threshold, outputWorksheet.SheetName, OpenXmlDetails.PointToA1Ref(location), origElement, modElement, origDataType.ToString(), modDataType.ToString(), origValue, modValue, this.ModifiedWorkbookObject.Date1904, aux));
 						}
 					}
 				}
@@ -521,7 +521,7 @@ namespace Fenladex.Common.ExcelServices
 		{
 			// Prunes duplicates.
 			Dictionary<string, string> originalPivotDefinitions = new Dictionary<string, string>();
-			Dictionary<string, string> modifiedPivotDefinitions = new Dictionary<string, string>();
+			Dictionary<string, string> formulaLinks = new Dictionary<string, string>();
 			Dictionary<string, string> linked = new Dictionary<string, string>();
 
 			for (int i = 0; i < e.GetRecordList().Count; i++)
@@ -529,7 +529,7 @@ namespace Fenladex.Common.ExcelServices
 				if (e.GetRecordList()[i] is ChangeCellFormulaChanged)
 				{
 					// Stores the external link reference if necessary.
-					PruneCellFormula(linked, originalPivotDefinitions, modifiedPivotDefinitions, e, ref i);
+					PruneCellFormula(linked, originalPivotDefinitions, formulaLinks, e, ref i);
 				}
 				else if (e.GetRecordList()[i] is ChangeNamedItemChanged)
 				{
@@ -538,7 +538,7 @@ namespace Fenladex.Common.ExcelServices
 				}
 			}
 
-			foreach (KeyValuePair<string, string> kvp in modifiedPivotDefinitions)
+			foreach (KeyValuePair<string, string> kvp in formulaLinks)
 			{
 				e.GetRecordList().Add(new ChangeExternalLinkChanged(kvp.Key, kvp.Value));
 			}

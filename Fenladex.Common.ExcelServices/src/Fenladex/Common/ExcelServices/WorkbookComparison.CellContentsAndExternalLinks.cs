@@ -26,7 +26,7 @@ namespace Fenladex.Common.ExcelServices
         /// (old -> new) so that it is reported once.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void PruneCellFormula(Dictionary<string, string> linked, Dictionary<string, string> originalPivotDefinitions, Dictionary<string, string> modifiedPivotDefinitions, ChangeRecordInfo e, ref int index)
+        private void PruneCellFormula(Dictionary<string, string> linked, Dictionary<string, string> originalPivotDefinitions, Dictionary<string, string> formulaLinks, ChangeRecordInfo e, ref int index)
         {
             ChangeCellFormulaChanged record = (ChangeCellFormulaChanged)e.GetRecordList()[index];
             Dictionary<string, string> links = GetExternalLinkChanges(record.OldFormula, record.NewFormula);
@@ -35,7 +35,7 @@ namespace Fenladex.Common.ExcelServices
                 foreach (KeyValuePair<string, string> link in links)
                 {
                     linked[link.Key] = link.Value;
-                    modifiedPivotDefinitions[link.Key] = link.Value;
+                    formulaLinks[link.Key] = link.Value;
                 }
 
                 e.GetRecordList().RemoveAt(index--);
