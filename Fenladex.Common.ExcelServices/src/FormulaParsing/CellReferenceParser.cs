@@ -27,20 +27,20 @@ namespace FormulaParsing
     #region Methods
 
     /// <summary>Pasrses a formula into tokens.</summary>
-    /// <param name="f">Formula</param>
+    /// <param name="formula">Formula</param>
     /// <returns>Array of tokens</returns>
     [MethodImpl(MethodImplOptions.NoInlining), SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity"), SuppressMessage("Microsoft.Maintainability", "CA1505:AvoidUnmaintainableCode")]
-    public static unsafe Collection<FormulaToken> Tokenize(string f)
+    public static unsafe Collection<FormulaToken> Tokenize(string formula)
     {
       Collection<FormulaToken> tokens = new Collection<FormulaToken>();
       Stack<FormulaTokenKind> functions = new Stack<FormulaTokenKind>();
-      f = f.TrimEnd(ResourceStrings.StringTable.GetString(5376).ToCharArray());
+      formula = formula.TrimEnd(ResourceStrings.StringTable.GetString(5376).ToCharArray());
       TokenState state = TokenState.Normal;
       StringBuilder sb = new StringBuilder();
       int startPosition = -1;
-      fixed (char* pStart = f)
+      fixed (char* pStart = formula)
       {
-        for (char* current = pStart, end = pStart + f.Length; current < end; current++)
+        for (char* current = pStart, end = pStart + formula.Length; current < end; current++)
         {
           switch (state)
           {
@@ -708,32 +708,32 @@ namespace FormulaParsing
     }
 
     /// <summary>Gets a point from an A1 formatted address</summary>
-    /// <param name="column">
-    /// Column in A1 format
+    /// <param name="reference">
+    /// Cell reference in A1 format
     /// </param>
     /// <returns>A point</returns>
     [MethodImpl(MethodImplOptions.NoInlining)]
-    public static Point ParseCellReference(string column)
+    public static Point ParseCellReference(string reference)
     {
-      int j = 0;
-      int k = 0;
-      for (int i = 0; i < column.Length; ++i)
+      int column = 0;
+      int row = 0;
+      for (int i = 0; i < reference.Length; ++i)
       {
-        char ch = column[i];
+        char ch = reference[i];
         if (ch != '$')
         {
           if (ch >= 'A' && ch <= 'Z')
           {
-            j = (j * 26) + (ch - 65 + 1);
-            if (j > 16384)
+            column = (column * 26) + (ch - 65 + 1);
+            if (column > 16384)
             {
               return Point.Empty;
             }
           }
           else if (ch >= '0' && ch <= '9')
           {
-            k = (k * 10) + (ch - 48);
-            if (k > MaxRows)
+            row = (row * 10) + (ch - 48);
+            if (row > MaxRows)
             {
               return Point.Empty;
             }
@@ -745,7 +745,7 @@ namespace FormulaParsing
         }
       }
 
-      return new Point(j, k);
+      return new Point(column, row);
     }
 
     /// <summary>Test if addres is absolte or mixed.</summary>
