@@ -74,11 +74,11 @@ namespace Archive
         }
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
-        public static byte[] Extract(byte[] b)
+        public static byte[] Extract(byte[] zipData)
         {
             using (ZipMemoryExtractor extractor = new ZipMemoryExtractor())
             {
-                return extractor.ExtractInternal(b);
+                return extractor.ExtractInternal(zipData);
             }
         }
 
@@ -100,9 +100,9 @@ namespace Archive
         }
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
-        private byte[] ExtractInternal(byte[] b)
+        private byte[] ExtractInternal(byte[] zipData)
         {
-            _data = b;
+            _data = zipData;
 
             _unzip.UnZipMemToMemCallback += OnUnZipMemToMemCallback;
             _unzip.ActionDZ = MemoryToMemoryAction;

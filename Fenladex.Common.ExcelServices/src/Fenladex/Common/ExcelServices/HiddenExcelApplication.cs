@@ -90,7 +90,7 @@ namespace Fenladex.Common.ExcelServices
         {
             for (int i = 0; ; i++)
             {
-                object password = i < this.passwords.Count ? (object)this.passwords[i] : Type.Missing;
+                object password = i < this.passwords.Count ? this.passwords[i] : Type.Missing;
                 try
                 {
                     return this.application.Workbooks.Open(path, updateLinks ? 3 : 0, readOnly, Type.Missing, password, Type.Missing, true,

@@ -759,11 +759,11 @@ namespace Fenladex.Common.ExcelServices
         private static string ConvertWorkbookUsingLibrary(string fileName, string destinationDirectory)
         {
             // Copy the workbook to the temp folder.
-            string tempConversionBatchFile = Path.Combine(destinationDirectory, "FenladexConversionCommands.xls");
-            File.Copy(fileName, tempConversionBatchFile);
+            string tempConversionWorkbook = Path.Combine(destinationDirectory, "FenladexConversionCommands.xls");
+            File.Copy(fileName, tempConversionWorkbook);
 
             // Create a command file for the converter
-            string workingDirectory = Path.GetDirectoryName(tempConversionBatchFile);
+            string workingDirectory = Path.GetDirectoryName(tempConversionWorkbook);
             if (workingDirectory.IndexOfAny(new char[] { '&', '|', '<', '>', '^', '"', '%' }) >= 0)
             {
                 return "";

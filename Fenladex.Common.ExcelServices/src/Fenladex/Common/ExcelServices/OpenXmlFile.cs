@@ -237,8 +237,8 @@ namespace Fenladex.Common.ExcelServices
         internal static bool Contains(string path, string streamName)
         {
             // Latin-1 maps each byte to one character, so the bytes are searched as text.
-            Encoding bytes = Encoding.GetEncoding(28591);
-            return bytes.GetString(File.ReadAllBytes(path)).IndexOf(bytes.GetString(Encoding.Unicode.GetBytes(streamName + "\0")), StringComparison.Ordinal) >= 0;
+            Encoding latin1 = Encoding.GetEncoding(28591);
+            return latin1.GetString(File.ReadAllBytes(path)).IndexOf(latin1.GetString(Encoding.Unicode.GetBytes(streamName + "\0")), StringComparison.Ordinal) >= 0;
         }
 
         private static string ReadContentTypes(string path)
