@@ -33,13 +33,13 @@ namespace Fenladex.Common.ExcelServices
 
         public String OldValue
         {
-            get { return ConvertFromADDate(m_OldValue, OldValueDataType, m_Date1904); }
+            get { return ConvertFromSerialDate(m_OldValue, OldValueDataType, m_Date1904); }
             internal set { m_OldValue = value; }
         }
         
         public String NewValue
         {
-            get { return ConvertFromADDate(m_NewValue, NewValueDataType, m_Date1904); }
+            get { return ConvertFromSerialDate(m_NewValue, NewValueDataType, m_Date1904); }
             internal set { m_NewValue = value; }
         }
         public String OldDisplayValue { get { return m_OldDisplayValue; } internal set { m_OldDisplayValue = value; } }
@@ -90,7 +90,7 @@ namespace Fenladex.Common.ExcelServices
         
         public String Value
         {
-            get { return ConvertFromADDate(m_Value, ValueDataType, m_Date1904); }
+            get { return ConvertFromSerialDate(m_Value, ValueDataType, m_Date1904); }
             internal set { m_Value = value; }
         }
         public String DisplayValue { get { return m_DisplayValue; } internal set { m_DisplayValue = value; } }
@@ -142,12 +142,12 @@ namespace Fenladex.Common.ExcelServices
 
         public String OldValue
         {
-            get { return ConvertFromADDate(m_OldValue, OldValueDataType, m_Date1904); }
+            get { return ConvertFromSerialDate(m_OldValue, OldValueDataType, m_Date1904); }
             internal set { m_OldValue = value; }
         }
         public String NewValue
         {
-            get { return ConvertFromADDate(m_NewValue, NewValueDataType, m_Date1904); }
+            get { return ConvertFromSerialDate(m_NewValue, NewValueDataType, m_Date1904); }
             internal set { m_NewValue = value; }
         }
         public String OldDisplayValue { get { return m_OldDisplayValue; } internal set { m_OldDisplayValue = value; } }

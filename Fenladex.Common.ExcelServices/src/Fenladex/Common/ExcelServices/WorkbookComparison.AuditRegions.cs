@@ -612,7 +612,7 @@ namespace Fenladex.Common.ExcelServices
         /// <param name="dataType">The name of the value's CellDataType.</param>
         /// <param name="date1904">True if the workbook counts days from 1904.</param>
         /// <returns>The date text, or the value itself when it is not a date.</returns>
-        internal static string ConvertFromADDate(string value, string dataType, bool date1904)
+        internal static string ConvertFromSerialDate(string value, string dataType, bool date1904)
         {
             if (!string.IsNullOrEmpty(value) && string.Equals(dataType, CellDataType.DateTime.ToString(), StringComparison.OrdinalIgnoreCase))
             {
