@@ -405,10 +405,10 @@ namespace Fenladex.Common.ExcelServices
         /// </summary>
         /// <param name="sheetName">The sheet name to check in.</param>
         /// <returns>True if there's reference to a key item in the sheet.</returns>
-        private bool IsSheetExcluded(string sheetName)
+        private bool IsSheetAudited(string sheetName)
         {
             if ((this.ForcedSheets.ContainsKey(sheetName) && this.ForcedSheets[sheetName])
-                || (this.IgnoredSheets.ContainsKey(sheetName) && this.IgnoredSheets[sheetName])
+                || (this.AuditedSheets.ContainsKey(sheetName) && this.AuditedSheets[sheetName])
                 || this.ContainsKeyItems(sheetName))
             {
                 return true;
@@ -612,7 +612,7 @@ namespace Fenladex.Common.ExcelServices
         /// <param name="dataType">The name of the value's CellDataType.</param>
         /// <param name="date1904">True if the workbook counts days from 1904.</param>
         /// <returns>The date text, or the value itself when it is not a date.</returns>
-        internal static string ConvertFromADDate(string value, string dataType, bool date1904)
+        internal static string ConvertFromSerialDate(string value, string dataType, bool date1904)
         {
             if (!string.IsNullOrEmpty(value) && string.Equals(dataType, CellDataType.DateTime.ToString(), StringComparison.OrdinalIgnoreCase))
             {

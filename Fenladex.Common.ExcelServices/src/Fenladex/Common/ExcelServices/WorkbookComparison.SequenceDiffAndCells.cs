@@ -146,10 +146,10 @@ namespace Fenladex.Common.ExcelServices
                     }
                     else if (((endMissingSeqIndex - startMissingSeqIndex) > (nextModifiedMappedIndex - prevModifiedMappedIndex)) && (endMissingSeqIndex - startMissingSeqIndex) >= 0 && (nextModifiedMappedIndex - prevModifiedMappedIndex) >= 0)
                     {
-                        var modifiedStringIndex = new List<int[]>();
+                        var originalRowHashes = new List<int[]>();
                         for (var i = prevModifiedMappedIndex; i <= nextModifiedMappedIndex; ++i)
                         {
-                            modifiedStringIndex.Add(ComputeRowHashes(OriginalWorkbookObject, originalWorksheet.SheetName,
+                            originalRowHashes.Add(ComputeRowHashes(OriginalWorkbookObject, originalWorksheet.SheetName,
                                                   originalColumnIndexes[0],
                                                   Math.Min(
                                                           originalLastCol -
@@ -157,10 +157,10 @@ namespace Fenladex.Common.ExcelServices
                                                           100), i, 1)
                             );
                         }
-                        var originalStringIndex = new List<int[]>();
+                        var modifiedRowHashes = new List<int[]>();
                         for (var i = startMissingSeqIndex; i <= endMissingSeqIndex; ++i)
                         {
-                            originalStringIndex.Add(ComputeRowHashes(ModifiedWorkbookObject, modifiedWorksheet.SheetName,
+                            modifiedRowHashes.Add(ComputeRowHashes(ModifiedWorkbookObject, modifiedWorksheet.SheetName,
                                                   modifiedColumnIndexes[0],
                                                   Math.Min(
                                                           modifiedLastCol - modifiedColumnIndexes[0] -
@@ -169,19 +169,19 @@ namespace Fenladex.Common.ExcelServices
                         }
                         var maxIndexOfMatchingSubSequence = -1;
                         var countOfMaxMatchingSequence = -1;
-                        for (var i = 0; i < (originalStringIndex.Count - (modifiedStringIndex.Count - 1)); ++i)
+                        for (var i = 0; i < (modifiedRowHashes.Count - (originalRowHashes.Count - 1)); ++i)
                         {
                             int countOfCurrentSequence;
                             var countOfMatchingSeq = 0;
-                            for (var j = 0; j < modifiedStringIndex.Count; ++j)
+                            for (var j = 0; j < originalRowHashes.Count; ++j)
                             {
                                 int startSeqIndex1 = 0, startSeqIndex2 = 0;
                                 // probability that two indexes will match if they overlap completely is virtually zero
                                 // to make things simpler, let's just send in the whole length of the index string as the length of the subsequence
                                 countOfCurrentSequence = FindLongestMatchingRun(
-                                                            originalStringIndex[i + j], modifiedStringIndex[j], 0,
-                                                            originalStringIndex[i + j].Length, 0,
-                                                            modifiedStringIndex[j].Length, ref startSeqIndex1, ref startSeqIndex2);
+                                                            modifiedRowHashes[i + j], originalRowHashes[j], 0,
+                                                            modifiedRowHashes[i + j].Length, 0,
+                                                            originalRowHashes[j].Length, ref startSeqIndex1, ref startSeqIndex2);
                                 countOfMatchingSeq += countOfCurrentSequence;
                             }
                             if (countOfMatchingSeq > countOfMaxMatchingSequence)
@@ -192,7 +192,7 @@ namespace Fenladex.Common.ExcelServices
                         }
 
                         var counter = 0;
-                        for (var i = maxIndexOfMatchingSubSequence; i < maxIndexOfMatchingSubSequence + modifiedStringIndex.Count; ++i)
+                        for (var i = maxIndexOfMatchingSubSequence; i < maxIndexOfMatchingSubSequence + originalRowHashes.Count; ++i)
                         {
                             if (!indexMappingDictionary.ContainsKey((prevModifiedMappedIndex + counter)))
                             {
@@ -457,9 +457,9 @@ namespace Fenladex.Common.ExcelServices
         {
             changes.GetRecordList().Add(new ChangeColumnRangeAdded(sheetName, beginIndex, endIndex));
             var indices = new List<int>();
-            for (var rowIndex = beginIndex - 1; rowIndex <= endIndex - 1; ++rowIndex)
+            for (var columnIndex = beginIndex - 1; columnIndex <= endIndex - 1; ++columnIndex)
             {
-                indices.Add(rowIndex);
+                indices.Add(columnIndex);
             }
             if (!addedColumnIndexes.ContainsKey(sheetName))
             {
@@ -491,9 +491,9 @@ namespace Fenladex.Common.ExcelServices
         {
             changes.GetRecordList().Add(new ChangeColumnRangeDeleted(sheetName, beginIndex, endIndex));
             var indices = new List<int>();
-            for (var rowIndex = beginIndex - 1; rowIndex <= endIndex - 1; ++rowIndex)
+            for (var columnIndex = beginIndex - 1; columnIndex <= endIndex - 1; ++columnIndex)
             {
-                indices.Add(rowIndex);
+                indices.Add(columnIndex);
             }
             if (!deletedColumnIndexes.ContainsKey(sheetName))
             {
@@ -517,7 +517,7 @@ namespace Fenladex.Common.ExcelServices
                     var originalSheet = originalWorkbookSheets[sheetIndex];
                     if (!excludedSheetIds.Contains(modifiedSheet.GetSheetId()))
                     {
-                        if (IgnoredSheets.ContainsKey(modifiedSheet.SheetName) && IgnoredSheets[modifiedSheet.SheetName])
+                        if (AuditedSheets.ContainsKey(modifiedSheet.SheetName) && AuditedSheets[modifiedSheet.SheetName])
                         {
                             CompareFormulas(changes, originalSheet, modifiedSheet);                            
                             CompareCellValues(changes, originalSheet, modifiedSheet);
@@ -541,14 +541,14 @@ namespace Fenladex.Common.ExcelServices
             var modifiedSheedLastCol = 0;
             var modifiedSheedLastRow = 0;
 
-            var deletedSheedLastCol = 0;
-            var deletedSheedLastRow = 0;
+            var originalSheetLastCol = 0;
+            var originalSheetLastRow = 0;
 
-            var startRow = 0;
-            var startCol = 0;
+            var lastRows = 0;
+            var lastColumns = 0;
 
-            ModifiedWorkbookObject.GetSheetSize(modifiedSheet.SheetName, ref modifiedSheedLastRow, ref modifiedSheedLastCol, ref startRow, ref startCol);
-            OriginalWorkbookObject.GetSheetSize(originalSheet.SheetName, ref deletedSheedLastRow, ref deletedSheedLastCol, ref startRow, ref startCol);
+            ModifiedWorkbookObject.GetSheetSize(modifiedSheet.SheetName, ref modifiedSheedLastRow, ref modifiedSheedLastCol, ref lastRows, ref lastColumns);
+            OriginalWorkbookObject.GetSheetSize(originalSheet.SheetName, ref originalSheetLastRow, ref originalSheetLastCol, ref lastRows, ref lastColumns);
 
             var sheetRanges = GetAuditRegionScans(AuditItemType.GeneralFormula, modifiedSheet, modifiedSheedLastRow, modifiedSheedLastCol);
             var rangeNames = BuildPivotRegions(modifiedSheet);
@@ -564,7 +564,7 @@ namespace Fenladex.Common.ExcelServices
                         if (deletedColumnIndexes.ContainsKey(modifiedSheet.SheetName) && deletedColumnIndexes[modifiedSheet.SheetName].Contains(modifiedColumn))
                         {
                             // examine entire column
-                            for (var originalRow = 0; originalRow < deletedSheedLastRow; ++originalRow)
+                            for (var originalRow = 0; originalRow < originalSheetLastRow; ++originalRow)
                             {
                                 var modifiedFormula = OriginalWorkbookObject.GetCellFormula(originalSheet.SheetName, originalRow, modifiedColumn);
                                 var point = new Point(modifiedColumn, originalRow);
@@ -583,7 +583,7 @@ namespace Fenladex.Common.ExcelServices
                         if (deletedRowIndexes.ContainsKey(modifiedSheet.SheetName) && deletedRowIndexes[modifiedSheet.SheetName].Contains(modifiedRow))
                         {
                             // examine entire row
-                            for (var originalColumn = 0; originalColumn < deletedSheedLastCol; ++originalColumn)
+                            for (var originalColumn = 0; originalColumn < originalSheetLastCol; ++originalColumn)
                             {
                                 var modifiedFormula = OriginalWorkbookObject.GetCellFormula(originalSheet.SheetName, modifiedRow, originalColumn);
                                 var point = new Point(originalColumn, modifiedRow);
@@ -613,7 +613,7 @@ namespace Fenladex.Common.ExcelServices
                         }
                         var originalFormula = "";
                         if (originalRowIndex >= 0 && originalColIndex >= 0
-                            && originalRowIndex < deletedSheedLastRow && originalColIndex < deletedSheedLastCol)
+                            && originalRowIndex < originalSheetLastRow && originalColIndex < originalSheetLastCol)
                         {
                             originalFormula = OriginalWorkbookObject.GetCellFormula(originalSheet.SheetName, originalRowIndex, originalColIndex);
                         }
@@ -655,14 +655,14 @@ namespace Fenladex.Common.ExcelServices
             var modifiedSheedLastCol = 0;
             var modifiedSheedLastRow = 0;
 
-            var deletedSheedLastCol = 0;
-            var deletedSheedLastRow = 0;
+            var originalSheetLastCol = 0;
+            var originalSheetLastRow = 0;
 
-            var startRow = 0;
-            var startCol = 0;
+            var lastRows = 0;
+            var lastColumns = 0;
 
-            ModifiedWorkbookObject.GetSheetSize(modifiedSheet.SheetName, ref modifiedSheedLastRow, ref modifiedSheedLastCol, ref startRow, ref startCol);
-            OriginalWorkbookObject.GetSheetSize(originalSheet.SheetName, ref deletedSheedLastRow, ref deletedSheedLastCol, ref startRow, ref startCol);
+            ModifiedWorkbookObject.GetSheetSize(modifiedSheet.SheetName, ref modifiedSheedLastRow, ref modifiedSheedLastCol, ref lastRows, ref lastColumns);
+            OriginalWorkbookObject.GetSheetSize(originalSheet.SheetName, ref originalSheetLastRow, ref originalSheetLastCol, ref lastRows, ref lastColumns);
 
             var sheetRanges = GetAuditRegionScans(AuditItemType.GeneralConstants, modifiedSheet, modifiedSheedLastRow, modifiedSheedLastCol);
             var rangeNames = BuildPivotRegions(modifiedSheet);
@@ -679,7 +679,7 @@ namespace Fenladex.Common.ExcelServices
                         if (deletedColumnIndexes.ContainsKey(modifiedSheet.SheetName) && deletedColumnIndexes[modifiedSheet.SheetName].Contains(modifiedColumn))
                         {
                             // examine entire column
-                            for (var originalRow = 0; originalRow < deletedSheedLastRow; ++originalRow)
+                            for (var originalRow = 0; originalRow < originalSheetLastRow; ++originalRow)
                             {
                                 var modifiedDataType = CellDataType.None;
                                 var modifiedFormula = OriginalWorkbookObject.GetCellFormula(originalSheet.SheetName, originalRow, modifiedColumn);
@@ -701,7 +701,7 @@ namespace Fenladex.Common.ExcelServices
                         if (deletedRowIndexes.ContainsKey(modifiedSheet.SheetName) && deletedRowIndexes[modifiedSheet.SheetName].Contains(modifiedRow))
                         {
                             // examine entire row
-                            for (var originalColumn = 0; originalColumn < deletedSheedLastCol; ++originalColumn)
+                            for (var originalColumn = 0; originalColumn < originalSheetLastCol; ++originalColumn)
                             {
                                 var modifiedDataType = CellDataType.None;
                                 var modifiedFormula = OriginalWorkbookObject.GetCellFormula(originalSheet.SheetName, modifiedRow, originalColumn);
@@ -739,7 +739,7 @@ namespace Fenladex.Common.ExcelServices
                                 var modifiedValue = ModifiedWorkbookObject.GetRawCellValue(modifiedSheet.SheetName, modifiedRow, modifiedColumn);
                                 var originalValue = "";
                                 if (originalRowIndex >= 0 && originalColIndex >= 0
-                                    && originalRowIndex < deletedSheedLastRow && originalColIndex < deletedSheedLastCol)
+                                    && originalRowIndex < originalSheetLastRow && originalColIndex < originalSheetLastCol)
                                 {
                                     originalValue = OriginalWorkbookObject.GetRawCellValue(originalSheet.SheetName, originalRowIndex, originalColIndex);
                                 }                                
@@ -763,7 +763,7 @@ namespace Fenladex.Common.ExcelServices
                                             var originalDataType = CellDataType.None;
                                             var originalFormattedValue = "";
                                             if (originalRowIndex >= 0 && originalColIndex >= 0
-                                                && originalRowIndex < deletedSheedLastRow && originalColIndex < deletedSheedLastCol)
+                                                && originalRowIndex < originalSheetLastRow && originalColIndex < originalSheetLastCol)
                                             {
                                                 originalFormattedValue = OriginalWorkbookObject.GetCellValue(originalSheet.SheetName, originalRowIndex, originalColIndex, ref originalDataType);
                                             }
